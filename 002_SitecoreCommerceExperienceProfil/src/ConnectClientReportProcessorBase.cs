@@ -1,0 +1,127 @@
+using System.Globalization;
+using Sitecore.Commerce.Entities.Prices;
+using Sitecore.Commerce.ExperienceProfile.Currency;
+using Sitecore.Cintel.Reporting;
+using Sitecore.Cintel.Reporting.Processors;
+
+namespace Sitecore.Commerce.ExperienceProfile
+{
+    /// <summary>
+    /// A base processor for evaluating if license is valid.
+    /// </summary>
+    public class ConnectClientReportProcessorBase : ReportProcessorBase
+    {
+        /// <summary>
+        /// Process the report
+        /// </summary>
+        /// <param name="args">Arguments required to process the report</param>
+        public override void Process(ReportProcessorArgs args)
+        {
+            // Validate currently does nothing, so this override adds no check before processing.
+            LicenseCheck.Validate();
+        }
+
+        /// <summary>
+        /// Formats the amount to string for currency display.
+        /// </summary>
+        /// <param name="amount">The currency amount.</param>
+        /// <param name="currencyCode">The currency code.</param>
+        /// <returns>The formatted amount string.</returns>
+        protected virtual string FormatToCurrencyColumn(decimal amount, string currencyCode)
+        {
+            // Builds "amount|code", e.g. 12.5 and "EUR" give "12.5|EUR";
+            // AddConnectFormattedCurrency splits on the pipe, so both sides must keep this shape
+            // and invariant culture.
+            return string.Concat(amount.ToString(CultureInfo.InvariantCulture), "|", currencyCode);
+        }
+
+        /// <summary>
+        /// Formats a total to string for currency display using the total's currency code.
+        /// </summary>
+        /// <param name="total">The order total.</param>
+        /// <param name="currencyCode">The currency code.</param>
+        /// <returns>The formatted total string.</returns>
+        protected virtual string FormatTotalCurrencyColumn(Total total, string currencyCode)
+        {
+            if (total != null)
+            {
+                // Uses the total's own code even when empty; currencyCode is not used as a
+                // fallback here.
+                return FormatToCurrencyColumn(total.Amount, total.CurrencyCode);
+            }
+
+            // A null total gives an empty string, which GetColumnStringValue turns into the
+            // no-data text.
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Formats a total to string using the reporting currency setting.
+        /// </summary>
+        /// <param name="total">The total.</param>
+        /// <param name="currentCurrencyCode">The current currency code of the total.</param>
+        /// <returns>The formatted string.</returns>
+        protected virtual string FormatTotalToReportingCurrency(Total total, string currentCurrencyCode)
+        {
+            string targetCurrencyCode = CommerceReportContext.Current.ReportingCurrency;
+            ICurrencyConverter currencyConverter = CurrencyConverterFactory.Current;
+            string formattedArg;
+            if (total != null)
+            {
+                // The caller's code is used only when the total carries no code of its own.
+                string fromCurrencyCode = string.IsNullOrWhiteSpace(total.CurrencyCode) ? currentCurrencyCode : total.CurrencyCode;
+                // Converts to the configured reporting currency, so every total in a report shares
+                // one code.
+                decimal reportingCurrency = currencyConverter.Convert(total.Amount, fromCurrencyCode, targetCurrencyCode);
+
+                formattedArg = FormatToCurrencyColumn(reportingCurrency, targetCurrencyCode);
+
+                return formattedArg;
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Formats a price to string using the reporting currency setting.
+        /// </summary>
+        /// <param name="price">The price.</param>
+        /// <param name="currentCurrencyCode">The current currency code of the price.</param>
+        /// <returns>The formatted string.</returns>
+        protected virtual string FormatPriceToReportingCurrency(Price price, string currentCurrencyCode)
+        {
+            string targetCurrencyCode = CommerceReportContext.Current.ReportingCurrency;
+            ICurrencyConverter currencyConverter = CurrencyConverterFactory.Current;
+            string formattedArg;
+            if (price != null)
+            {
+                // As for totals: the price's own code wins, the passed code is a fallback.
+                string fromCurrencyCode = string.IsNullOrWhiteSpace(price.CurrencyCode) ? currentCurrencyCode : price.CurrencyCode;
+
+                decimal reportingCurrency = currencyConverter.Convert(price.Amount, fromCurrencyCode, targetCurrencyCode);
+                
+                formattedArg = FormatToCurrencyColumn(reportingCurrency, targetCurrencyCode);
+
+                return formattedArg;
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Gets a column string value using the reporting data, returns a default until (and if) the data has been found.
+        /// </summary>
+        /// <param name="value">The current value from the report.</param>
+        /// <returns>The value.</returns>
+        protected virtual string GetColumnStringValue(string value)
+        {
+            // Whitespace counts as missing, so blank formatted columns show the no-data text.
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return CommerceReportContext.Current.GetTextFromSitecore(ReportConstants.TextParameters.NoCurrencyData);
+            }
+
+            return value;
+        }
+    }
+}

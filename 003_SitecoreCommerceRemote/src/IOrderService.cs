@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace Sitecore.Commerce.Remote
+{
+    [ServiceContract]
+    public interface IOrderService
+    {
+        [OperationContract]
+        void DoWork();
+    }
+}

@@ -1,0 +1,90 @@
+namespace Sitecore.Commerce.Connect.MileBex.Pipelines.WishLists
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics.CodeAnalysis;
+    using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
+    using Sitecore.Commerce.Connect.CommerceServer.Search.Models;
+    using Sitecore.Commerce.Entities;
+    using Sitecore.Commerce.Entities.WishLists;
+    using Sitecore.Data.Items;
+    using Sitecore.Diagnostics;
+
+    public class TranslateWishListLineToEntity : TranslateDynamicsToEntity<TranslateWishListLineToEntityRequest, TranslateWishListLineToEntityResult, WishListLine>
+    {
+        public TranslateWishListLineToEntity(IEntityFactory entityFactory) : base(entityFactory)
+        {
+        }
+
+        [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
+        [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode")]
+        protected override void Translate(TranslateWishListLineToEntityRequest request, dynamic source, WishListLine destination)
+        {
+            base.Translate(request, source, destination);
+
+            dynamic adapter = source;
+            // Starts as the back end's price with its currency symbol stripped, parsed
+            // invariantly, so "12.50" reads as 12.50 in any culture; an empty string gives 0. The
+            // catalog's adjusted price may replace it below.
+            var casted = (decimal)(string.IsNullOrEmpty(adapter.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(adapter.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
+
+            destination.ExternalId = (string)adapter.LineId;
+            destination.Quantity = (uint)Convert.ToUInt32(adapter.Quantity, System.Globalization.CultureInfo.InvariantCulture);
+
+            Item item;
+            List<Item> productVariants;
+            var result = PipelineUtility.SearchProductById(Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture), this.Catalogs, new CommerceSearchOptions(1, 0), out productVariants);
+            var cartProduct = this.EntityFactory.Create<CommerceCartProduct>("CartProduct");
+            if (result != null)
+            {
+                if (!string.IsNullOrEmpty(result["AdjustedPrice"] as string))
+                {
+                    // Parsed with the current culture, unlike the back-end price, so a decimal
+                    // separator that differs from the server culture can misparse or throw.
+                    casted = (decimal)Convert.ToDecimal(result["AdjustedPrice"]);
+                }
+
+                cartProduct.ProductId = (string)result.Name;
+                cartProduct.ProductCatalog = (string)result["CatalogName"];
+                cartProduct.DisplayName = (string)result.DisplayName;
+                cartProduct.Description = (string)result["Description"];
+                cartProduct.SetPropertyValue("_product_Images", result["Images"]);
+
+                // Assume only a parent product was found
+                if (Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture) != result.Name)
+                {
+                    cartProduct.ProductVariantId = (string)Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture);
+                    // Colour, size and style are set only when the variant is among the returned
+                    // variants; otherwise they stay unset.
+                    item = productVariants.Find(v => v.Name == cartProduct.ProductVariantId);
+
+                    if (item != null)
+                    {
+                        cartProduct.SetPropertyValue("Color", item["ProductColor"]);
+                        cartProduct.SetPropertyValue("Size", item["ProductSize"]);
+                        cartProduct.SetPropertyValue("Style", item["Style"]);
+                    }
+                }
+            }
+
+            var price = this.EntityFactory.Create<CommercePrice>("Price");
+            // ListPrice always keeps the back-end price, while Amount takes the adjusted price
+            // when the catalog has one, so the two can differ.
+            price.ListPrice = (decimal)(string.IsNullOrEmpty(adapter.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(adapter.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
+            price.Amount = casted;
+
+            cartProduct.Price = price;
+            destination.Product = cartProduct;
+            var total = this.EntityFactory.Create<CommerceTotal>("Total");
+            // Uses the possibly adjusted price, e.g. 12.50 × 3 = 37.50. With no catalog match, the
+            // total is the back-end price times quantity.
+            total.Amount = casted * destination.Quantity;
+            destination.Total = total;
+        }
+
+        protected override WishListLine GetTranslateDestination(TranslateWishListLineToEntityRequest request)
+        {
+            return this.EntityFactory.Create<WishListLine>("WishListLine");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Sitecore.Commerce.Routing.Models
+{
+    /// <summary>
+    /// Base marker for extensions.
+    /// </summary>
+    public class CommerceExtension
+    {
+    }
+}

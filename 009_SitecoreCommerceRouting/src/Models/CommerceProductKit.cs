@@ -1,0 +1,9 @@
+namespace Sitecore.Commerce.Routing.Models
+{
+    /// <summary>
+    /// Kit marker type.
+    /// </summary>
+    public class CommerceProductKit : CommerceProduct
+    {
+    }
+}

@@ -1,0 +1,23 @@
+namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
+{
+  using System;
+  using Sitecore.Commerce;
+  using Sitecore.Analytics.Aggregation.Data.Model;
+  using Sitecore.Commerce.ExperienceAnalytics.Models;
+  using Sitecore.Commerce.ExperienceAnalytics.Extensions;
+  using Sitecore.ExperienceAnalytics.Aggregation.Data.Model;
+  using Sitecore.ExperienceAnalytics.Aggregation.Data.Schema;
+
+  /// <summary>
+  /// Counts product lines removed from the cart, grouped by line key.
+  /// </summary>
+  public class ByCartRemovals : ByCartManipulationsBase
+  {
+    public ByCartRemovals(Guid dimensionId)
+      : base(dimensionId)
+    {
+    }
+
+    public override Guid GetPageEventDefinitionId() => Constants.KnownPageEventIds.LinesRemovedFromCart.ToGuid();
+  }
+}
