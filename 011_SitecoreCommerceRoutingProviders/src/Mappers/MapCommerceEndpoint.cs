@@ -27,7 +27,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Mappers
         var providerData = providerInformation.Split(",".ToCharArray());
         var myTypeName = providerData[0];
         var assemblyName = providerData[1];
-        var provider = TypeLoader.GetInstance(myTypeName, assemblyName) as BaseProvider;
+        var provider = TypeLoader.GetInstance(assemblyName, myTypeName) as BaseProvider;
 
         // A type that fails to load or is not a BaseProvider is only warned about, and the caller
         // gets null.
