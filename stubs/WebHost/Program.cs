@@ -103,9 +103,35 @@ namespace WebHost
             return this.context.Request.Url.AbsolutePath;
         }
 
+        /// <summary>
+        /// The path up to the first segment with an extension (e.g. /a/B.svc); the rest is path info.
+        /// </summary>
+        public override string GetFilePath()
+        {
+            return this.SplitPath()[0];
+        }
+
+        public override string GetPathInfo()
+        {
+            return this.SplitPath()[1];
+        }
+
+        public override string GetFilePathTranslated()
+        {
+            return Path.Combine(HttpRuntime.AppDomainAppPath, this.GetFilePath().TrimStart('/'));
+        }
+
         public override string GetRawUrl()
         {
             return this.context.Request.RawUrl;
+        }
+
+        private string[] SplitPath()
+        {
+            var path = this.context.Request.Url.AbsolutePath;
+            var dot = path.IndexOf('.');
+            var end = dot < 0 ? -1 : path.IndexOf('/', dot);
+            return end < 0 ? new[] { path, string.Empty } : new[] { path.Substring(0, end), path.Substring(end) };
         }
 
         public override string GetKnownRequestHeader(int index)
