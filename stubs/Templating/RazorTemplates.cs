@@ -91,6 +91,7 @@ namespace RazorTemplates.Core
 
                 var parameters = new CompilerParameters { GenerateInMemory = true };
                 parameters.ReferencedAssemblies.AddRange(AppDomain.CurrentDomain.GetAssemblies()
+                    .Concat(new[] { typeof(Microsoft.CSharp.RuntimeBinder.Binder).Assembly, typeof(Enumerable).Assembly })
                     .Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
                     .Select(a => a.Location)
                     .Distinct()

@@ -1,0 +1,64 @@
+// Stand-in for the host platform's languages and translation (Translate.Text returns the key, formatted).
+using System.Globalization;
+
+namespace Sitecore.Globalization
+{
+    public class Language
+    {
+        private Language(string name)
+        {
+            this.Name = name;
+        }
+
+        public string Name { get; private set; }
+
+        public CultureInfo CultureInfo
+        {
+            get { return CultureInfo.GetCultureInfo(this.Name); }
+        }
+
+        public static Language Current
+        {
+            get { return Context.Language; }
+        }
+
+        public static Language Parse(string name)
+        {
+            return new Language(name);
+        }
+
+        public static bool TryParse(string name, out Language language)
+        {
+            language = string.IsNullOrEmpty(name) ? null : new Language(name);
+            return language != null;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Language && string.Equals(((Language)obj).Name, this.Name, System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.Name.ToLowerInvariant().GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return this.Name;
+        }
+    }
+
+    public static class Translate
+    {
+        public static string Text(string key)
+        {
+            return key;
+        }
+
+        public static string Text(string key, params object[] parameters)
+        {
+            return string.Format(CultureInfo.CurrentCulture, key, parameters);
+        }
+    }
+}
