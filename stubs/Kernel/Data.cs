@@ -260,7 +260,7 @@ namespace Sitecore.Data.Items
     /// <summary>
     /// One item in one language: fields of that language's version, else shared fields.
     /// </summary>
-    public class Item
+    public class Item : BaseItem
     {
         public Item(ItemData data, Language language, Database database)
         {
@@ -325,7 +325,7 @@ namespace Sitecore.Data.Items
             get { return (this.Parent == null ? string.Empty : this.Parent.FullPath) + "/" + this.Name; }
         }
 
-        public FieldCollection Fields
+        public override FieldCollection Fields
         {
             get { return new FieldCollection(this); }
         }

@@ -1,0 +1,30 @@
+// Stand-in for the host platform's date helper (dates stored as yyyyMMddTHHmmss) and its item-not-found exception.
+using System;
+using System.Globalization;
+
+namespace Sitecore
+{
+    public static class DateUtil
+    {
+        /// <summary>
+        /// Reads the stored form yyyyMMddTHHmmss, a trailing Z allowed; the default for null, empty or other text.
+        /// </summary>
+        public static DateTime ParseDateTime(string dateTime, DateTime defaultValue, CultureInfo culture)
+        {
+            DateTime result;
+            if (string.IsNullOrEmpty(dateTime))
+                return defaultValue;
+            return DateTime.TryParseExact(dateTime.TrimEnd('Z'), "yyyyMMdd'T'HHmmss", culture, DateTimeStyles.None, out result) ? result : defaultValue;
+        }
+    }
+}
+
+namespace Sitecore.Exceptions
+{
+    public class ItemNotFoundException : Exception
+    {
+        public ItemNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}
