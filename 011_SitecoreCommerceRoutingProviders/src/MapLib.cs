@@ -25,7 +25,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
             return (modelFieldValue as string) == "1";
         }
 
-        public static string FieldValue(ItemModel item, string field)
+        public static string FieldValue(this ItemModel item, string field)
         {
             var modelFieldValue = item.FirstOrDefault(p => p.Key == field).Value;
             if (modelFieldValue == null)

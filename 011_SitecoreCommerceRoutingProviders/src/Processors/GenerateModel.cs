@@ -74,7 +74,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
 
             // This checks the same attribute as the block above, so IncludeInSpecSearch is always
             // set together with IncludeInTextSearch.
-            if (node.Attributes["IsFreeTextSearchable"] != null && node.Attributes["IsFreeTextSearchable"].Value == "1")
+            if (node.Attributes["IncludeInSpecSearch"] != null && node.Attributes["IncludeInSpecSearch"].Value == "1")
             {
                 model.Add("IncludeInSpecSearch", "1");
             }
@@ -294,7 +294,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
 
             // Extension blocks are loaded before the XML is read because SyncDefinition looks them
             // up by name.
-            var extensionBlockFolders = _commerceEndpoint.GetItemsFromPath("/sitecore/Commerce/Commerce Extension Blocks/Models/*");
+            var extensionBlockFolders = _commerceEndpoint.GetItemsFromPath("/sitecore/Commerce/Commerce Extension Blocks/Models");
             foreach (var extensionBlockFolder in extensionBlockFolders)
             {
                 var extensionBlock = new ModelExtension
@@ -303,7 +303,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
                     Id = extensionBlockFolder["ItemID"] as string
                 };
 
-                var modelExtensions = _commerceEndpoint.GetItemsFromPath("/sitecore/Commerce/Commerce Extension Blocks/Models/" + extensionBlock.Name + "/*");
+                var modelExtensions = _commerceEndpoint.GetItemsFromPath("/sitecore/Commerce/Commerce Extension Blocks/Models/" + extensionBlock.Name);
 
                 foreach (var item in modelExtensions)
                 {

@@ -5,9 +5,6 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
     using Sitecore.Commerce.Routing.Models;
     using Sitecore.Commerce.Routing.Processors;
     using Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints;
-    using Sitecore.SharedSource.WebApiClient.Data;
-    using Sitecore.SharedSource.WebApiClient.Interfaces;
-    using Sitecore.SharedSource.WebApiClient.Net;
     
     /// <summary>
     /// GetSitecoreCommerceChannels
