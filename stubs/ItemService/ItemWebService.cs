@@ -115,8 +115,9 @@ namespace Stubs.ItemService
                 {
                     client = listener.AcceptTcpClient();
                 }
-                catch (Exception exception) when (exception is SocketException || exception is ObjectDisposedException)
+                catch (Exception)
                 {
+                    // Stopped.
                     return;
                 }
 
