@@ -221,7 +221,7 @@ namespace Stubs.ItemService
 
             lock (this.tokens)
             {
-                if (cookie == null || !cookie.Split(';').Select(c => c.Trim()).Any(c => this.tokens.Contains(c.Substring(c.IndexOf('=') + 1))))
+                if (cookie == null || !this.tokens.Any(t => cookie.Contains(AuthCookie + "=" + t)))
                 {
                     status = 401;
                     return null;
