@@ -15,6 +15,7 @@ namespace Example
         private static readonly Dictionary<string, Func<string[], object>> Commands = new Dictionary<string, Func<string[], object>>
         {
             { "provider", ProviderCommand.Run },
+            { "aggregate", AggregateCommand.Run },
         };
 
         public static int Main(string[] args)

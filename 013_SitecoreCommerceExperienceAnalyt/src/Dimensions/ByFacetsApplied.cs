@@ -10,6 +10,7 @@ using Constants = Sitecore.Commerce.Constants;
 
 namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 {
+    using Constants = Sitecore.Commerce.Constants;
     /// <summary>
     /// Emits one row per distinct facet applied during the visit, with the row's count set to how
     /// often that facet was applied.

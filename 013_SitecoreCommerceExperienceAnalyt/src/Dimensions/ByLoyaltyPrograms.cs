@@ -10,6 +10,7 @@ using Constants = Sitecore.Commerce.Constants;
 
 namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 {
+    using Constants = Sitecore.Commerce.Constants;
     /// <summary>
     /// Emits one row per loyalty program joined during the visit, keyed by the program's external
     /// id and counting how often it was joined.

@@ -9,6 +9,7 @@ using Constants = Sitecore.Commerce.Constants;
 
 namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 {
+    using Constants = Sitecore.Commerce.Constants;
     /// <summary>
     /// Counts visits to product detail pages. The base class supplies the aggregation; this class
     /// supplies the event id and how to read the product.

@@ -9,6 +9,7 @@ using Constants = Sitecore.Commerce.Constants;
 
 namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 {
+    using Constants = Sitecore.Commerce.Constants;
     /// <summary>
     /// Search term rows that are counted only for visits in which at least one order was created.
     /// </summary>

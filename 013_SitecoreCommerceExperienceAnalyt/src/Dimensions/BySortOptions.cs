@@ -8,7 +8,7 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
   using Sitecore.Analytics.Aggregation.Data.Model;
   using Sitecore.Analytics.Model;
   using Sitecore.Commerce.AnalyticsData;
-  using Sitecore.Commerce.Constants;
+  using static Sitecore.Commerce.Constants;
   using Sitecore.Commerce.ExperienceAnalytics.Models;
   using Sitecore.Diagnostics;
   using Sitecore.ExperienceAnalytics.Aggregation.Data.Model;

@@ -7,7 +7,7 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 
   using Sitecore.Analytics.Model;
   using Sitecore.Commerce.AnalyticsData;
-  using Sitecore.Commerce.Constants;
+  using static Sitecore.Commerce.Constants;
 
   #endregion
 
