@@ -16,6 +16,7 @@ namespace Example
         {
             { "provider", ProviderCommand.Run },
             { "aggregate", AggregateCommand.Run },
+            { "report", ReportCommand.Run },
         };
 
         public static int Main(string[] args)

@@ -1,8 +1,13 @@
+using System;
 using System.Globalization;
+using System.Linq;
+using Sitecore.Commerce.AnalyticsData;
+using Sitecore.Commerce.Entities.Carts;
 using Sitecore.Commerce.Entities.Prices;
 using Sitecore.Commerce.ExperienceProfile.Currency;
 using Sitecore.Cintel.Reporting;
 using Sitecore.Cintel.Reporting.Processors;
+using Sitecore.Commerce.OutcomeData;
 
 namespace Sitecore.Commerce.ExperienceProfile
 {
@@ -122,6 +127,61 @@ namespace Sitecore.Commerce.ExperienceProfile
             }
 
             return value;
+        }
+
+        /// <summary>
+        /// Gets the product name from the line of the outcome's order or cart that has the product id.
+        /// </summary>
+        /// <param name="outcomeData">The outcome data.</param>
+        /// <param name="productId">The product id.</param>
+        /// <returns>The product name, or the no-data text.</returns>
+        protected virtual string GetProductName(BaseOutcomeData outcomeData, string productId)
+        {
+            var submittedOrder = outcomeData as SubmittedOrderOutcomeData;
+            var abandonedCart = outcomeData as AbandonedCartOutcomeData;
+            Cart cart = submittedOrder != null ? submittedOrder.Order : abandonedCart?.Cart;
+            var line = cart?.Lines.FirstOrDefault(l => l.Product != null && string.Equals(l.Product.ProductId, productId, StringComparison.OrdinalIgnoreCase));
+            return GetColumnStringValue(line?.Product.ProductName);
+        }
+
+        /// <summary>
+        /// Gets the product name when only the product id is known.
+        /// </summary>
+        /// <param name="productId">The product id.</param>
+        /// <returns>The no-data text, as no data at hand holds the name.</returns>
+        protected virtual string GetProductName(string productId)
+        {
+            return GetColumnStringValue(null);
+        }
+
+        /// <summary>
+        /// Gets the product name of a product page visit.
+        /// </summary>
+        /// <param name="analyticsData">The visit data.</param>
+        /// <returns>The product name, or the no-data text.</returns>
+        protected virtual string GetProductName(VisitedProductDetailsPageAnalyticsData analyticsData)
+        {
+            return GetColumnStringValue(analyticsData.ProductName);
+        }
+
+        /// <summary>
+        /// Gets the product name of a cart line.
+        /// </summary>
+        /// <param name="cartLine">The cart line.</param>
+        /// <returns>The product name, or the no-data text.</returns>
+        protected virtual string GetProductName(CartLine cartLine)
+        {
+            return GetColumnStringValue(cartLine.Product?.ProductName);
+        }
+
+        /// <summary>
+        /// Gets the product name of a cart line event entry, from the entry or the cart line it holds.
+        /// </summary>
+        /// <param name="cartLineData">The cart line event entry.</param>
+        /// <returns>The product name, or the no-data text.</returns>
+        protected virtual string GetProductName(CartLineAnalyticsData cartLineData)
+        {
+            return GetColumnStringValue(cartLineData.ProductName ?? cartLineData.CartLine?.Product?.ProductName);
         }
     }
 }

@@ -18,11 +18,16 @@ using Events = Sitecore.Commerce.Constants.KnownPageEventIds;
 namespace Tests.Analytics
 {
     /// <summary>
-    /// The test currency converter: EUR is worth two of any other currency; other amounts stay.
+    /// The test currency converter of both parts: EUR is worth two of any other currency; other amounts stay.
     /// </summary>
-    public class RateConverter : Sitecore.Commerce.ExperienceAnalytics.Currency.ICurrencyConverter
+    public class RateConverter : Sitecore.Commerce.ExperienceAnalytics.Currency.ICurrencyConverter, Sitecore.Commerce.ExperienceProfile.Currency.ICurrencyConverter
     {
         public decimal Convert(DateTime transactionDate, decimal amount, string amountCurrency, string requiredCurrency)
+        {
+            return this.Convert(amount, amountCurrency, requiredCurrency);
+        }
+
+        public decimal Convert(decimal amount, string amountCurrency, string requiredCurrency)
         {
             return amountCurrency == "EUR" && requiredCurrency != "EUR" ? amount * 2 : amount;
         }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Sitecore.Analytics.Model;
-using Sitecore.Commerce.Analytics;
 using Sitecore.Commerce.AnalyticsData;
 using Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.VisitEvents;
 

@@ -1,6 +1,5 @@
 using System.Data;
 using Sitecore.Cintel.Commons;
-using Sitecore.Commerce.ExperienceAnalytics.Client;
 using Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics;
 
 namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.AbandonedCarts

@@ -1,5 +1,4 @@
 using Sitecore.Cintel.Commons;
-using Sitecore.Commerce.ExperienceProfile.Contact.Views;
 
 namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.CartDetails
 {

@@ -1,8 +1,5 @@
 namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.MissedOpportunities
 {
-  using Sitecore.Cintel.Constants;
-  using Sitecore.Cintel.Reporting.Transform;
-  using Sitecore.Diagnostics.Reporting;
 
   /// <summary>
   /// The missed opportunities transformer.

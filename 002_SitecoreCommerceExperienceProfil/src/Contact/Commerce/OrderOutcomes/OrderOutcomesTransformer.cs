@@ -1,6 +1,5 @@
 using System.Data;
 using Sitecore.Cintel.Commons;
-using Sitecore.Commerce.ExperienceAnalytics.Client;
 
 namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.OrderOutcomes
 {

@@ -1,8 +1,5 @@
 namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.Overview
 {
-  using Sitecore.Cintel.Constants;
-  using Sitecore.Cintel.Reporting.Transform;
-  using Sitecore.Diagnostics.Reporting;
 
   /// <summary>
   /// The overview transformer.

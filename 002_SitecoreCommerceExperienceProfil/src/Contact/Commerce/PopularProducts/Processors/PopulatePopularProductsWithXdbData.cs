@@ -7,7 +7,6 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.PopularProducts.P
   using Sitecore.Commerce.AnalyticsData;
   using Sitecore.Commerce.ExperienceProfile.Common;
   using Sitecore.Data;
-  using Sitecore.Diagnostics.Reporting;
   using System;
   using System.Collections.Generic;
   using System.Data;
