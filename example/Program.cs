@@ -16,6 +16,8 @@ namespace Example
         {
             { "provider", ProviderCommand.Run },
             { "task", TaskCommand.Run },
+            { "aggregate", AggregateCommand.Run },
+            { "report", ReportCommand.Run },
         };
 
         public static int Main(string[] args)
