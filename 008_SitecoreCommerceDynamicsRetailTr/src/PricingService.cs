@@ -173,7 +173,7 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
              response,
              () =>
              {
-               var argumentCollection = this.Controller.GetActiveListingPrice(productIds, 0, null, date.Value, customerId, null).Where(l => productIds.Any(lid => lid == l.ListingId));
+               var argumentCollection = this.Controller.GetActiveListingPrice(productIds, 0, null, date.Value, customerId, affiliationLoyaltyTierIds).Where(l => productIds.Any(lid => lid == l.ListingId));
                response.ListingPrices = argumentCollection;
              });
       return response;
