@@ -80,6 +80,16 @@ namespace Tests.Routing
         }
     }
 
+    /// <summary>
+    /// The route runner's HTTPS calls run alone, after the other tests: a run once read a plain HTTP answer on its
+    /// TLS connection while other tests' WCF calls ran in the same process.
+    /// </summary>
+    [CollectionDefinition("Item web service", DisableParallelization = true)]
+    public class ItemWebServiceCollection
+    {
+    }
+
+    [Collection("Item web service")]
     public class RouteRunnerTests : IClassFixture<RouteRunnerRun>
     {
         private readonly RouteRunnerRun run;
