@@ -1,5 +1,6 @@
 // Stand-in for the retail commerce runtime (Microsoft.Dynamics.Commerce.Runtime): an in-memory back office of one
-// channel, seeded from a JSON file; it keeps carts, orders, customers, loyalty cards and wish lists and prices carts.
+// channel, seeded from a JSON file; it keeps carts, orders, customers, loyalty cards and wish lists and prices carts,
+// and serves the channel's catalogs, categories, product attributes and products.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ using Microsoft.Dynamics.Commerce.Runtime.DataModel;
 using Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models;
 using Newtonsoft.Json;
 using Address = Microsoft.Dynamics.Commerce.Runtime.DataModel.Address;
+using ChannelConfiguration = Microsoft.Dynamics.Commerce.Runtime.DataModel.ChannelConfiguration;
 
 namespace Microsoft.Dynamics.Commerce.Runtime
 {
@@ -19,13 +21,17 @@ namespace Microsoft.Dynamics.Commerce.Runtime
     /// </summary>
     public sealed class CommerceRuntime
     {
+        /// <summary>The back offices of the process, one per seed file, shared by every runtime made on it.</summary>
+        private static readonly ConcurrentDictionary<string, RetailSeed> Seeds = new ConcurrentDictionary<string, RetailSeed>();
+
         private long sequence = 1000;
 
+        /// <summary>A runtime for the channel; channel 0 is the anonymous runtime, which serves no channel.</summary>
         internal CommerceRuntime(RetailSeed seed, long channelId)
         {
             this.Seed = seed;
             this.Channel = seed.Channels.FirstOrDefault(c => c.RecordId == channelId);
-            if (this.Channel == null)
+            if (this.Channel == null && channelId != 0)
             {
                 throw new ConfigurationException("Microsoft_Dynamics_Commerce_Runtime_InvalidChannelConfiguration");
             }
@@ -45,6 +51,9 @@ namespace Microsoft.Dynamics.Commerce.Runtime
 
         internal ChannelData Channel { get; }
 
+        /// <summary>The configuration the runtime was created with (null for the transaction service's own runtime).</summary>
+        internal Configuration.CommerceRuntimeConfiguration Configuration { get; private set; }
+
         internal ConcurrentDictionary<string, Cart> Carts { get; } = new ConcurrentDictionary<string, Cart>();
 
         internal ConcurrentDictionary<string, SalesTransaction> Orders { get; } = new ConcurrentDictionary<string, SalesTransaction>();
@@ -58,9 +67,23 @@ namespace Microsoft.Dynamics.Commerce.Runtime
         /// <summary>Activation tokens sent by e-mail (there is no mail server), by e-mail address.</summary>
         internal ConcurrentDictionary<string, string> Activations { get; } = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// A runtime for the principal's channel on the back office that the initialized configuration opened.
+        /// </summary>
+        public static CommerceRuntime Create(Configuration.CommerceRuntimeConfiguration configuration, CommercePrincipal principal)
+        {
+            return new CommerceRuntime(configuration.Seed, principal.Identity.ChannelId) { Configuration = configuration };
+        }
+
         internal static CommerceRuntime Load(string seedFile, long channelId)
         {
-            return new CommerceRuntime(JsonConvert.DeserializeObject<RetailSeed>(File.ReadAllText(seedFile)), channelId);
+            return new CommerceRuntime(LoadSeed(seedFile), channelId);
+        }
+
+        /// <summary>The back office of the seed file, read once per process.</summary>
+        internal static RetailSeed LoadSeed(string seedFile)
+        {
+            return Seeds.GetOrAdd(Path.GetFullPath(seedFile), path => JsonConvert.DeserializeObject<RetailSeed>(File.ReadAllText(path)));
         }
 
         /// <summary>A deep copy through JSON, so stored data is not shared with what is handed out.</summary>
@@ -83,6 +106,17 @@ namespace Microsoft.Dynamics.Commerce.Runtime
             }
 
             return product;
+        }
+
+        internal ChannelData FindChannel(long channelId)
+        {
+            var channel = this.Seed.Channels.FirstOrDefault(c => c.RecordId == channelId);
+            if (channel == null)
+            {
+                throw new CommerceRuntimeException("Microsoft_Dynamics_Commerce_Runtime_ObjectNotFound");
+            }
+
+            return channel;
         }
 
         internal Customer FindCustomer(string accountNumber)
@@ -251,11 +285,12 @@ namespace Microsoft.Dynamics.Commerce.Runtime
         public List<StoreProductAvailability> Stores { get; set; } = new List<StoreProductAvailability>();
     }
 
-    /// <summary>A channel: its configuration, tax rate, tender, card and delivery modes, countries and states.</summary>
-    internal sealed class ChannelData
+    /// <summary>
+    /// A channel: the online channel, its configuration, tax rate, tender, card and delivery modes, countries and
+    /// states, its catalogs, category hierarchy, product attributes and the listings deleted from its catalogs.
+    /// </summary>
+    internal sealed class ChannelData : OnlineChannel
     {
-        public long RecordId { get; set; }
-
         public ChannelConfiguration Configuration { get; set; }
 
         public decimal TaxRate { get; set; }
@@ -269,6 +304,24 @@ namespace Microsoft.Dynamics.Commerce.Runtime
         public List<CountryRegionInfo> Countries { get; set; } = new List<CountryRegionInfo>();
 
         public List<StateProvinceInfo> States { get; set; } = new List<StateProvinceInfo>();
+
+        public List<ProductCatalog> Catalogs { get; set; } = new List<ProductCatalog>();
+
+        public List<Category> Categories { get; set; } = new List<Category>();
+
+        public List<AttributeProduct> ProductAttributes { get; set; } = new List<AttributeProduct>();
+
+        public List<DeletedListing> DeletedListings { get; set; } = new List<DeletedListing>();
+    }
+
+    /// <summary>A product listing removed from a catalog, and when.</summary>
+    internal sealed class DeletedListing
+    {
+        public long CatalogId { get; set; }
+
+        public long ProductId { get; set; }
+
+        public DateTimeOffset DeletedOn { get; set; }
     }
 
     /// <summary>A percentage off: automatic, by code, or for an affiliation tier; for some products or all.</summary>
@@ -349,10 +402,6 @@ namespace Microsoft.Dynamics.Commerce.Runtime
         }
     }
 
-    public class QueryResultSettings
-    {
-    }
-
     public class PagedResult<T>
     {
         public PagedResult(IList<T> results)
@@ -389,6 +438,40 @@ namespace Microsoft.Dynamics.Commerce.Runtime.Client
         {
             return this.runtime.Channel.RecordId;
         }
+
+        /// <summary>The default channel that the runtime's configuration names.</summary>
+        public long GetDefaultChannelId()
+        {
+            var value = this.runtime.Configuration?.Section?["defaultChannelId"];
+            if (string.IsNullOrEmpty(value))
+            {
+                throw new ConfigurationException("Microsoft_Dynamics_Commerce_Runtime_ConfigurationSettingNotFound");
+            }
+
+            return long.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A copy of the online channel with the given id.</summary>
+        public OnlineChannel GetOnlineChannel(long channelId)
+        {
+            return CommerceRuntime.Copy<OnlineChannel>(this.runtime.FindChannel(channelId));
+        }
+
+        /// <summary>The categories of the channel with the given id, each naming its parent (0 for a top category).</summary>
+        public PagedResult<Category> GetChannelCategoryHierarchy(long channelId, QueryResultSettings settings)
+        {
+            return new PagedResult<Category>(CommerceRuntime.Copy<List<Category>>(this.runtime.FindChannel(channelId).Categories));
+        }
+
+        /// <summary>Sets each property on the runtime's channel, replacing the one of the same name.</summary>
+        public void UpdateChannelProperties(IEnumerable<ChannelProperty> channelProperties)
+        {
+            foreach (var property in channelProperties)
+            {
+                this.runtime.Channel.ChannelProperties.RemoveAll(p => p.Name == property.Name);
+                this.runtime.Channel.ChannelProperties.Add(new ChannelProperty { Name = property.Name, Value = property.Value });
+            }
+        }
     }
 
     public sealed class ProductManager
@@ -408,6 +491,18 @@ namespace Microsoft.Dynamics.Commerce.Runtime.Client
         public PagedResult<Product> SearchProducts(ProductSearchCriteria criteria, QueryResultSettings settings)
         {
             return new PagedResult<Product>(this.runtime.Seed.Products.Where(p => criteria.Ids.Contains(p.RecordId)).ToList());
+        }
+
+        /// <summary>Copies of the catalogs of the channel with the given id.</summary>
+        public PagedResult<ProductCatalog> GetProductCatalogs(long channelId, QueryResultSettings settings)
+        {
+            return new PagedResult<ProductCatalog>(CommerceRuntime.Copy<List<ProductCatalog>>(this.runtime.FindChannel(channelId).Catalogs));
+        }
+
+        /// <summary>The product attributes of the runtime's channel.</summary>
+        public ReadOnlyCollection<AttributeProduct> GetChannelProductAttributes(QueryResultSettings settings)
+        {
+            return new ReadOnlyCollection<AttributeProduct>(CommerceRuntime.Copy<List<AttributeProduct>>(this.runtime.Channel.ProductAttributes));
         }
     }
 
@@ -579,6 +674,10 @@ namespace Microsoft.Dynamics.Commerce.Runtime.DataModel
         public string ReceiptEmail { get; set; }
     }
 
+    /// <summary>
+    /// A product of one catalog: prices, categories (the last is its primary one), change tracking, kit composition,
+    /// relations, its properties (default ones and per lower-case language id) and its variants.
+    /// </summary>
     public class Product
     {
         public long RecordId { get; set; }
@@ -589,7 +688,35 @@ namespace Microsoft.Dynamics.Commerce.Runtime.DataModel
 
         public decimal BasePrice { get; set; }
 
+        public decimal AdjustedPrice { get; set; }
+
         public long CatalogId { get; set; }
+
+        public bool IsMasterProduct { get; set; }
+
+        public bool IsKit { get; set; }
+
+        public List<long> CategoryIds { get; set; } = new List<long>();
+
+        public ChangeTrackingInformation ChangeTrackingInformation { get; set; } = new ChangeTrackingInformation();
+
+        public ProductCompositionInformation CompositionInformation { get; set; }
+
+        public List<RelatedProduct> RelatedProducts { get; set; } = new List<RelatedProduct>();
+
+        public List<LinkedProduct> LinkedProducts { get; set; } = new List<LinkedProduct>();
+
+        public ProductPropertyDictionary DefaultProductProperties { get; set; } = new ProductPropertyDictionary();
+
+        public Dictionary<string, ProductPropertyDictionary> IndexedProductProperties { get; set; } = new Dictionary<string, ProductPropertyDictionary>();
+
+        [JsonProperty]
+        internal List<ProductVariant> Variants { get; set; } = new List<ProductVariant>();
+
+        public ReadOnlyCollection<ProductVariant> GetVariants()
+        {
+            return new ReadOnlyCollection<ProductVariant>(this.Variants);
+        }
     }
 
     public enum CommerceEntityDataLevel
@@ -614,7 +741,13 @@ namespace Microsoft.Dynamics.Commerce.Runtime.DataModel
         public CommerceEntityDataLevel DataLevel { get; set; }
     }
 
-    public class ProductPropertyDictionary : Dictionary<string, object>
+    /// <summary>Paging and sorting of a query; every query here returns all its results.</summary>
+    public class QueryResultSettings
+    {
+    }
+
+    /// <summary>Product properties by name.</summary>
+    public class ProductPropertyDictionary : Dictionary<string, ProductProperty>
     {
     }
 

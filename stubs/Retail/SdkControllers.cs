@@ -10,6 +10,7 @@ using Microsoft.Dynamics.Commerce.Runtime.DataModel;
 using Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models;
 using Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Storefront;
 using Address = Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models.Address;
+using ChannelConfiguration = Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models.ChannelConfiguration;
 using DataModel = Microsoft.Dynamics.Commerce.Runtime.DataModel;
 
 namespace Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Controllers
