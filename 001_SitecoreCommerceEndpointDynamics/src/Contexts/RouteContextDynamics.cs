@@ -196,10 +196,10 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Contexts
 
             // Looks under Templates in the base directory, then under RoutingConsole\Templates;
             // throws if the file is in neither.
-            var fullFilename = AppDomain.CurrentDomain.BaseDirectory + @"Templates\Render_DynamicsProductDefinitions.cshtml";
+            var fullFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", "Render_DynamicsProductDefinitions.cshtml");
             if (!File.Exists(fullFilename))
             {
-                fullFilename = AppDomain.CurrentDomain.BaseDirectory + @"\RoutingConsole\Templates\Render_DynamicsProductDefinitions.cshtml";
+                fullFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RoutingConsole", "Templates", "Render_DynamicsProductDefinitions.cshtml");
                 if (!File.Exists(fullFilename))
                 {
                     throw new FileNotFoundException(fullFilename);
@@ -347,10 +347,10 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Contexts
 
         private void GetExistingProductPropertiesFromTemplate(string templateName, List<string> existingProperties)
         {
-            var fullFilename = AppDomain.CurrentDomain.BaseDirectory + @"Templates\" + templateName;
+            var fullFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", templateName);
             if (!File.Exists(fullFilename))
             {
-                fullFilename = AppDomain.CurrentDomain.BaseDirectory + @"\RoutingConsole\Templates\" + templateName;
+                fullFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RoutingConsole", "Templates", templateName);
                 if (!File.Exists(fullFilename))
                 {
                     throw new FileNotFoundException(fullFilename);
