@@ -167,11 +167,23 @@ namespace Microsoft.Dynamics.Commerce.Runtime
                 && (d.ValidFrom == null || d.ValidFrom <= date) && (d.ValidTo == null || date <= d.ValidTo));
         }
 
+        /// <summary>The record ids of the tiers the cards hold on the date.</summary>
+        internal IEnumerable<long> TierIds(IEnumerable<LoyaltyCard> cards, DateTime date)
+        {
+            return cards.SelectMany(c => c.LoyaltyGroups)
+                .SelectMany(g => g.LoyaltyCardTiers ?? new Collection<LoyaltyCardTier>())
+                .Where(t => t.ValidFrom <= date && date <= t.ValidTo)
+                .Select(t => t.LoyaltyTierRecordId);
+        }
+
         /// <summary>
-        /// Prices every line from the seeded products and discounts and totals the cart, with the channel's tax rate.
+        /// Prices every line from the seeded products and discounts (with the tiers of the cart's loyalty card) and totals
+        /// the cart, with the channel's tax rate.
         /// </summary>
         internal void Price(Cart cart)
         {
+            LoyaltyCard card;
+            var tierIds = cart.LoyaltyCardId != null && this.LoyaltyCards.TryGetValue(cart.LoyaltyCardId, out card) ? this.TierIds(new[] { card }, DateTime.UtcNow).ToList() : null;
             foreach (var line in cart.CartLines)
             {
                 var data = line.LineData;
@@ -180,7 +192,7 @@ namespace Microsoft.Dynamics.Commerce.Runtime
                     data.Price = this.FindProduct(data.ProductId).BasePrice;
                 }
 
-                var discounts = this.Discounts(data.ProductId, DateTime.UtcNow, cart.DiscountCodes, null).ToList();
+                var discounts = this.Discounts(data.ProductId, DateTime.UtcNow, cart.DiscountCodes, tierIds).ToList();
                 var gross = data.Price * data.Quantity;
                 data.DiscountLines = new Collection<DiscountLine>(discounts.Select(d => new DiscountLine { OfferName = d.OfferName, Percentage = d.Percent }).ToList());
                 data.DiscountAmount = Math.Round(gross * Math.Min(100m, discounts.Sum(d => d.Percent)) / 100m, 2);

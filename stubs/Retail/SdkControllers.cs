@@ -715,12 +715,8 @@ namespace Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Controllers
                 throw new CommerceRuntimeException("Microsoft_Dynamics_Commerce_Runtime_InvalidChannelConfiguration");
             }
 
-            var tierIds = (affiliationLoyaltyTierIds ?? Enumerable.Empty<long>()).Concat(runtime.LoyaltyCards.Values
-                .Where(c => !string.IsNullOrEmpty(customerId) && string.Equals(c.CustomerAccount, customerId, StringComparison.OrdinalIgnoreCase))
-                .SelectMany(c => c.LoyaltyGroups)
-                .SelectMany(g => g.LoyaltyCardTiers ?? new Collection<LoyaltyCardTier>())
-                .Where(t => t.ValidFrom <= date && date <= t.ValidTo)
-                .Select(t => t.LoyaltyTierRecordId)).ToList();
+            var tierIds = (affiliationLoyaltyTierIds ?? Enumerable.Empty<long>()).Concat(runtime.TierIds(runtime.LoyaltyCards.Values
+                .Where(c => !string.IsNullOrEmpty(customerId) && string.Equals(c.CustomerAccount, customerId, StringComparison.OrdinalIgnoreCase)), date)).ToList();
             return runtime.Seed.Products.Where(p => listingIds.Contains(p.RecordId) && (catalogId == null || p.CatalogId == catalogId)).Select(p =>
             {
                 var percent = Math.Min(100m, runtime.Discounts(p.RecordId, date, new string[0], tierIds).Sum(d => d.Percent));

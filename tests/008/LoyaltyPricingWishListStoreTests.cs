@@ -27,11 +27,13 @@ namespace Tests.TransactionService
         {
             var loyalty = this.host.Client<IExtendedLoyaltyService>("LoyaltyService");
             var id = NewId();
-            this.host.Client<IExtendedShoppingCartService>("ShoppingCartService").AddItemsExtended(id, null, new[] { Item(Belt, 1) }, ShoppingCartDataLevel.Minimal);
+            this.host.Client<IExtendedShoppingCartService>("ShoppingCartService").AddItemsExtended(id, null, new[] { Item(Belt, 1), Item(Shoes, 3) }, ShoppingCartDataLevel.Minimal);
 
             var issued = loyalty.GenerateLoyaltyCardIdExtended(id, null, ShoppingCartDataLevel.All).ShoppingCart.LoyaltyCardId;
             Assert.StartsWith("LC", issued);
-            Assert.Equal("LC0001", loyalty.UpdateLoyaltyCardIdExtended(id, null, "LC0001", ShoppingCartDataLevel.All).ShoppingCart.LoyaltyCardId);
+            var withGoldCard = loyalty.UpdateLoyaltyCardIdExtended(id, null, "LC0001", ShoppingCartDataLevel.All).ShoppingCart;
+            Assert.Equal("LC0001", withGoldCard.LoyaltyCardId);
+            Assert.Equal(40.50m, withGoldCard.Items.Single(i => i.ProductId == Shoes).DiscountAmount);
             Assert.Equal("Microsoft_Dynamics_Commerce_Runtime_BlockedLoyaltyCard", loyalty.UpdateLoyaltyCardIdExtended(id, null, "LC0002", ShoppingCartDataLevel.All).Errors.Single().ErrorCode);
             Assert.Contains("cartId", loyalty.GenerateLoyaltyCardIdExtended(null, string.Empty, ShoppingCartDataLevel.All).Errors.Single().ErrorMessage);
 

@@ -133,12 +133,12 @@ namespace Tests.Analytics
                 Cart = cart,
                 CartLines = { new CartLineAnalyticsData { ProductId = "P-1" }, new CartLineAnalyticsData { ProductId = "P-2", CartLine = Line("P-2", 1, ProductItem) }, new CartLineAnalyticsData { ProductId = "P-1" } },
             };
-            var removed = new CartLinesAnalyticsData { CartLines = { new CartLineAnalyticsData { ProductId = " P-3 " } } };
+            var removed = new CartLinesAnalyticsData { CartLines = { new CartLineAnalyticsData { ProductId = " P-3 " }, new CartLineAnalyticsData { ProductId = "KAY_10_XL", CartLine = Line("KAY_10_XL", 1, ProductItem) } } };
 
             var rows = Aggregate(null, Event(Events.LinesAddedToCart, added), Event(Events.LinesRemovedFromCart, removed));
 
             Assert.Equal(new[] { ProductItem + "_P-1 => Trail Runner (P-1): 2/7/1/2", ProductItem + "_P-2 => Trail Runner (P-2): 1/7/1/2" }, rows["ByCartAdditions"]);
-            Assert.Equal(new[] { "missing_P-3 => (P-3): 1/7/1/2" }, rows["ByCartRemovals"]);
+            Assert.Equal(new[] { "missing_P-3 => (P-3): 1/7/1/2", ProductItem + "_KAY_10_XL => Trail Runner (KAY_10_XL): 1/7/1/2" }, rows["ByCartRemovals"]);
             Assert.Empty(rows["ByCartUpdates"]);
         }
 

@@ -28,10 +28,11 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Models
         {
           ItemId = cartLine.Product.SitecoreProductItemId;
         }
-        else if (data.CartLine != null && data.CartLine.Product != null)
-        {
-          ItemId = data.CartLine.Product.SitecoreProductItemId;
-        }
+      }
+
+      if (ItemId == null && data.CartLine != null && data.CartLine.Product != null)
+      {
+        ItemId = data.CartLine.Product.SitecoreProductItemId;
       }
     }
 

@@ -17,7 +17,7 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Transformers
     /// </summary>
     public override string Transform(string key, Language language)
     {
-      var keys = key.Split('_');
+      var keys = key.Split(new[] { '_' }, 2);
       // A key without an underscore is returned unchanged.
       if (keys.Count() > 1)
       {
