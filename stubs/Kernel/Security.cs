@@ -1,5 +1,6 @@
 // Stand-in for the host platform's security: users, the security disabler, and the licence, which grants no module.
 using System;
+using System.Linq;
 using System.Reflection;
 
 namespace Sitecore.SecurityModel
@@ -36,6 +37,10 @@ namespace Sitecore.SecurityModel.License
 
 namespace Sitecore.Security.Accounts
 {
+    /// <summary>
+    /// A user; its administrator flag, roles and client language come from its account in the host config
+    /// (&lt;accounts&gt;&lt;account name administrator roles clientLanguage /&gt;, roles separated by '|').
+    /// </summary>
     public class User
     {
         private User(string name, bool isAuthenticated)
@@ -48,9 +53,43 @@ namespace Sitecore.Security.Accounts
 
         public bool IsAuthenticated { get; private set; }
 
+        public bool IsAdministrator
+        {
+            get { return this.Account?.GetAttribute("administrator") == "true"; }
+        }
+
+        public UserProfile Profile
+        {
+            get { return new UserProfile(this.Account?.GetAttribute("clientLanguage")); }
+        }
+
+        internal System.Xml.XmlElement Account
+        {
+            get { return Configuration.ConfigReader.Root.SelectSingleNode("accounts/account[@name='" + this.Name.Replace("'", string.Empty) + "']") as System.Xml.XmlElement; }
+        }
+
         public static User FromName(string userName, bool isAuthenticated)
         {
             return new User(userName, isAuthenticated);
         }
+
+        public bool IsInRole(string roleName)
+        {
+            var roles = this.Account?.GetAttribute("roles") ?? string.Empty;
+            return roles.Split('|').Contains(roleName, StringComparer.OrdinalIgnoreCase);
+        }
+    }
+
+    /// <summary>
+    /// A user's profile.
+    /// </summary>
+    public class UserProfile
+    {
+        internal UserProfile(string clientLanguage)
+        {
+            this.ClientLanguage = string.IsNullOrEmpty(clientLanguage) ? "en" : clientLanguage;
+        }
+
+        public string ClientLanguage { get; set; }
     }
 }
