@@ -18,6 +18,7 @@ namespace Example
             { "task", TaskCommand.Run },
             { "aggregate", AggregateCommand.Run },
             { "report", ReportCommand.Run },
+            { "poststep", PostStepCommand.Run },
         };
 
         public static int Main(string[] args)
