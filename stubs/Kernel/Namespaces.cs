@@ -1,12 +1,4 @@
-// Stand-in for host platform namespaces that part 001 imports without using a type (Sitecore.Data.Managers,
-// Sitecore.Resources.Media).
-namespace Sitecore.Data.Managers
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
+// Stand-in for a host platform namespace that part 001 imports without using a type (Sitecore.Resources.Media).
 namespace Sitecore.Resources.Media
 {
     internal static class NamespaceMarker
