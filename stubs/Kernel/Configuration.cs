@@ -79,6 +79,17 @@ namespace Sitecore.Configuration
         }
     }
 
+    /// <summary>
+    /// State of the client session: its language is the context language.
+    /// </summary>
+    public static class State
+    {
+        public static string ClientLanguage
+        {
+            get { return Context.Language.Name; }
+        }
+    }
+
     public static class Settings
     {
         public static string GetSetting(string name)

@@ -1,4 +1,7 @@
 // Stand-in for the host platform's request context: the current site (from <sites>), databases, language and user.
+using System;
+using System.Linq;
+using System.Web;
 using System.Xml;
 using Sitecore.Configuration;
 using Sitecore.Data;
@@ -9,44 +12,57 @@ using Sitecore.Sites;
 namespace Sitecore
 {
     /// <summary>
-    /// Defaults come from the site named by the setting DefaultSite ("website"); each value can be set.
+    /// Defaults come from the site named by the setting DefaultSite ("website"), or in a web request from the site
+    /// whose virtualFolder starts the request path; each value can be set, for the request when in one.
     /// </summary>
     public static class Context
     {
-        private static SiteContext site;
-        private static Database database;
-        private static Database contentDatabase;
-        private static Language language;
-        private static User user;
+        private static readonly System.Collections.Hashtable ProcessValues = new System.Collections.Hashtable();
 
         public static SiteContext Site
         {
-            get { return site ?? (site = SiteContext.GetSite(Settings.GetSetting("DefaultSite", "website"))); }
-            set { site = value; }
+            get { return (SiteContext)(Get("Site") ?? Set("Site", HttpContext.Current == null ? SiteContext.GetSite(Settings.GetSetting("DefaultSite", "website")) : SiteContext.GetSiteByPath(HttpContext.Current.Request.Path))); }
+            set { Set("Site", value); }
         }
 
         public static Database Database
         {
-            get { return database ?? (Site == null ? null : Database.GetDatabase(Site.DatabaseName)); }
-            set { database = value; }
+            get { return (Database)Get("Database") ?? (Site == null ? null : Database.GetDatabase(Site.DatabaseName)); }
+            set { Set("Database", value); }
         }
 
         public static Database ContentDatabase
         {
-            get { return contentDatabase ?? Database.GetDatabase(Site == null ? "master" : Site.ContentDatabaseName); }
-            set { contentDatabase = value; }
+            get { return (Database)Get("ContentDatabase") ?? Database.GetDatabase(Site == null ? "master" : Site.ContentDatabaseName); }
+            set { Set("ContentDatabase", value); }
         }
 
         public static Language Language
         {
-            get { return language ?? Language.Parse(Site == null ? "en" : Site.Language); }
-            set { language = value; }
+            get { return (Language)Get("Language") ?? Language.Parse(Site == null ? "en" : Site.Language); }
+            set { Set("Language", value); }
         }
 
         public static User User
         {
-            get { return user ?? User.FromName(@"extranet\Anonymous", false); }
-            set { user = value; }
+            get { return (User)Get("User") ?? User.FromName(@"extranet\Anonymous", false); }
+            set { Set("User", value); }
+        }
+
+        private static System.Collections.IDictionary Values
+        {
+            get { return HttpContext.Current == null ? (System.Collections.IDictionary)ProcessValues : HttpContext.Current.Items; }
+        }
+
+        private static object Get(string name)
+        {
+            return Values["Sitecore.Context." + name];
+        }
+
+        private static object Set(string name, object value)
+        {
+            Values["Sitecore.Context." + name] = value;
+            return value;
         }
     }
 }
@@ -99,6 +115,23 @@ namespace Sitecore.Sites
         {
             var node = ConfigReader.Root.SelectSingleNode("sites/site[@name='" + name + "']") as XmlElement;
             return node == null ? null : new SiteContext(node);
+        }
+
+        /// <summary>
+        /// The site whose virtualFolder is the longest start of the path; the default site otherwise.
+        /// </summary>
+        public static SiteContext GetSiteByPath(string path)
+        {
+            var node = ConfigReader.Root.SelectNodes("sites/site").OfType<XmlElement>()
+                .Where(s => s.HasAttribute("virtualFolder") && IsUnder(path, s.GetAttribute("virtualFolder")))
+                .OrderByDescending(s => s.GetAttribute("virtualFolder").Length).FirstOrDefault();
+            return node == null ? GetSite(Settings.GetSetting("DefaultSite", "website")) : new SiteContext(node);
+        }
+
+        private static bool IsUnder(string path, string folder)
+        {
+            folder = folder.TrimEnd('/');
+            return folder.Length == 0 || string.Equals(path, folder, StringComparison.OrdinalIgnoreCase) || path.StartsWith(folder + "/", StringComparison.OrdinalIgnoreCase);
         }
 
         private string Attribute(string name, string defaultValue)

@@ -14,7 +14,7 @@ using Sitecore.Globalization;
 
 namespace Sitecore.Data
 {
-    public class ID
+    public partial class ID
     {
         public static readonly ID Null = new ID(Guid.Empty);
 
@@ -121,7 +121,7 @@ namespace Sitecore.Data
         public Dictionary<string, Dictionary<string, string>> Versions { get; } = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
     }
 
-    public class Database
+    public partial class Database
     {
         public static readonly ID RootID = new ID("{11111111-1111-1111-1111-111111111111}");
 
@@ -205,6 +205,7 @@ namespace Sitecore.Data
             var data = new ItemData { ID = itemId ?? ID.NewID, Name = name, TemplateID = templateId ?? ID.Null, Parent = parent };
             parent.Children.Add(data);
             this.items[data.ID] = data;
+            this.ForgetTemplates();
             return data;
         }
 
@@ -214,6 +215,7 @@ namespace Sitecore.Data
                 this.RemoveItem(child);
             data.Parent?.Children.Remove(data);
             this.items.Remove(data.ID);
+            this.ForgetTemplates();
         }
 
         private void LoadItemFiles()
@@ -238,7 +240,12 @@ namespace Sitecore.Data
         {
             var id = (string)element.Attribute("id");
             var template = (string)element.Attribute("template");
-            var data = this.AddItem(parent, (string)element.Attribute("name"), template == null ? null : new ID(template), id == null ? null : new ID(id));
+            var name = (string)element.Attribute("name");
+
+            // An item without an id that is already there under that name (a folder that several files fill) is
+            // added to rather than doubled.
+            var data = id == null ? parent.Children.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase)) : null;
+            data = data ?? this.AddItem(parent, name, template == null ? null : new ID(template), id == null ? null : new ID(id));
             foreach (var field in element.Elements("field"))
                 data.SharedFields[(string)field.Attribute("name")] = field.Value;
             foreach (var version in element.Elements("version"))
@@ -260,7 +267,7 @@ namespace Sitecore.Data.Items
     /// <summary>
     /// One item in one language: fields of that language's version, else shared fields.
     /// </summary>
-    public class Item : BaseItem
+    public partial class Item : BaseItem
     {
         public Item(ItemData data, Language language, Database database)
         {
@@ -278,8 +285,8 @@ namespace Sitecore.Data.Items
 
         public string Name
         {
-            get { return this.Data.Name; }
-            set { this.Data.Name = value; }
+            get { return this.editedName ?? this.Data.Name; }
+            set { if (this.edits != null) this.editedName = value; else this.Data.Name = value; }
         }
 
         public string DisplayName
@@ -339,6 +346,8 @@ namespace Sitecore.Data.Items
             {
                 Dictionary<string, string> version;
                 string value;
+                if (this.edits != null && this.edits.TryGetValue(fieldName, out value))
+                    return value;
                 if (this.Language != null && this.Data.Versions.TryGetValue(this.Language.Name, out version) && version.TryGetValue(fieldName, out value))
                     return value;
                 return this.Data.SharedFields.TryGetValue(fieldName, out value) ? value : string.Empty;
@@ -346,7 +355,15 @@ namespace Sitecore.Data.Items
 
             set
             {
-                if (this.Data.SharedFields.ContainsKey(fieldName) || this.Language == null)
+                if (!this.AcceptsField(fieldName))
+                    return;
+                if (this.edits != null)
+                {
+                    this.edits[fieldName] = value;
+                    return;
+                }
+
+                if (this.Data.SharedFields.ContainsKey(fieldName) || this.Language == null || this.IsSharedField(fieldName))
                 {
                     this.Data.SharedFields[fieldName] = value;
                     return;
@@ -370,7 +387,7 @@ namespace Sitecore.Data.Items
                 var names = this.Data.SharedFields.Keys.AsEnumerable();
                 if (this.Language != null && this.Data.Versions.TryGetValue(this.Language.Name, out version))
                     names = names.Union(version.Keys, StringComparer.OrdinalIgnoreCase);
-                return names.ToList();
+                return names.Union(this.TemplateFieldNames, StringComparer.OrdinalIgnoreCase).ToList();
             }
         }
     }
@@ -378,7 +395,7 @@ namespace Sitecore.Data.Items
 
 namespace Sitecore.Data.Fields
 {
-    public class Field
+    public partial class Field
     {
         public Field(Item item, string name)
         {
@@ -402,7 +419,7 @@ namespace Sitecore.Data.Fields
         }
     }
 
-    public class FieldCollection : IEnumerable<Field>
+    public partial class FieldCollection : IEnumerable<Field>
     {
         private readonly Item item;
 
@@ -412,11 +429,15 @@ namespace Sitecore.Data.Fields
         }
 
         /// <summary>
-        /// Null when the item holds no field of that name.
+        /// Null when the item holds no field of that name (or id, in either form).
         /// </summary>
         public Field this[string name]
         {
-            get { return this.item.FieldNames.Contains(name, StringComparer.OrdinalIgnoreCase) ? new Field(this.item, name) : null; }
+            get
+            {
+                name = ID.IsID(name) ? this.item.GetFieldName(new ID(name)) : name;
+                return this.item.FieldNames.Contains(name, StringComparer.OrdinalIgnoreCase) ? new Field(this.item, name) : null;
+            }
         }
 
         public IEnumerator<Field> GetEnumerator()

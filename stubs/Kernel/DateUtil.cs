@@ -7,6 +7,14 @@ namespace Sitecore
     public static class DateUtil
     {
         /// <summary>
+        /// The stored form of a date, yyyyMMddTHHmmss.
+        /// </summary>
+        public static string ToIsoDate(DateTime dateTime)
+        {
+            return dateTime.ToString("yyyyMMdd'T'HHmmss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Reads the stored form yyyyMMddTHHmmss, a trailing Z allowed; the default for null, empty or other text.
         /// </summary>
         public static DateTime ParseDateTime(string dateTime, DateTime defaultValue, CultureInfo culture)

@@ -27,6 +27,16 @@ namespace Sitecore.Globalization
             return new Language(name);
         }
 
+        public static CultureInfo[] GetCultures(CultureTypes types)
+        {
+            return CultureInfo.GetCultures(types);
+        }
+
+        public static CultureInfo GetCultureInfo(string name)
+        {
+            return CultureInfo.GetCultureInfo(name);
+        }
+
         public static bool TryParse(string name, out Language language)
         {
             language = string.IsNullOrEmpty(name) ? null : new Language(name);
@@ -52,6 +62,11 @@ namespace Sitecore.Globalization
     public static class Translate
     {
         public static string Text(string key)
+        {
+            return key;
+        }
+
+        public static string TextByLanguage(string key, Language language)
         {
             return key;
         }

@@ -98,9 +98,12 @@ namespace WebHost
             return this.context.Request.HttpMethod;
         }
 
+        /// <summary>
+        /// The path as ASP.NET expects it, with escaped characters (such as the braces of an id) decoded.
+        /// </summary>
         public override string GetUriPath()
         {
-            return this.context.Request.Url.AbsolutePath;
+            return Uri.UnescapeDataString(this.context.Request.Url.AbsolutePath);
         }
 
         /// <summary>
@@ -128,7 +131,7 @@ namespace WebHost
 
         private string[] SplitPath()
         {
-            var path = this.context.Request.Url.AbsolutePath;
+            var path = this.GetUriPath();
             var dot = path.IndexOf('.');
             var end = dot < 0 ? -1 : path.IndexOf('/', dot);
             return end < 0 ? new[] { path, string.Empty } : new[] { path.Substring(0, end), path.Substring(end) };

@@ -1,0 +1,76 @@
+// Stand-in for the commerce framework's inventory members that the catalog-server connector's provider takes and
+// gives: property items, stock information and its level of detail, and the stock requests and results.
+using System.Collections.Generic;
+using Sitecore.Commerce.Entities.Inventory;
+
+namespace Sitecore.Commerce.Entities
+{
+    public class PropertyItem
+    {
+        public string Key { get; set; }
+
+        public object Value { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.Inventory
+{
+    public enum StockDetailsLevel
+    {
+        Status,
+        Count,
+        All,
+    }
+
+    public class StockInformation : Entity
+    {
+    }
+}
+
+namespace Sitecore.Commerce.Services.Inventory
+{
+    public class GetStockInformationRequest : ServiceProviderRequest
+    {
+        public GetStockInformationRequest(string shopName, IEnumerable<InventoryProduct> products, StockDetailsLevel detailsLevel)
+        {
+            this.Shop = shopName;
+            this.Products = products;
+            this.DetailsLevel = detailsLevel;
+        }
+
+        public IEnumerable<InventoryProduct> Products { get; private set; }
+
+        public StockDetailsLevel DetailsLevel { get; private set; }
+    }
+
+    public class GetStockInformationResult : ServiceProviderResult
+    {
+        public List<StockInformation> StockInformation { get; } = new List<StockInformation>();
+    }
+
+    public class CreateStockInformationRequest : ServiceProviderRequest
+    {
+        public CreateStockInformationRequest(string shopName, StockInformation stockInformation)
+        {
+            this.Shop = shopName;
+            this.StockInformation = stockInformation;
+        }
+
+        public StockInformation StockInformation { get; private set; }
+    }
+
+    public class CreateStockInformationResult : ServiceProviderResult
+    {
+    }
+
+    public class UpdateStockInformationRequest : CreateStockInformationRequest
+    {
+        public UpdateStockInformationRequest(string shopName, StockInformation stockInformation) : base(shopName, stockInformation)
+        {
+        }
+    }
+
+    public class UpdateStockInformationResult : ServiceProviderResult
+    {
+    }
+}
