@@ -71,7 +71,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                     new UpdateActionResult
                     {
                         Status = "failed",
-                        Errors = new List<ValidationError>                      
+                        Errors =                      
                         {                               
                             new ValidationError 
                             {

@@ -75,7 +75,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
       // Uniqueness is checked against the search index rather than the database, so a catalog that
       // has not yet been indexed is not detected as a duplicate.
-      if (!IsItemUnique(name, templateId.ToString()))
+      if (!IsItemUnique(name, id.ToString()))
       {
         var uniqueValidationResult = new UpdateActionResult { Status = "failed" };
         uniqueValidationResult.Errors.Add(new ValidationError { ErrorMessage = Translate.Text("A catalog with that name already exists.") });

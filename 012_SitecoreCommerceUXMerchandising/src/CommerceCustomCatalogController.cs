@@ -399,7 +399,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             Assert.IsNotNull(rule, "rule");
 
             int ruleCount = 0;
-            var ruleType = (string)rule.RuleType;
+            var ruleType = (string)rule.ProgrammaticRuleType;
             var baseCatalog = (string)rule.BaseCatalog;
             var categoryName = (string)rule.ProgrammaticCategory;
             var productId = (string)rule.ProgrammaticProductId;

@@ -6,6 +6,7 @@ namespace Sitecore.Commerce.UX.Merchandising
   using Sitecore.Commerce.Connect.CommerceServer.Inventory.Models;
   using Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines;
   using Sitecore.Commerce.Connect.CommerceServer.Pipelines;
+  using Sitecore.Commerce.Entities;
   using Sitecore.Diagnostics;
   using Sitecore.Globalization;
   using Sitecore.Web;

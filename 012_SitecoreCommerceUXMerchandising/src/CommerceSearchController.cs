@@ -121,7 +121,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         /// </summary>
         public JsonResult GetItems()
         {
-            string idString = GetFormValue("itemIds");
+            string idString = WebUtil.GetFormValue("itemIds");
             List<Item> resultSet = new List<global::Sitecore.Data.Items.Item>();
 
             if (string.IsNullOrWhiteSpace(idString))

@@ -19,8 +19,8 @@ namespace Sitecore.Commerce.UX.Merchandising
 		public ActionResult Create(FormCollection collection)
 		{
 			string displayName;
-			Data.ID parentId;
-			Data.ID templateId;
+			Sitecore.Data.ID parentId;
+			Sitecore.Data.ID templateId;
 			// A non-null result is a response to send back as-is. Only when it is null are the
 			// three out values used to create the item.
 			var result = ExtractBaseCreateFields(out displayName, out parentId, out templateId);

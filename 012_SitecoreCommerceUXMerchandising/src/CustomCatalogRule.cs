@@ -283,7 +283,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 		{
 			switch (ruleType)
 			{
-				case CatalogPricingRuleType.FixedAmount:
+				case CatalogPricingRuleType.AddFixedAmount:
 					if (ammount < 0)
 					{
 						return Translate.TextByLanguage("Discount", language);
@@ -292,9 +292,9 @@ namespace Sitecore.Commerce.UX.Merchandising
 					{
 						return Translate.TextByLanguage("Add Fixed Amount", language);
 					}
-				case CatalogPricingRuleType.FixedPrice:
+				case CatalogPricingRuleType.ForceAmount:
 					return Translate.TextByLanguage("Replace Price", language);
-				case CatalogPricingRuleType.Percentage:
+				case CatalogPricingRuleType.PercentageMultiplier:
 					if (ammount < 0)
 					{
 						return Translate.TextByLanguage("Discount Percentage", language);
@@ -330,8 +330,8 @@ namespace Sitecore.Commerce.UX.Merchandising
 			// For relative rule types the sign has already become the Discount/Add label, so only
 			// the magnitude is shown. For example, Percentage -10 is displayed as 10 with
 			// "Discount Percentage".
-			if (catalogPricingRuleType == CatalogPricingRuleType.FixedAmount ||
-				catalogPricingRuleType == CatalogPricingRuleType.Percentage)
+			if (catalogPricingRuleType == CatalogPricingRuleType.AddFixedAmount ||
+				catalogPricingRuleType == CatalogPricingRuleType.PercentageMultiplier)
 			{
 				return Math.Abs(amount);
 			}

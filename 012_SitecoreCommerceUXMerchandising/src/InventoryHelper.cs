@@ -12,7 +12,7 @@ namespace Sitecore.Commerce.UX.Merchandising
     using Connect.CommerceServer.Inventory.Pipelines;
     using Connect.CommerceServer.Catalog;
     using Connect.CommerceServer;
-    using Data.Items;
+    using global::Sitecore.Data.Items;
     using Diagnostics;
     using Services;
     using Services.Catalog;

@@ -21,7 +21,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         // Ending the response stops further output, so the 401 status set above is what the client
         // receives.
         filterContext.HttpContext.Response.End();
-        filterContext.Result = new HttpStatusCodeResult(HttpStatusCode.Found);
+        filterContext.Result = new HttpStatusCodeResult((int)HttpStatusCode.Found);
       }
       else if (request.HttpMethod == "POST")
       {

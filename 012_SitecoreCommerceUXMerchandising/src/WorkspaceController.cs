@@ -1630,7 +1630,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                     // "Two-way" creates the reciprocal relationship too. A description of the form
                     // "forward|reverse" splits into the text for each direction, and extra '|'
                     // segments are ignored.
-                    if (newRelationship.IsReciprocal == "Two-way")
+                    if (string.Equals(newRelationship.IsReciprocal, "Two-way", StringComparison.OrdinalIgnoreCase))
                     {
                         string reciprocatedRelationshipId = string.Empty;
                         string reciprocatedRelationshipDescription = string.Empty;
