@@ -20,5 +20,10 @@ namespace Sitecore.Commerce.Connect.CommerceServer
         {
             Log.Error(message, exception, owner);
         }
+
+        public void Info(string message, object owner)
+        {
+            Log.Info(message, owner);
+        }
     }
 }
