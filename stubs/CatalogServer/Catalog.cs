@@ -287,9 +287,9 @@ namespace CommerceServer.Core.Catalog
     /// <summary>
     /// A custom catalog: built from rules that include or exclude catalogs, categories, products and variants of
     /// source catalogs, and that change prices. Save keeps the rules (field CatalogRules) and the source catalogs
-    /// (field "Source Catalogs", names separated by '|').
+    /// (field "Source Catalogs", names separated by '|'); changed rules need a rebuild.
     /// </summary>
-    public class VirtualCatalog : ProductCatalog
+    public partial class VirtualCatalog : ProductCatalog
     {
         internal VirtualCatalog(Item item) : base(item)
         {
@@ -347,6 +347,7 @@ namespace CommerceServer.Core.Catalog
             this.Item.Editing.BeginEdit();
             this.Item["CatalogRules"] = string.Join("|", rules);
             this.Item["Source Catalogs"] = string.Join("|", this.SourceCatalogs.Select(c => c.Name));
+            this.Item["RebuildStatus"] = NeedsRebuild;
             this.Item.Editing.EndEdit();
         }
 

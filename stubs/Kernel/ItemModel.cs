@@ -223,6 +223,7 @@ namespace Sitecore.Data.Items
             var item = new Item(data, this.Language, this.Database);
             item.Versions.AddVersion();
             item["__Updated"] = DateUtil.ToIsoDate(DateTime.UtcNow) + "Z";
+            Events.Event.RaiseEvent("item:added", item);
             return item;
         }
 
@@ -283,10 +284,13 @@ namespace Sitecore.Data.Items
         }
 
         /// <summary>
-        /// Stores the values written since BeginEdit and gives "__Updated" a new, later value.
+        /// Stores the values written since BeginEdit and gives "__Updated" a new, later value; item:saving handlers
+        /// see the new values first, may add to them, and keep them from being stored by throwing.
         /// </summary>
         internal void EndEdit()
         {
+            if (this.edits != null)
+                Events.Event.RaiseEvent("item:saving", this);
             var values = this.edits;
             var name = this.editedName;
             this.CancelEdit();
