@@ -381,8 +381,8 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Extensions
     public static class CatalogExtensions
     {
         /// <summary>
-        /// Deletes a catalog, or deletes a category, product or variant from its catalog (kept among the catalog's
-        /// deleted items until they are purged). Other items are no catalog items and cannot be deleted so.
+        /// Deletes a catalog or catalog group, or deletes a category, product or variant from its catalog (kept among
+        /// the catalog's deleted items until they are purged). Other items are no catalog items and cannot be deleted so.
         /// </summary>
         public static void DeleteAsCatalogItem(this Item item)
         {
@@ -401,7 +401,7 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Extensions
                     deleted.Add(item.Data);
                 }
             }
-            else
+            else if (!CatalogStore.Is(item, CommerceConstants.KnownTemplateIds.CommerceStaticCatalogSetTemplate) && !CatalogStore.Is(item, CommerceConstants.KnownTemplateIds.CommerceDynamicCatalogSetTemplate))
             {
                 throw new CatalogRemoveException(item.Name + " is not a catalog item.");
             }

@@ -248,7 +248,9 @@ namespace WebHost
                     response.AddHeader(header.Key, header.Value);
             }
 
+            // Each connection carries one request, so no client reuses a connection the listener is closing.
             var data = this.output.ToArray();
+            response.KeepAlive = false;
             response.ContentLength64 = data.Length;
             response.OutputStream.Write(data, 0, data.Length);
             response.Close();
