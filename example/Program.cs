@@ -41,9 +41,12 @@ namespace Example
             return (T)ReadInput(path, typeof(T));
         }
 
+        /// <summary>
+        /// An object may name its type with "$type" where the declared one is a base of it.
+        /// </summary>
         public static object ReadInput(string path, Type type)
         {
-            return JsonConvert.DeserializeObject(File.ReadAllText(path), type);
+            return JsonConvert.DeserializeObject(File.ReadAllText(path), type, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
         }
     }
 }

@@ -109,14 +109,124 @@ namespace Sitecore.Analytics.Tracking
         /// The identifier of a known contact, e.g. its user name; null for an anonymous one.
         /// </summary>
         public string Identifier { get; set; }
+
+        public Dictionary<string, object> Facets { get; } = new Dictionary<string, object>();
+
+        /// <summary>
+        /// The contact's facet of that name, created as the type configured under &lt;contactFacets&gt; when new.
+        /// </summary>
+        public T GetFacet<T>(string facetName) where T : class
+        {
+            if (!this.Facets.TryGetValue(facetName, out var facet))
+                this.Facets[facetName] = facet = Sitecore.Configuration.Factory.CreateObject("contactFacets/" + facetName, true);
+            return (T)facet;
+        }
+    }
+}
+
+namespace Sitecore.Analytics.Model
+{
+    public enum LeaseOwnerType
+    {
+        WebCluster,
+        OutOfRequestWorker,
+    }
+
+    public class LeaseOwner
+    {
+        public LeaseOwner(string identifier, LeaseOwnerType type)
+        {
+            this.Identifier = identifier;
+            this.Type = type;
+        }
+
+        public string Identifier { get; private set; }
+
+        public LeaseOwnerType Type { get; private set; }
+    }
+}
+
+namespace Sitecore.Analytics.DataAccess
+{
+    public enum LockAttemptStatus
+    {
+        Success,
+        NotFound,
+        AlreadyLocked,
+    }
+
+    public class LockAttemptResult<T>
+    {
+        public LockAttemptResult(LockAttemptStatus status, T lockedObject)
+        {
+            this.Status = status;
+            this.Object = lockedObject;
+        }
+
+        public LockAttemptStatus Status { get; private set; }
+
+        public T Object { get; private set; }
+    }
+}
+
+namespace Sitecore.Analytics.Data.DataAccess.MongoDb
+{
+    /// <summary>
+    /// Knows the model extension types that contacts may carry.
+    /// </summary>
+    public class MongoDbObjectMapper
+    {
+        public static MongoDbObjectMapper Instance { get; } = new MongoDbObjectMapper();
+
+        public List<Type> ModelExtensions { get; } = new List<Type>();
+
+        public void RegisterModelExtension<T>()
+        {
+            if (!this.ModelExtensions.Contains(typeof(T)))
+                this.ModelExtensions.Add(typeof(T));
+        }
     }
 }
 
 namespace Sitecore.Analytics.Data
 {
+    public class ContactSaveOptions
+    {
+        public ContactSaveOptions(bool release, LeaseOwner owner, TimeSpan? leaseExtension)
+        {
+            this.Release = release;
+            this.Owner = owner;
+        }
+
+        public bool Release { get; private set; }
+
+        public LeaseOwner Owner { get; private set; }
+    }
+
     public abstract class ContactRepositoryBase
     {
         public abstract Contact LoadContactReadOnly(Guid contactId);
+
+        /// <summary>
+        /// The known contact with that identifier, new if there is none yet.
+        /// </summary>
+        public virtual LockAttemptResult<Contact> TryLoadContact(string identifier, LeaseOwner leaseOwner, TimeSpan leaseDuration)
+        {
+            lock (ContactRepository.Contacts)
+            {
+                var contact = ContactRepository.Contacts.FirstOrDefault(c => c.Identifier == identifier) ?? new Contact { ContactId = Guid.NewGuid(), Identifier = identifier };
+                return new LockAttemptResult<Contact>(LockAttemptStatus.Success, contact);
+            }
+        }
+
+        public virtual void SaveContact(Contact contact, ContactSaveOptions options)
+        {
+            lock (ContactRepository.Contacts)
+            {
+                if (!ContactRepository.Contacts.Contains(contact))
+                    ContactRepository.Contacts.Add(contact);
+            }
+        }
     }
 
     public class ContactRepository : ContactRepositoryBase

@@ -36,3 +36,14 @@ namespace Sitecore.Commerce
         }
     }
 }
+
+namespace Sitecore.Commerce
+{
+    public static partial class Constants
+    {
+        public static class KnownTemplateIds
+        {
+            public const string CommerceProductVariantTemplate = "{C0000000-0000-0000-0000-000000000002}";
+        }
+    }
+}

@@ -1,5 +1,6 @@
-// Stand-in for the commerce framework's entities that analytics payloads and outcomes carry: carts and orders with
-// their lines, products, adjustments, parties, shipping and payment, prices and totals, users and customers.
+// Stand-in for the commerce framework's entities: carts and orders with their lines, products, adjustments, parties,
+// shipping and payment, prices and totals, users and customers, gift cards, loyalty, stock, payment and shipping
+// options, wish lists.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -39,31 +40,73 @@ namespace Sitecore.Commerce.Entities
 
 namespace Sitecore.Commerce.Entities.Inventory
 {
-    public class StockStatus
+    public class StockStatus : EnumType<StockStatus>
     {
-        public string Name { get; set; }
+        public StockStatus()
+        {
+        }
+
+        public StockStatus(int value, string name) : base(value, name)
+        {
+        }
+
+        public static StockStatus InStock
+        {
+            get { return new StockStatus(1, "InStock"); }
+        }
+
+        public static StockStatus OutOfStock
+        {
+            get { return new StockStatus(2, "OutOfStock"); }
+        }
+    }
+
+    public class StockInformation : Entity
+    {
+        public InventoryProduct Product { get; set; }
+
+        public StockStatus Status { get; set; }
+
+        public double Count { get; set; }
+    }
+
+    public class IndexStockInformation : Entity
+    {
+        public InventoryProduct Product { get; set; }
+
+        public bool PreOrderable { get; set; }
+
+        public IReadOnlyCollection<string> InStockLocations { get; set; }
+
+        public IReadOnlyCollection<string> OrderableLocations { get; set; }
+
+        public IReadOnlyCollection<string> OutOfStockLocations { get; set; }
     }
 }
 
 namespace Sitecore.Commerce.Entities.Prices
 {
-    public class Price
+    public class Price : Entity
     {
         public decimal Amount { get; set; }
 
         public string CurrencyCode { get; set; }
     }
 
-    public class TaxTotal
+    public class TaxTotal : Entity
     {
         public decimal Amount { get; set; }
+
+        public string Description { get; set; }
     }
 
-    public class Total
+    public class Total : Entity
     {
         public decimal Amount { get; set; }
 
         public string CurrencyCode { get; set; }
+
+        public string Description { get; set; }
 
         public TaxTotal TaxTotal { get; set; }
     }
@@ -84,9 +127,17 @@ namespace Sitecore.Commerce.Entities.Customers
     {
         public string UserName { get; set; }
 
+        public string Email { get; set; }
+
         public string FirstName { get; set; }
 
         public string LastName { get; set; }
+
+        public DateTime CreationDate { get; set; }
+
+        public ReadOnlyCollection<string> Shops { get; set; } = Carts.Cart.Empty<string>();
+
+        public ReadOnlyCollection<string> Customers { get; set; } = Carts.Cart.Empty<string>();
     }
 
     public class CommerceCustomer : Entity
@@ -98,9 +149,9 @@ namespace Sitecore.Commerce.Entities.Customers
 namespace Sitecore.Commerce.Entities.Carts
 {
     /// <summary>
-    /// Its collections start empty, as the framework's do.
+    /// What carts, orders and order headers share.
     /// </summary>
-    public class Cart : Entity
+    public class CartBase : MappedEntity
     {
         public string ShopName { get; set; }
 
@@ -108,11 +159,27 @@ namespace Sitecore.Commerce.Entities.Carts
 
         public string CustomerId { get; set; }
 
+        public string Name { get; set; }
+
+        public string CartType { get; set; }
+
         public string Email { get; set; }
 
         public string Status { get; set; }
 
         public string CurrencyCode { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public int LineItemCount { get; set; }
+    }
+
+    /// <summary>
+    /// Its collections start empty, as the framework's do.
+    /// </summary>
+    public class Cart : CartBase
+    {
+        public string LoyaltyCardID { get; set; }
 
         public Total Total { get; set; }
 
@@ -130,7 +197,7 @@ namespace Sitecore.Commerce.Entities.Carts
 
         public ReadOnlyCollection<PaymentInfo> Payment { get; set; } = Empty<PaymentInfo>();
 
-        internal static ReadOnlyCollection<T> Empty<T>()
+        public static ReadOnlyCollection<T> Empty<T>()
         {
             return new ReadOnlyCollection<T>(new List<T>());
         }
@@ -205,6 +272,8 @@ namespace Sitecore.Commerce.Entities.Carts
 
         public string PaymentMethodID { get; set; }
 
+        public string PaymentProviderID { get; set; }
+
         public IReadOnlyCollection<string> LineIDs { get; set; } = Cart.Empty<string>();
     }
 }
@@ -218,5 +287,262 @@ namespace Sitecore.Commerce.Entities.Orders
         public string OrderID { get; set; }
 
         public DateTime OrderDate { get; set; }
+    }
+
+    public class OrderHeader : CartBase
+    {
+        public string OrderID { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.GiftCards
+{
+    using Sitecore.Commerce.Entities.Carts;
+
+    public class GiftCard : Entity
+    {
+        public string CurrencyCode { get; set; }
+
+        public decimal Balance { get; set; }
+    }
+
+    public class GiftCardPaymentInfo : PaymentInfo
+    {
+        public decimal Amount { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.LoyaltyPrograms
+{
+    using Sitecore.Commerce.Entities.Carts;
+
+    public enum RewardPointType
+    {
+        NotRedeemable,
+        Redeemable,
+    }
+
+    public class LoyaltyCard : Entity
+    {
+        public string CardNumber { get; set; }
+
+        public string CustomerId { get; set; }
+
+        public string ShopName { get; set; }
+
+        public ReadOnlyCollection<LoyaltyRewardPoint> RewardPoints { get; set; } = Cart.Empty<LoyaltyRewardPoint>();
+    }
+
+    public class LoyaltyRewardPoint : Entity
+    {
+        public string Description { get; set; }
+
+        public string CurrencyCode { get; set; }
+
+        public RewardPointType RewardPointType { get; set; }
+
+        public decimal IssuedPoints { get; set; }
+
+        public decimal UsedPoints { get; set; }
+
+        public decimal ExpiredPoints { get; set; }
+
+        public decimal ActivePoints { get; set; }
+    }
+
+    public class LoyaltyProgramStatus : Entity
+    {
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public ReadOnlyCollection<LoyaltyTier> LoyaltyTiers { get; set; } = Cart.Empty<LoyaltyTier>();
+
+        public ReadOnlyCollection<LoyaltyCardTier> LoyaltyCardTiers { get; set; } = Cart.Empty<LoyaltyCardTier>();
+    }
+
+    public class LoyaltyTier : Entity
+    {
+        public string TierId { get; set; }
+
+        public string Description { get; set; }
+
+        public decimal TierLevel { get; set; }
+    }
+
+    public class LoyaltyCardTier : Entity
+    {
+        public string TierId { get; set; }
+
+        public DateTime ValidFrom { get; set; }
+
+        public DateTime ValidTo { get; set; }
+    }
+
+    public class LoyaltyRewardPointEntryType : EnumType<LoyaltyRewardPointEntryType>
+    {
+        public LoyaltyRewardPointEntryType()
+        {
+        }
+
+        public LoyaltyRewardPointEntryType(int value, string name) : base(value, name)
+        {
+        }
+    }
+
+    public class LoyaltyCardTransaction : Entity
+    {
+        public string ShopName { get; set; }
+
+        public decimal RewardPointAmount { get; set; }
+
+        public LoyaltyRewardPointEntryType EntryType { get; set; } = new LoyaltyRewardPointEntryType();
+
+        public DateTime EntryDateTime { get; set; }
+
+        public DateTime ExpirationDate { get; set; }
+    }
+
+    public class LoyaltyCardPaymentInfo : PaymentInfo
+    {
+        public decimal Amount { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.Payments
+{
+    public class PaymentMethod : Entity
+    {
+        public string Description { get; set; }
+    }
+
+    public class PaymentOptionType : EnumType<PaymentOptionType>
+    {
+        public PaymentOptionType()
+        {
+        }
+
+        public PaymentOptionType(int value, string name) : base(value, name)
+        {
+        }
+
+        public static PaymentOptionType PayCard
+        {
+            get { return new PaymentOptionType(1, "PayCard"); }
+        }
+
+        public static PaymentOptionType PayLoyaltyCard
+        {
+            get { return new PaymentOptionType(2, "PayLoyaltyCard"); }
+        }
+
+        public static PaymentOptionType PayGiftCard
+        {
+            get { return new PaymentOptionType(3, "PayGiftCard"); }
+        }
+    }
+
+    public class PaymentOption : Entity
+    {
+        public PaymentOptionType PaymentOptionType { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.Shipping
+{
+    public class ShippingOptionType : EnumType<ShippingOptionType>
+    {
+        public ShippingOptionType()
+        {
+        }
+
+        public ShippingOptionType(int value, string name) : base(value, name)
+        {
+        }
+
+        public static ShippingOptionType None
+        {
+            get { return new ShippingOptionType(0, "None"); }
+        }
+
+        public static ShippingOptionType ShipToAddress
+        {
+            get { return new ShippingOptionType(1, "ShipToAddress"); }
+        }
+
+        public static ShippingOptionType PickupFromStore
+        {
+            get { return new ShippingOptionType(2, "PickupFromStore"); }
+        }
+
+        public static ShippingOptionType ElectronicDelivery
+        {
+            get { return new ShippingOptionType(3, "ElectronicDelivery"); }
+        }
+
+        public static ShippingOptionType DeliverItemsIndividually
+        {
+            get { return new ShippingOptionType(4, "DeliverItemsIndividually"); }
+        }
+    }
+
+    public class ShippingOption : Entity
+    {
+        public ShippingOptionType ShippingOptionType { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+    }
+
+    public class ShippingMethod : Entity
+    {
+        public string Description { get; set; }
+    }
+
+    public class LineShippingOption : Entity
+    {
+        public string LineId { get; set; }
+
+        public IReadOnlyCollection<ShippingOption> ShippingOptions { get; set; }
+    }
+
+    public class ShippingMethodPerItem : Entity
+    {
+        public string LineId { get; set; }
+
+        public IReadOnlyCollection<ShippingMethod> ShippingMethods { get; set; }
+    }
+}
+
+namespace Sitecore.Commerce.Entities.WishLists
+{
+    using Sitecore.Commerce.Entities.Carts;
+
+    public class WishListHeader : Entity
+    {
+        public string CustomerId { get; set; }
+
+        public string Name { get; set; }
+
+        public bool IsFavorite { get; set; }
+    }
+
+    public class WishList : WishListHeader
+    {
+        public string UserId { get; set; }
+
+        public string ShopName { get; set; }
+
+        public ReadOnlyCollection<WishListLine> Lines { get; set; } = Cart.Empty<WishListLine>();
+    }
+
+    public class WishListLine : Entity
+    {
+        public uint Quantity { get; set; }
+
+        public CartProduct Product { get; set; }
+
+        public Total Total { get; set; }
     }
 }

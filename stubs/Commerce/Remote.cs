@@ -21,7 +21,7 @@ namespace Sitecore.Commerce.Services.Inventory
     {
         public ProductsAreBackInStockRequest(string shopName, IEnumerable<InventoryProduct> products)
         {
-            this.Shop = shopName;
+            this.ShopName = shopName;
             this.Products = products;
         }
 

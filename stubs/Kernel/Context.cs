@@ -84,7 +84,25 @@ namespace Sitecore.Sites
 
         public string StartPath
         {
-            get { return this.Attribute("rootPath", "/sitecore/content") + this.Attribute("startItem", string.Empty); }
+            get { return this.RootPath + this.StartItem; }
+        }
+
+        public string RootPath
+        {
+            get { return this.Attribute("rootPath", "/sitecore/content"); }
+        }
+
+        public string StartItem
+        {
+            get { return this.Attribute("startItem", string.Empty); }
+        }
+
+        /// <summary>
+        /// The site's security domain, or null when it names none.
+        /// </summary>
+        public Sitecore.Security.Domains.Domain Domain
+        {
+            get { return this.node.HasAttribute("domain") ? new Sitecore.Security.Domains.Domain(this.node.GetAttribute("domain")) : null; }
         }
 
         public string this[string attribute]

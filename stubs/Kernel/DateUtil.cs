@@ -16,6 +16,11 @@ namespace Sitecore
                 return defaultValue;
             return DateTime.TryParseExact(dateTime.TrimEnd('Z'), "yyyyMMdd'T'HHmmss", culture, DateTimeStyles.None, out result) ? result : defaultValue;
         }
+
+        public static DateTime ToUniversalTime(DateTime dateTime)
+        {
+            return dateTime.ToUniversalTime();
+        }
     }
 }
 

@@ -17,16 +17,25 @@ namespace Sitecore.Diagnostics
                 throw new ArgumentException("Empty strings are not allowed.", argumentName);
         }
 
+        /// <summary>
+        /// A failed check throws an ArgumentException, as the callers' comments expect.
+        /// </summary>
         public static void IsNotNull(object value, string message)
         {
             if (value == null)
-                throw new InvalidOperationException(message);
+                throw new ArgumentException(message);
+        }
+
+        public static void IsNotNull(object value, string format, params object[] args)
+        {
+            if (value == null)
+                throw new ArgumentException(string.Format(format, args));
         }
 
         public static void IsNotNullOrEmpty(string value, string message)
         {
             if (string.IsNullOrEmpty(value))
-                throw new InvalidOperationException(message);
+                throw new ArgumentException(message);
         }
 
         public static void IsTrue(bool condition, string message)

@@ -61,4 +61,13 @@ namespace Sitecore.Globalization
             return string.Format(CultureInfo.CurrentCulture, key, parameters);
         }
     }
+
+    /// <summary>
+    /// Marks a class whose texts belong to a module; the stand-in translates nothing, so it only names it.
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.Class)]
+    public sealed class LocalizationTextsAttribute : System.Attribute
+    {
+        public string ModuleName { get; set; }
+    }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the host platform's pipelines: the processors configured under <pipelines><name>, run in order.
+// Stand-in for the host platform's pipelines: the processors configured under <pipelines><name>, run in order, and
+// the arguments of the content editor's warnings pipeline.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -48,6 +49,32 @@ namespace Sitecore.Pipelines
                     throw exception.InnerException;
                 }
             }
+        }
+    }
+}
+
+namespace Sitecore.Pipelines.GetContentEditorWarnings
+{
+    public class GetContentEditorWarningsArgs : PipelineArgs
+    {
+        public System.Collections.Generic.List<ContentEditorWarning> Warnings { get; } = new System.Collections.Generic.List<ContentEditorWarning>();
+
+        public ContentEditorWarning Add()
+        {
+            var warning = new ContentEditorWarning();
+            this.Warnings.Add(warning);
+            return warning;
+        }
+
+        public class ContentEditorWarning
+        {
+            public string Title { get; set; }
+
+            public string Icon { get; set; }
+
+            public string Text { get; set; }
+
+            public bool IsExclusive { get; set; }
         }
     }
 }

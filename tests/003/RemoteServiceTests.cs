@@ -90,7 +90,7 @@ namespace Tests.Remote
 
             this.fixture.Client<IInventoryService>("Remote/Inventory/InventoryService.svc").ProductsAreBackInStock("Storefront", products);
 
-            Assert.Contains(this.fixture.Records(), r => r.StartsWith("ProductsAreBackInStockRequest ") && r.Contains("\"Shop\":\"Storefront\"") && r.Contains("\"ProductId\":\"P-100\"") && r.Contains("\"ProductId\":\"P-200\""));
+            Assert.Contains(this.fixture.Records(), r => r.StartsWith("ProductsAreBackInStockRequest ") && r.Contains("\"ShopName\":\"Storefront\"") && r.Contains("\"ProductId\":\"P-100\"") && r.Contains("\"ProductId\":\"P-200\""));
         }
 
         [Fact]

@@ -11,6 +11,8 @@ using Sitecore.Commerce.Services;
 using Sitecore.ContentSearch;
 using Sitecore.Data.Items;
 
+using CommerceConstants = Sitecore.Commerce.Constants;
+
 namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines
 {
   using Sitecore.Data;

@@ -1,5 +1,4 @@
 namespace Sitecore.Commerce.Connect.DynamicsRetail.WishListService {
-    using Sitecore.Commerce.Connect.DynamicsRetail.WishListProxy;
     using System;
     using System.CodeDom.Compiler;
     using System.Diagnostics;

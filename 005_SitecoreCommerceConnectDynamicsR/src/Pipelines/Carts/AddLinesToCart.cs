@@ -6,11 +6,11 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
     using System.Linq;
     using Connect.CommerceServer;
     using Connect.CommerceServer.Orders.Models;
-    using Data.Carts;
-    using Entities.Carts;
+    using Sitecore.Commerce.Data.Carts;
+    using Sitecore.Commerce.Entities.Carts;
     using Multishop;
     using Newtonsoft.Json;
-    using Services.Carts;
+    using Sitecore.Commerce.Services.Carts;
     using ShoppingCartService;
     using Utilities;
 

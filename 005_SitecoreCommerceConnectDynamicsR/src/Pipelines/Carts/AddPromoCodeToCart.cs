@@ -44,13 +44,13 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
 
                         // UserId, ShopName and CustomerId are carried over from the request cart
                         // into the translated cart.
-                        result.Cart = (Entities.Carts.Cart)TranslateShoppingCartToEntity(response.ShoppingCart, result, cart.UserId, cart.ShopName, cart.CustomerId);
+                        result.Cart = (Sitecore.Commerce.Entities.Carts.Cart)TranslateShoppingCartToEntity(response.ShoppingCart, result, cart.UserId, cart.ShopName, cart.CustomerId);
                     }
                     else
                     {
                         // This is the same object as request.Cart, so the caller's cart also gets
                         // the _Basket_Errors property.
-                        Entities.Carts.Cart newCart = request.Cart;
+                        Sitecore.Commerce.Entities.Carts.Cart newCart = request.Cart;
                         newCart.SetPropertyValue("_Basket_Errors", PipelineUtility.CreateBasketErrors(result.SystemMessages));
                         result.Cart = newCart;
 

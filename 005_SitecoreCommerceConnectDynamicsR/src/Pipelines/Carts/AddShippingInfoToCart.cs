@@ -171,13 +171,13 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                 var storeAvailability = EntityFactory.Create<StoreAvailability>("StoreAvailability");
                 storeAvailability.Address = shippingParty;
                 storeAvailability.ExternalId = shippingParty.ExternalId;
-                shippingOption.StoreAddress = this.TranslateEntityToStoreAvailability(storeAvailability, new StoreProductAvailability(), result);
+                shippingOption.StoreAddress = (StoreProductAvailability)this.TranslateEntityToStoreAvailability(storeAvailability, new StoreProductAvailability(), result);
             }
             else if (value.Equals(ShippingOptionType.ShipToAddress.Value))
             {
                 // For shipping to an address, the party is sent as a custom address.
                 Assert.IsNotNull(shippingParty, "Shipping address can not be null");
-                shippingOption.CustomAddress = this.TranslateEntityToAddress(shippingParty, new Address(), result);
+                shippingOption.CustomAddress = (Address)this.TranslateEntityToAddress(shippingParty, new Address(), result);
             }
             else if (shippingOptionType.Value.Equals(ShippingOptionType.ElectronicDelivery.Value))
             {

@@ -3,8 +3,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
     using System;
     using System.Linq;
     using Connect.CommerceServer;
-    using Data.Customers;
-    using Entities.Customers;
+    using Sitecore.Commerce.Data.Customers;
+    using Sitecore.Commerce.Entities.Customers;
     using Globalization;
     using ShoppingCartService;
     using Utilities;

@@ -3,8 +3,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
     using System;
     using System.Linq;
     using Connect.CommerceServer;
-    using Entities.Carts;
-    using Services.Carts;
+    using Sitecore.Commerce.Entities.Carts;
+    using Sitecore.Commerce.Services.Carts;
     using ShoppingCartService;
     using Utilities;
 

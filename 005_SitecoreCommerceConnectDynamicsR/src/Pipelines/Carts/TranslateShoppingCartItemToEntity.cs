@@ -24,7 +24,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
 
     protected override void Translate(TranslateShoppingCartItemToEntityRequest request, dynamic source, CommerceCartLine destination)
     {
-      base.Translate(request, source, destination);
+      base.Translate(request, (object)source, destination);
 
       // LineDetails
       destination.ExternalCartLineId = source.LineId;

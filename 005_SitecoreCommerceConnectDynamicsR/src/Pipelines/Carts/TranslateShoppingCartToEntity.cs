@@ -20,7 +20,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
 
         protected override void Translate(TranslateShoppingCartToEntityRequest request, dynamic source, CommerceCart destination)
         {
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
 
             dynamic shoppingCart = source;
             destination.UserId = request.UserId;

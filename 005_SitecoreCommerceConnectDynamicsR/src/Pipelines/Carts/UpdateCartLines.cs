@@ -44,7 +44,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
           // The All data level returns the full cart, which is needed to rebuild the Cart entity
           // below.
           var soapResult = client.UpdateItemsExtended(id, customerAccountNumber, items, ShoppingCartDataLevel.All);
-          result.Success = soapResult.Errors.HandleResponseErrors(result);
+          result.Success = PipelineUtility.HandleResponseErrors(soapResult.Errors, result);
           if (result.Success)
           {
             var cart = response.Cart;
@@ -64,17 +64,17 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
       catch (ArgumentException exception)
       {
         result.Success = false;
-        result.SystemMessages.Add(exception.CreateMessage());
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(exception));
       }
       catch (CommerceContextItemNotFoundException exception)
       {
         result.Success = false;
-        result.SystemMessages.Add(exception.CreateMessage());
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(exception));
       }
       catch (EntityDoesNotExistException exception)
       {
         result.Success = false;
-        result.SystemMessages.Add(exception.CreateMessage());
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(exception));
       }
 
       // This runs after success and after any caught failure.

@@ -48,7 +48,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                 string customerAccountNumber = this.GetCustomerAccountNumber(cart.UserId);
                 var shoppingCartId = request.Cart.ExternalId;
                 // The address is translated before the service client is opened.
-                Address shippingAddress = TranslateEntityToAddress(shippingParty, new Address(), result);
+                Address shippingAddress = (Address)TranslateEntityToAddress(shippingParty, new Address(), result);
                 using (var client = this.GetClient())
                 {
                     var response = client.UpdateOrderShippingAddress(shoppingCartId, customerAccountNumber, shippingAddress, CheckoutService.ShoppingCartDataLevel.All);

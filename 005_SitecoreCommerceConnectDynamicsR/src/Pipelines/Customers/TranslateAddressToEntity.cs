@@ -13,7 +13,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
 
         protected override void Translate(TranslateAddressToEntityRequest request, dynamic source, CommerceParty destination)
         {
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
 
             // ExternalId and PartyId both come from RecordId, so a party maps back to its source
             // record by either field; invariant culture keeps the digits free of culture-specific

@@ -9,7 +9,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
   {
     protected override void Translate(CommerceCustomer source, dynamic destination, TranslateCustomerEntityToCustomerResult result)
     {
-      base.Translate(source, destination, result);
+      base.Translate(source, (object)destination, result);
       // Runs after the base translation so the account number comes from the store's external id.
       destination.AccountNumber = source.ExternalId;
     }

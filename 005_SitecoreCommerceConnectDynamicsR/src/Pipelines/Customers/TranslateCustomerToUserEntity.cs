@@ -15,7 +15,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
 
     protected override void Translate(TranslateCustomerToUserEntityRequest request, dynamic source, CommerceUser destination)
     {
-      base.Translate(request, source, destination);
+      base.Translate(request, (object)source, destination);
       // The back-office account number becomes the user's external id, linking the two records.
       destination.ExternalId = source.AccountNumber;
       destination.UserName = request.UserName;

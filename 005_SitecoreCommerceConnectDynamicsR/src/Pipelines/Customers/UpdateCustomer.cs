@@ -19,7 +19,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
         // Throws an ArgumentException-derived exception, caught below, so a missing customer
         // yields a failed result rather than an exception.
         Assert.IsNotNull(request.CommerceCustomer, "request.CommerceCustomer");
-        var customer = this.TranslateCustomerEntityToCustomer(request.CommerceCustomer, new Sitecore.Commerce.Connect.DynamicsRetail.CustomerService.Customer(), updateCustomerResult);
+        var customer = (Customer)this.TranslateCustomerEntityToCustomer(request.CommerceCustomer, new Sitecore.Commerce.Connect.DynamicsRetail.CustomerService.Customer(), updateCustomerResult);
         using (var client = this.GetClient())
         {
           NullResponse result = client.UpdateCustomer(customer);

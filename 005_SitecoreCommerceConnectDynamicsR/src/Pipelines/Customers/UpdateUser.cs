@@ -23,7 +23,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
                 // into a failed result instead of escaping the pipeline.
                 Assert.IsNotNull(request.CommerceUser, "request.CommerceUser");
 
-                var customer = TranslateUserEntityToCustomer(request.CommerceUser, new Customer(), result);
+                var customer = (Customer)TranslateUserEntityToCustomer(request.CommerceUser, new Customer(), result);
 
                 using (var client = GetClient())
                 {

@@ -1,7 +1,7 @@
 namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Inventory
 {
-    using Entities;
-    using Entities.Inventory;
+    using Sitecore.Commerce.Entities;
+    using Sitecore.Commerce.Entities.Inventory;
     using System;
     using System.Globalization;
     using System.Linq;
@@ -31,7 +31,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Inventory
         /// <param name="destination">The destination entity for the result.</param>
         protected override void Translate(TranslateAvailableQuantityToStockInformationRequest request, dynamic source, CommerceStockInformation destination)
         {
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
             // Despite its name, this variable refers to the source listing, not the destination.
             dynamic dynamicDestination = source;
             destination.Product = EntityFactory.Create<CommerceInventoryProduct>("InventoryProduct");

@@ -38,7 +38,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.LoyaltyPrograms
     /// <param name="destination">The Entity to fill out from the source.</param>
     protected override void Translate(TranslateLoyaltyCardToEntityRequest request, dynamic source, LoyaltyCard destination)
     {
-      base.Translate(request, source, destination);
+      base.Translate(request, (object)source, destination);
 
       // The card number serves as both the external id and the card number, so a card is
       // identified by its number.

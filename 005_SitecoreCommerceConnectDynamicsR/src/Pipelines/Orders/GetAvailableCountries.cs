@@ -5,7 +5,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
     using Sitecore.Commerce.Connect.DynamicsRetail.ChannelService;
     using Sitecore.Commerce.Pipelines;
     using Sitecore.Commerce.Services;
-    using Sitecore.Commerce.Services.Orders;
+    using Sitecore.Commerce.Connect.DynamicsRetail.Services.Orders;
 
     /// <summary>
     /// Defines a pipeline processor that gets the available countries or regions.

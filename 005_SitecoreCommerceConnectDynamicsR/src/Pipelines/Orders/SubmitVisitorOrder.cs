@@ -87,7 +87,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
             result.Order = null;
 
             // Put the errors (to be surfaced to the user) to the shopping cart object
-            string errMgsString = PipelineUtility.CreateBasketErrors(result.SystemMessages); // BasketErrors
+            var errMgsString = PipelineUtility.CreateBasketErrors(result.SystemMessages); // BasketErrors
             // The errors are stored on the cart as one string so they travel with the cart
             // returned in CartWithErrors.
             cart.SetPropertyValue("_Basket_Errors", errMgsString);
@@ -187,7 +187,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
         .Cast<CommerceParty>()
         .FirstOrDefault(p => p.ExternalId.Equals(partyId, StringComparison.OrdinalIgnoreCase)) is CommerceParty party
       ) ? 
-      this.TranslateEntityToAddress(party, new Address(), result) : 
+      (Address)this.TranslateEntityToAddress(party, new Address(), result) : 
       null; // could not find the party with the partyId
     }
 

@@ -34,7 +34,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Payments
         {
           var soapResult = client.GetPaymentCardTypes();
           // On failure, PaymentMethods is left unset and only the messages are recorded.
-          result.Success = soapResult.Errors.HandleResponseErrors(result);
+          result.Success = PipelineUtility.HandleResponseErrors(soapResult.Errors, result);
           if (result.Success)
           {
             var list = new List<PaymentMethod>();
@@ -55,7 +55,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Payments
       catch (ArgumentException exception)
       {
         result.Success = false;
-        result.SystemMessages.Add(exception.CreateMessage());
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(exception));
       }
 
       // This runs whether or not the call succeeded.

@@ -11,6 +11,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Payments
     using Sitecore.Commerce.Services;
     using Sitecore.Commerce.Services.Payments;
     using Sitecore.Diagnostics;
+    using GetPaymentOptionsRequest = Sitecore.Commerce.Connect.DynamicsRetail.Services.Payments.GetPaymentOptionsRequest;
 
     /// <summary>
     /// Defines a pipeline processor that gets the payments options

@@ -13,7 +13,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
         /// Initializes a new instance of the <see cref="TranslateListingPriceToEntity" /> class.
         /// </summary>
         /// <param name="entityFactory">The entity factory.</param>
-        public TranslateListingPriceToEntity(Entities.IEntityFactory entityFactory) : base(entityFactory)
+        public TranslateListingPriceToEntity(Sitecore.Commerce.Entities.IEntityFactory entityFactory) : base(entityFactory)
         {
         }
 
@@ -28,7 +28,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
         {
             // The base translation runs first, so the price fields set below overwrite anything it
             // assigned to them.
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
 
             // Null or empty text gives 0, which triggers the numeric fallback below. Parsing uses
             // the invariant culture, so "1,234.50" reads as 1234.50 whatever the server culture

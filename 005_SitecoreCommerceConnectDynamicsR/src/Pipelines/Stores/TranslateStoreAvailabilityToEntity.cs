@@ -32,7 +32,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Stores
         /// <param name="destination">The destination.</param>
         protected override void Translate(TranslateStoreAvailabilityToEntityRequest request, dynamic source, StoreAvailability destination)
         {
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
 
             // Materialized once so each availability item can search the requested products
             // without re-enumerating the source.

@@ -12,7 +12,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
     /// <summary>
     /// Translate Entities To WishList
     /// </summary>
-  public class TranslateEntityToWishList : TranslateEntityToDynamics<TranslateEntityToWishListRequest, TranslateEntityToWishListResult, WishList>
+  public class TranslateEntityToWishList : TranslateEntityToDynamics<TranslateEntityToWishListRequest, TranslateEntityToWishListResult, Sitecore.Commerce.Entities.WishLists.WishList>
   {
     /// <summary>
     /// Translate the entity to wish list.
@@ -20,7 +20,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
     /// <param name="source">The wish list.</param>
     /// <param name="destination">The destination.</param>
     /// <param name="result">The result.</param>
-    protected override void Translate(WishList source, object destination, TranslateEntityToWishListResult result)
+    protected override void Translate(Sitecore.Commerce.Entities.WishLists.WishList source, object destination, TranslateEntityToWishListResult result)
     {
       base.Translate(source, destination, result);
       dynamic dest = destination;
@@ -37,10 +37,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
       {
         // Each line goes through the "translate.entityToWishListLine" pipeline, so line mapping
         // stays configurable apart from the header fields.
-        foreach (var line in source.Lines.Cast<Entities.WishLists.WishListLine>().Select(line => new TranslateEntityToWishListLineRequest
+        foreach (var line in source.Lines.Cast<Sitecore.Commerce.Entities.WishLists.WishListLine>().Select(line => new TranslateEntityToWishListLineRequest
                                                                                          {
                                                                  TranslateSource = line,
-                                                                 TranslateDestination = new Entities.WishLists.WishListLine()
+                                                                 TranslateDestination = new WishListService.WishListLine()
                                                              }).Select(translateRequest => PipelineUtility.RunDynamicsConnectPipeline<TranslateEntityToWishListLineRequest, TranslateEntityToWishListLineResult>("translate.entityToWishListLine", translateRequest)))
         {
           // A result whose translated object is not a service WishListLine is added as null rather

@@ -10,12 +10,12 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
     /// </summary>
     public class TranslateWishListToEntity : TranslateDynamicsToEntity<TranslateWishListToEntityRequest, TranslateWishListToEntityResult, WishList>
     {
-        public TranslateWishListToEntity(Entities.IEntityFactory entityFactory)
+        public TranslateWishListToEntity(Sitecore.Commerce.Entities.IEntityFactory entityFactory)
             : base(entityFactory)
         {
         }
 
-        protected override void Translate(TranslateWishListToEntityRequest request, object source, Entities.WishLists.WishList destination)
+        protected override void Translate(TranslateWishListToEntityRequest request, object source, Sitecore.Commerce.Entities.WishLists.WishList destination)
         {
             base.Translate(request, source, destination);
 

@@ -5,6 +5,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
   using Sitecore.Commerce.Pipelines;
   using Sitecore.Commerce.Services.WishLists;
   using Sitecore.Diagnostics;
+  using WishListLine = Sitecore.Commerce.Entities.WishLists.WishListLine;
   using System;
   using System.Collections.Generic;
   using System.Linq;

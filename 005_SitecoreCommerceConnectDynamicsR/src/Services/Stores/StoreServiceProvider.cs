@@ -1,7 +1,6 @@
 namespace Sitecore.Commerce.Connect.DynamicsRetail.Services.Stores
 {
   using Sitecore.Commerce.Services;
-  using Sitecore.Commerce.Services.Stores;
 
   /// <summary>
   /// Lets callers get a result type derived from the base result. The pipeline still receives the

@@ -5,6 +5,7 @@ namespace Sitecore.Commerce.Connect.MileBex.Pipelines.WishLists
     using System.Diagnostics.CodeAnalysis;
     using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
     using Sitecore.Commerce.Connect.CommerceServer.Search.Models;
+    using Sitecore.Commerce.Connect.DynamicsRetail.Pipelines;
     using Sitecore.Commerce.Entities;
     using Sitecore.Commerce.Entities.WishLists;
     using Sitecore.Data.Items;
@@ -20,7 +21,7 @@ namespace Sitecore.Commerce.Connect.MileBex.Pipelines.WishLists
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode")]
         protected override void Translate(TranslateWishListLineToEntityRequest request, dynamic source, WishListLine destination)
         {
-            base.Translate(request, source, destination);
+            base.Translate(request, (object)source, destination);
 
             dynamic adapter = source;
             // Starts as the back end's price with its currency symbol stripped, parsed
