@@ -25,19 +25,21 @@ using Outcomes = Sitecore.Commerce.Constants.KnownItemIds;
 namespace Tests.Profile
 {
     /// <summary>
-    /// Answers the visitor order and cart pipelines as the back office would, with the status "Reloaded" and the
-    /// e-mail made of the user id the request carries.
+    /// Answers the visitor order and cart pipelines for user jdoe as the back office would, with the status "Reloaded"
+    /// and the e-mail made of the user id the request carries; the pipeline's own processors (part 005's) then do not run.
     /// </summary>
     public class AnswerOrderAndCart
     {
         public void Process(ServicePipelineArgs args)
         {
             var order = args.Request as GetVisitorOrderRequest;
-            if (order != null)
+            if (order != null && order.CustomerId == "jdoe")
                 ((VisitorOrderResult)args.Result).Order = new Order { OrderID = order.OrderID, Status = "Reloaded", Email = order.CustomerId + "@example.com" };
             var cart = args.Request as LoadCartRequest;
-            if (cart != null)
+            if (cart != null && cart.UserId == "jdoe")
                 ((CartResult)args.Result).Cart = new Cart { ExternalId = cart.CartId, Status = "Reloaded", Email = cart.UserId + "@example.com" };
+            if (order?.CustomerId == "jdoe" || cart?.UserId == "jdoe")
+                args.AbortPipeline();
         }
     }
 

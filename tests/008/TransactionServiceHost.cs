@@ -14,6 +14,8 @@ namespace Tests.TransactionService
     {
         private readonly WebSite site = new WebSite(Path.Combine(WebSite.RepositoryRoot, "site", "transaction"));
 
+        public string BaseUrl => this.site.BaseUrl;
+
         /// <summary>A WCF channel to the contract's endpoint of a .svc file.</summary>
         public T Client<T>(string svcFile)
         {

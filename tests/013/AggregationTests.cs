@@ -34,7 +34,8 @@ namespace Tests.Analytics
     }
 
     /// <summary>
-    /// Answers the customer pipelines for user "jdoe" and customer "C-7".
+    /// Answers the customer pipelines for user "jdoe" and customer "C-7"; the pipeline's own processors (part 005's) then
+    /// do not run.
     /// </summary>
     public class AnswerCustomer
     {
@@ -42,10 +43,17 @@ namespace Tests.Analytics
         {
             var user = args.Result as GetUserResult;
             if (user != null && ((GetUserRequest)args.Request).UserName == "jdoe")
+            {
                 user.CommerceUser = new CommerceUser { FirstName = "Jane", LastName = "Doe" };
+                args.AbortPipeline();
+            }
+
             var customer = args.Result as GetCustomerResult;
             if (customer != null && ((GetCustomerRequest)args.Request).ExternalId == "C-7")
+            {
                 customer.CommerceCustomer = new CommerceCustomer { Name = "Doe Trading" };
+                args.AbortPipeline();
+            }
         }
     }
 

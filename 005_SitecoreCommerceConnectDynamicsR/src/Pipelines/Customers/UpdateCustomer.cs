@@ -26,7 +26,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
           // Each error is reported as "code - message", or the message alone when the code is
           // empty; Success depends on whether any errors came back.
           updateCustomerResult.Success = PipelineUtility.HandleResponseErrors(
-            result.Errors.Select(error => !string.IsNullOrEmpty(error.ErrorCode) ? error.ErrorCode + " - " + error.ErrorMessage : error.ErrorMessage).ToList(),
+            result.Errors,
             updateCustomerResult);
         }
       }

@@ -35,8 +35,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
             // server's regional settings.
             destination.LastModified = Convert.ToDateTime(salesOrder.OrderPlacedDate, CultureInfo.InvariantCulture);
             destination.SoldToAddressId = salesOrder.SalesId;
-            destination.OrderID = salesOrder.Id;
-            destination.ExternalId = salesOrder.ConfirmationId;
+            destination.OrderID = salesOrder.ConfirmationId;
+            destination.ExternalId = salesOrder.Id;
             destination.Status = salesOrder.Status;
             // Currency always comes from the configured default, never from the sales order.
             destination.CurrencyCode = this.DefaultCurrency;

@@ -54,9 +54,12 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
 
           // Only the first requested line id is sent, so any further ids reach the service in no
           // call here; an empty list sends null.
-          var response = client.RemoveItemFromWishListExtended(wishList.CustomerId, wishList.ExternalId, request.LineIds.FirstOrDefault());
+          foreach (var lineId in request.LineIds)
+          {
+            var response = client.RemoveItemFromWishListExtended(wishList.CustomerId, wishList.ExternalId, lineId);
 
-          result.Success = PipelineUtility.HandleResponseErrors(response.Errors, result);
+            result.Success = PipelineUtility.HandleResponseErrors(response.Errors, result) && result.Success;
+          }
 
           if (result.Success)
           {
