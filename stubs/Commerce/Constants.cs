@@ -41,9 +41,12 @@ namespace Sitecore.Commerce
 {
     public static partial class Constants
     {
+        /// <summary>
+        /// The template ids the connector knows, as text.
+        /// </summary>
         public static class KnownTemplateIds
         {
-            public const string CommerceProductVariantTemplate = "{C0000000-0000-0000-0000-000000000002}";
+            public static readonly string CommerceProductVariantTemplate = Connect.CommerceServer.CommerceConstants.KnownTemplateIds.CommerceProductVariantTemplate.ToString();
         }
     }
 }

@@ -61,15 +61,6 @@ namespace Sitecore.Commerce.Entities.Inventory
         }
     }
 
-    public class StockInformation : Entity
-    {
-        public InventoryProduct Product { get; set; }
-
-        public StockStatus Status { get; set; }
-
-        public double Count { get; set; }
-    }
-
     public class IndexStockInformation : Entity
     {
         public InventoryProduct Product { get; set; }

@@ -133,25 +133,9 @@ namespace Sitecore.Commerce.Services.GiftCards
 
 namespace Sitecore.Commerce.Services.Inventory
 {
-    public class GetStockInformationRequest : ServiceProviderRequest
-    {
-        public GetStockInformationRequest(string shopName, IEnumerable<InventoryProduct> products)
-        {
-            this.ShopName = shopName;
-            this.Products = products;
-        }
-
-        public IEnumerable<InventoryProduct> Products { get; private set; }
-    }
-
-    public class GetStockInformationResult : ServiceProviderResult
-    {
-        public IEnumerable<StockInformation> StockInformation { get; set; }
-    }
-
     public class StockStatusForIndexingRequest : GetStockInformationRequest
     {
-        public StockStatusForIndexingRequest(string shopName, IEnumerable<InventoryProduct> products) : base(shopName, products)
+        public StockStatusForIndexingRequest(string shopName, IEnumerable<InventoryProduct> products) : base(shopName, products, StockDetailsLevel.Status)
         {
         }
     }

@@ -1,6 +1,8 @@
-// Stand-in for the host platform's security: users, the security disabler, and the licence, which grants no module.
+// Stand-in for the host platform's security: users with their roles and profiles, the security disabler, and the
+// licence, which grants no module.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace Sitecore.SecurityModel
@@ -38,11 +40,15 @@ namespace Sitecore.SecurityModel.License
 namespace Sitecore.Security.Accounts
 {
     /// <summary>
-    /// Users of the host's user store (in memory): a user created there keeps one profile for its name.
+    /// A user; its administrator flag, roles and client language come from its account in the host config
+    /// (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage /&gt;, roles separated by '|'); users
+    /// created at run time are kept in memory.
     /// </summary>
     public class User
     {
-        private static readonly Dictionary<string, UserProfile> Profiles = new Dictionary<string, UserProfile>(StringComparer.OrdinalIgnoreCase);
+        private static readonly HashSet<string> Created = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        private UserProfile profile;
 
         private User(string name, bool isAuthenticated)
         {
@@ -59,18 +65,22 @@ namespace Sitecore.Security.Accounts
             get { return Context.User; }
         }
 
+        public bool IsAdministrator
+        {
+            get { return this.Account?.GetAttribute("administrator") == "true"; }
+        }
+
         /// <summary>
-        /// The stored profile, or an empty one for a user the store does not hold.
+        /// The profile as read at the first use in this user object; Save keeps it for later requests.
         /// </summary>
         public UserProfile Profile
         {
-            get
-            {
-                lock (Profiles)
-                {
-                    return Profiles.TryGetValue(this.Name, out var profile) ? profile : new UserProfile();
-                }
-            }
+            get { return this.profile ?? (this.profile = new UserProfile(this.Name, this.Account?.GetAttribute("clientLanguage"))); }
+        }
+
+        internal System.Xml.XmlElement Account
+        {
+            get { return Configuration.ConfigReader.Root.SelectSingleNode("accounts/account[@name='" + this.Name.Replace("'", string.Empty) + "']") as System.Xml.XmlElement; }
         }
 
         public static User FromName(string userName, bool isAuthenticated)
@@ -78,11 +88,14 @@ namespace Sitecore.Security.Accounts
             return new User(userName, isAuthenticated);
         }
 
+        /// <summary>
+        /// Whether the user has an account in the host config or was created.
+        /// </summary>
         public static bool Exists(string userName)
         {
-            lock (Profiles)
+            lock (Created)
             {
-                return Profiles.ContainsKey(userName);
+                return Created.Contains(userName) || new User(userName, false).Account != null;
             }
         }
 
@@ -91,36 +104,100 @@ namespace Sitecore.Security.Accounts
         /// </summary>
         public static User Create(string userName, string password)
         {
-            lock (Profiles)
+            lock (Created)
             {
-                Profiles[userName] = new UserProfile();
+                Created.Add(userName);
             }
 
             return new User(userName, false);
         }
-    }
-}
 
-namespace Sitecore.Security
-{
+        public bool IsInRole(string roleName)
+        {
+            var roles = this.Account?.GetAttribute("roles") ?? string.Empty;
+            return roles.Split('|').Contains(roleName, StringComparer.OrdinalIgnoreCase);
+        }
+    }
+
     /// <summary>
-    /// A user's profile: custom properties by name, and the serialized data a commerce user is kept in.
+    /// A user's profile: custom properties by name, kept in memory for the process.
     /// </summary>
     public class UserProfile
     {
-        private readonly Dictionary<string, string> customProperties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, Dictionary<string, string>> Saved = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 
-        public object SerializedData { get; set; }
+        private readonly string userName;
+
+        private readonly Dictionary<string, string> properties;
+
+        internal UserProfile(string userName, string clientLanguage)
+        {
+            this.userName = userName;
+            this.ClientLanguage = string.IsNullOrEmpty(clientLanguage) ? "en" : clientLanguage;
+            lock (Saved)
+            {
+                Dictionary<string, string> saved;
+                this.properties = Saved.TryGetValue(userName, out saved) ? new Dictionary<string, string>(saved) : new Dictionary<string, string>();
+            }
+        }
+
+        public string ClientLanguage { get; set; }
+
+        /// <summary>
+        /// The property's value, "" when it was never set.
+        /// </summary>
+        public string GetCustomProperty(string propertyName)
+        {
+            string value;
+            return this.properties.TryGetValue(propertyName, out value) ? value : string.Empty;
+        }
+
+        public void SetCustomProperty(string propertyName, string value)
+        {
+            this.properties[propertyName] = value;
+        }
 
         public string this[string propertyName]
         {
-            get { return this.customProperties.TryGetValue(propertyName, out var value) ? value : string.Empty; }
-            set { this.customProperties[propertyName] = value; }
+            get { return this.GetCustomProperty(propertyName); }
+            set { this.SetCustomProperty(propertyName, value); }
+        }
+
+        /// <summary>
+        /// The data the user is serialized into (text), null when none.
+        /// </summary>
+        public object SerializedData
+        {
+            get { return this.properties.TryGetValue("SerializedData", out var value) ? value : null; }
+            set { this.properties["SerializedData"] = value as string; }
         }
 
         public void Save()
         {
+            lock (Saved)
+                Saved[this.userName] = new Dictionary<string, string>(this.properties);
         }
+    }
+}
+
+namespace Sitecore.Exceptions
+{
+    public class SecurityException : Exception
+    {
+        public SecurityException(string message) : base(message)
+        {
+        }
+    }
+}
+
+namespace Sitecore.Names
+{
+    public static class Constants
+    {
+        /// <summary>
+        /// Key of an application's custom property in a user profile: application name, then property name.
+        /// </summary>
+        public const string UserProfileKeyFormat = "{0}.{1}";
     }
 }
 
