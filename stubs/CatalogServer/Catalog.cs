@@ -19,6 +19,16 @@ using Sitecore.Data;
 using Sitecore.Data.Items;
 using Sitecore.Globalization;
 
+namespace CommerceServer.Core
+{
+    public class EntityDoesNotExistException : Exception
+    {
+        public EntityDoesNotExistException(string message) : base(message)
+        {
+        }
+    }
+}
+
 namespace CommerceServer.Core.Catalog
 {
     public enum CatalogClassTypes
@@ -47,6 +57,10 @@ namespace CommerceServer.Core.Catalog
 
     public class CatalogException : Exception
     {
+        public CatalogException()
+        {
+        }
+
         public CatalogException(string message) : base(message)
         {
         }
@@ -240,6 +254,20 @@ namespace CommerceServer.Core.Catalog
         internal Item Item { get; private set; }
 
         /// <summary>
+        /// The catalog's property (its item's field) of that name, null when it has none.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Property")]
+        public object this[string propertyName]
+        {
+            get { return this.HasProperty(propertyName) ? this.Item[propertyName] : null; }
+        }
+
+        public bool HasProperty(string propertyName)
+        {
+            return this.Item.FieldNames.Contains(propertyName, StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// The catalog's top level: its root categories and root products.
         /// </summary>
         public Category GetRootCategory()
@@ -404,6 +432,15 @@ namespace CommerceServer.Core.Catalog
             get { return this.Item.DisplayName; }
         }
 
+        /// <summary>
+        /// The item's property (its item's field) of that name, null when it has none.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Property")]
+        public object this[string propertyName]
+        {
+            get { return this.Item.FieldNames.Contains(propertyName, StringComparer.OrdinalIgnoreCase) ? this.Item[propertyName] : null; }
+        }
+
         public CatalogRelationshipsDataSet RelatedCategories
         {
             get { return this.relatedCategories ?? (this.relatedCategories = CatalogRelationshipsDataSet.Of(this.Item, true)); }
@@ -550,6 +587,11 @@ namespace CommerceServer.Core.Catalog
         }
 
         public CatalogItemsDataSet DataSet { get; private set; }
+
+        public int Count
+        {
+            get { return this.Entities.Count; }
+        }
 
         private List<T> Entities { get; set; }
 

@@ -23,6 +23,10 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Catalog
 
         Product GetProduct(string catalogName, string productId, string language, bool ignoreCache);
 
+        Product GetProductReadOnly(string catalogName, string productId, string language, bool ignoreCache);
+
+        ProductCatalog GetCatalogReadOnly(string catalogName);
+
         IDList GetCategoryChildIDs(string catalogName, string categoryName, bool ignoreCache);
 
         IEnumerable<string> GetPropertiesThatCanBeProductId();
@@ -63,6 +67,19 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Catalog
         {
             var item = CatalogStore.FindEntry(catalogName, productId, false, CatalogStore.LanguageOf(language));
             return item == null ? null : CatalogRepositoryEntities.Product(item);
+        }
+
+        /// <summary>
+        /// The product, for reading; the catalog server refuses a product (or catalog) it does not hold.
+        /// </summary>
+        public Product GetProductReadOnly(string catalogName, string productId, string language, bool ignoreCache)
+        {
+            return this.GetProduct(catalogName, productId, language, ignoreCache) ?? throw new CatalogException("The product " + productId + " is not in the catalog " + catalogName + ".");
+        }
+
+        public ProductCatalog GetCatalogReadOnly(string catalogName)
+        {
+            return this.GetCatalog(catalogName) ?? throw new CatalogException("The catalog " + catalogName + " does not exist.");
         }
 
         /// <summary>

@@ -7,6 +7,16 @@ using Sitecore.Data;
 
 namespace Sitecore.Commerce.Connect.CommerceServer
 {
+    /// <summary>
+    /// A commerce item the context asks for is not there.
+    /// </summary>
+    public class CommerceContextItemNotFoundException : Exception
+    {
+        public CommerceContextItemNotFoundException(string message) : base(message)
+        {
+        }
+    }
+
     public static class CommerceTypeLoader
     {
         /// <summary>

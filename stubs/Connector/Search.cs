@@ -16,6 +16,8 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Search
 {
     public interface ICommerceSearchManager
     {
+        ISearchIndex GetIndex(string databaseName);
+
         void AddToIndexingQueue(ID itemId, Database database);
 
         IQueryable<T> AddSearchOptionsToQuery<T>(IQueryable<T> query, CommerceSearchOptions searchOptions) where T : SearchResultItem;
@@ -23,6 +25,14 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Search
 
     public class CommerceSearchManager : ICommerceSearchManager
     {
+        /// <summary>
+        /// The catalog index of the database, commerce_products_&lt;database&gt;_index.
+        /// </summary>
+        public ISearchIndex GetIndex(string databaseName)
+        {
+            return ContentSearchManager.GetIndex("commerce_products_" + databaseName + "_index");
+        }
+
         /// <summary>
         /// The content search reads the items at each query, so a changed item is found as it is without waiting.
         /// </summary>
@@ -98,6 +108,16 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Search.Models
 {
     public class CommerceSearchOptions
     {
+        public CommerceSearchOptions()
+        {
+        }
+
+        public CommerceSearchOptions(int numberOfItemsToReturn, int startPageIndex)
+        {
+            this.NumberOfItemsToReturn = numberOfItemsToReturn;
+            this.StartPageIndex = startPageIndex;
+        }
+
         /// <summary>
         /// The page size; 0 returns every document.
         /// </summary>
@@ -167,6 +187,7 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Search.Models
         public string CatalogName
         {
             get { return this["catalogname"]; }
+            set { this.Fields["catalogname"] = value; }
         }
 
         /// <summary>

@@ -232,6 +232,23 @@ namespace Sitecore.ContentSearch.SearchTypes
         public ID ItemId
         {
             get { return ID.Parse(this["itemid"]); }
+            set { this.Fields["itemid"] = value.ToString(); }
+        }
+
+        /// <summary>
+        /// Where the document's item is: database, id and language, e.g. sitecore://master/{id}?lang=en.
+        /// </summary>
+        public string Uri
+        {
+            get { return "sitecore://" + this["_database"] + "/" + this["itemid"] + "?lang=" + this["_language"]; }
+
+            set
+            {
+                var uri = new System.Uri(value);
+                this.Fields["_database"] = uri.Host;
+                this.Fields["itemid"] = System.Uri.UnescapeDataString(uri.AbsolutePath.TrimStart('/'));
+                this.Fields["_language"] = System.Web.HttpUtility.ParseQueryString(uri.Query)["lang"];
+            }
         }
 
         public string Name
