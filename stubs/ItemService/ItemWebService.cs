@@ -301,7 +301,7 @@ namespace Stubs.ItemService
         /// The item as a flat object of strings: ItemID, ItemName, ItemPath, TemplateID, DisplayName and every
         /// field under its own name; only the named ones when names are given.
         /// </summary>
-        private static ItemModel ToModel(Item item, string[] names)
+        internal static ItemModel ToModel(Item item, string[] names)
         {
             var model = new ItemModel
             {

@@ -108,7 +108,7 @@ namespace DataExchange.DynamicsRetail.Common.Plugins.Managers
 
       // This path is resolved against the application base directory, not TemplatePath, so the
       // definitions file does not move when TemplatePath changes.
-      var filePath = AppDomain.CurrentDomain.BaseDirectory + @"Templates\Render_DynamicsProductDefinitions.cshtml";
+      var filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", "Render_DynamicsProductDefinitions.cshtml");
       if (!File.Exists(filePath))
       {
         throw new FileNotFoundException(filePath);
@@ -234,7 +234,7 @@ namespace DataExchange.DynamicsRetail.Common.Plugins.Managers
     private void GetExistingProductPropertiesFromTemplate(string templateName, List<string> existingProperties)
     {
       // A missing file stops the whole collection with FileNotFoundException.
-      var filePath = AppDomain.CurrentDomain.BaseDirectory + @"Templates\" + templateName;
+      var filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", templateName);
       if (!File.Exists(filePath))
       {
         throw new FileNotFoundException(filePath);

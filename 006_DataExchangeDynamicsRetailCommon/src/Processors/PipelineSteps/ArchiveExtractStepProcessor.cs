@@ -40,7 +40,7 @@ namespace DataExchange.DynamicsRetail.Common.Processors.PipelineSteps
                 // The name is built from channel, export type and local time to the second. Two
                 // runs in the same second collide, and File.Copy without overwrite then throws,
                 // which flags the context as having errors.
-                var filePath = $"{systemEndpointSettings.RootPath}\\{pipelineContext.CommercePipelineContext().Channel.ExternalChannelId}_{pipelineContext.CommercePipelineContext().ExportType}_{DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture)}.xml";
+                var filePath = Path.Combine(systemEndpointSettings.RootPath, $"{pipelineContext.CommercePipelineContext().Channel.ExternalChannelId}_{pipelineContext.CommercePipelineContext().ExportType}_{DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture)}.xml");
 
                 File.Copy(pipelineContext.CommercePipelineContext().RenderedFileName, filePath);
                 // Later steps read the archived copy, not the original rendered file.

@@ -55,8 +55,8 @@ namespace DataExchange.DynamicsRetail.Common.Processors.PipelineSteps
 
 					// The name is the external channel id, the export type and the local time, for
 					// example 5637_Full_20240101_120000.xml.
-					pipelineContext.CommercePipelineContext().RenderedFileName = endpointSettings.RootPath + "\\" + pipelineContext.CommercePipelineContext().Channel.ExternalChannelId +
-					                                                            "_" + exportType + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml";
+					pipelineContext.CommercePipelineContext().RenderedFileName = Path.Combine(endpointSettings.RootPath, pipelineContext.CommercePipelineContext().Channel.ExternalChannelId +
+					                                                            "_" + exportType + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml");
 					// The file is overwritten, not appended, and written as UTF-16.
 					using (StreamWriter writer = new StreamWriter(pipelineContext.CommercePipelineContext().RenderedFileName, false, Encoding.Unicode))
 					{

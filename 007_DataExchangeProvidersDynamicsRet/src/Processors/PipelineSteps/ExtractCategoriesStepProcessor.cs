@@ -28,7 +28,7 @@ namespace DataExchange.Providers.DynamicsRetail.Processors.PipelineSteps
             {
                 // Contains is a substring check, so an id that appears inside a longer existing id
                 // is also skipped.
-                foreach (var imageId in richMediaLocationsRichMediaLocations.Select(item => item.Url.GetImageIdFromUrl()).Where(imageId => !commerceCategory.Images.Contains(imageId)))
+                foreach (var imageId in richMediaLocationsRichMediaLocations.Select(item => Utility.GetImageIdFromUrl(item.Url)).Where(imageId => !commerceCategory.Images.Contains(imageId)))
                 {
                     commerceCategory.Images = imageId + "|" + commerceCategory.Images;
                 }
