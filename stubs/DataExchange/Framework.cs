@@ -105,20 +105,20 @@ namespace Sitecore.DataExchange.Contexts
 
         public void Info(string format, params object[] args)
         {
-            this.Write("INFO", format, args);
+            Sitecore.Diagnostics.Log.Info(this.Add("INFO", format, args), this);
         }
 
         public void Warn(string format, params object[] args)
         {
-            this.Write("WARN", format, args);
+            Sitecore.Diagnostics.Log.Warn(this.Add("WARN", format, args), this);
         }
 
         public void Error(string format, params object[] args)
         {
-            this.Write("ERROR", format, args);
+            Sitecore.Diagnostics.Log.Error(this.Add("ERROR", format, args), this);
         }
 
-        private void Write(string level, string format, object[] args)
+        private string Add(string level, string format, object[] args)
         {
             var text = args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
             lock (this.Entries)
@@ -126,7 +126,7 @@ namespace Sitecore.DataExchange.Contexts
                 this.Entries.Add(level + " " + text);
             }
 
-            Sitecore.Diagnostics.Log.Info(level + " " + text, this);
+            return text;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Microsoft.Dynamics.Commerce.Runtime
     /// <summary>
     /// The back office of one channel: the seed plus what the jobs write.
     /// </summary>
-    public sealed class CommerceRuntime
+    public sealed class CommerceRuntime : IDisposable
     {
         /// <summary>The back offices of the process, one per seed file, shared by every runtime made on it.</summary>
         private static readonly ConcurrentDictionary<string, RetailSeed> Seeds = new ConcurrentDictionary<string, RetailSeed>();
@@ -73,6 +73,11 @@ namespace Microsoft.Dynamics.Commerce.Runtime
         public static CommerceRuntime Create(Configuration.CommerceRuntimeConfiguration configuration, CommercePrincipal principal)
         {
             return new CommerceRuntime(configuration.Seed, principal.Identity.ChannelId) { Configuration = configuration };
+        }
+
+        /// <summary>Nothing to release: the back office lives in the process.</summary>
+        public void Dispose()
+        {
         }
 
         internal static CommerceRuntime Load(string seedFile, long channelId)
@@ -362,6 +367,12 @@ namespace Microsoft.Dynamics.Commerce.Runtime
             this.ErrorResourceId = errorResourceId;
         }
 
+        public CommerceRuntimeException(string errorResourceId, string message)
+            : base(message)
+        {
+            this.ErrorResourceId = errorResourceId;
+        }
+
         public string ErrorResourceId { get; }
     }
 
@@ -379,6 +390,16 @@ namespace Microsoft.Dynamics.Commerce.Runtime
             : base(errorResourceId)
         {
         }
+
+        public ConfigurationException(ConfigurationErrors error, string message)
+            : base("Microsoft_Dynamics_Commerce_Runtime_" + error, message)
+        {
+        }
+    }
+
+    public enum ConfigurationErrors
+    {
+        InvalidChannelConfiguration
     }
 
     public class DataValidationException : CommerceRuntimeException

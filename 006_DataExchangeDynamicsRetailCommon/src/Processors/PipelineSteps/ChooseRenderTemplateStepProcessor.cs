@@ -49,7 +49,7 @@ namespace DataExchange.DynamicsRetail.Common.Processors.PipelineSteps
                 // Templates resolve from a "Templates" folder under the application base
                 // directory, whichever template was chosen. BaseDirectory normally ends with a
                 // separator, so plain concatenation yields a valid path.
-                pipelineContext.DynamicsPipelineContext().TemplateManager.TemplatePath = string.Concat(AppDomain.CurrentDomain.BaseDirectory, "Templates" + System.IO.Path.DirectorySeparatorChar);
+                pipelineContext.DynamicsPipelineContext().TemplateManager.TemplatePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates") + System.IO.Path.DirectorySeparatorChar;
             }
             catch (Exception exception)
             {
