@@ -24,6 +24,11 @@ namespace Sitecore.Commerce.Entities.Inventory
 
     public class StockInformation : Entity
     {
+        public InventoryProduct Product { get; set; }
+
+        public StockStatus Status { get; set; }
+
+        public double Count { get; set; }
     }
 }
 
@@ -33,7 +38,7 @@ namespace Sitecore.Commerce.Services.Inventory
     {
         public GetStockInformationRequest(string shopName, IEnumerable<InventoryProduct> products, StockDetailsLevel detailsLevel)
         {
-            this.Shop = shopName;
+            this.ShopName = shopName;
             this.Products = products;
             this.DetailsLevel = detailsLevel;
         }
@@ -45,14 +50,14 @@ namespace Sitecore.Commerce.Services.Inventory
 
     public class GetStockInformationResult : ServiceProviderResult
     {
-        public List<StockInformation> StockInformation { get; } = new List<StockInformation>();
+        public IEnumerable<StockInformation> StockInformation { get; set; } = new List<StockInformation>();
     }
 
     public class CreateStockInformationRequest : ServiceProviderRequest
     {
         public CreateStockInformationRequest(string shopName, StockInformation stockInformation)
         {
-            this.Shop = shopName;
+            this.ShopName = shopName;
             this.StockInformation = stockInformation;
         }
 

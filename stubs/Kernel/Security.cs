@@ -41,10 +41,13 @@ namespace Sitecore.Security.Accounts
 {
     /// <summary>
     /// A user; its administrator flag, roles and client language come from its account in the host config
-    /// (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage /&gt;, roles separated by '|').
+    /// (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage /&gt;, roles separated by '|'); users
+    /// created at run time are kept in memory.
     /// </summary>
     public class User
     {
+        private static readonly HashSet<string> Created = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         private UserProfile profile;
 
         private User(string name, bool isAuthenticated)
@@ -83,6 +86,30 @@ namespace Sitecore.Security.Accounts
         public static User FromName(string userName, bool isAuthenticated)
         {
             return new User(userName, isAuthenticated);
+        }
+
+        /// <summary>
+        /// Whether the user has an account in the host config or was created.
+        /// </summary>
+        public static bool Exists(string userName)
+        {
+            lock (Created)
+            {
+                return Created.Contains(userName) || new User(userName, false).Account != null;
+            }
+        }
+
+        /// <summary>
+        /// Adds the user to the store (the stand-in keeps no passwords).
+        /// </summary>
+        public static User Create(string userName, string password)
+        {
+            lock (Created)
+            {
+                Created.Add(userName);
+            }
+
+            return new User(userName, false);
         }
 
         public bool IsInRole(string roleName)
@@ -130,6 +157,21 @@ namespace Sitecore.Security.Accounts
             this.properties[propertyName] = value;
         }
 
+        public string this[string propertyName]
+        {
+            get { return this.GetCustomProperty(propertyName); }
+            set { this.SetCustomProperty(propertyName, value); }
+        }
+
+        /// <summary>
+        /// The data the user is serialized into (text), null when none.
+        /// </summary>
+        public object SerializedData
+        {
+            get { return this.properties.TryGetValue("SerializedData", out var value) ? value : null; }
+            set { this.properties["SerializedData"] = value as string; }
+        }
+
         public void Save()
         {
             lock (Saved)
@@ -156,5 +198,18 @@ namespace Sitecore.Names
         /// Key of an application's custom property in a user profile: application name, then property name.
         /// </summary>
         public const string UserProfileKeyFormat = "{0}.{1}";
+    }
+}
+
+namespace Sitecore.Security.Domains
+{
+    public class Domain
+    {
+        public Domain(string name)
+        {
+            this.Name = name;
+        }
+
+        public string Name { get; private set; }
     }
 }
