@@ -150,6 +150,41 @@ namespace Sitecore.Commerce.Services.Customers
         {
             return this.RunPipeline<GetCustomerRequest, GetCustomerResult>("commerce.customers.getCustomer", request);
         }
+
+        public virtual CreateUserResult CreateUser(CreateUserRequest request)
+        {
+            return this.RunPipeline<CreateUserRequest, CreateUserResult>("commerce.customers.createUser", request);
+        }
+
+        public virtual UpdateUserResult UpdateUser(UpdateUserRequest request)
+        {
+            return this.RunPipeline<UpdateUserRequest, UpdateUserResult>("commerce.customers.updateUser", request);
+        }
+
+        public virtual UpdateCustomerResult UpdateCustomer(UpdateCustomerRequest request)
+        {
+            return this.RunPipeline<UpdateCustomerRequest, UpdateCustomerResult>("commerce.customers.updateCustomer", request);
+        }
+
+        public virtual GetPartiesResult GetParties(GetPartiesRequest request)
+        {
+            return this.RunPipeline<GetPartiesRequest, GetPartiesResult>("commerce.customers.getParties", request);
+        }
+
+        public virtual AddPartiesResult AddParties(AddPartiesRequest request)
+        {
+            return this.RunPipeline<AddPartiesRequest, AddPartiesResult>("commerce.customers.addParties", request);
+        }
+
+        public virtual CustomerResult UpdateParties(UpdatePartiesRequest request)
+        {
+            return this.RunPipeline<UpdatePartiesRequest, CustomerResult>("commerce.customers.updateParties", request);
+        }
+
+        public virtual CustomerResult RemoveParties(RemovePartiesRequest request)
+        {
+            return this.RunPipeline<RemovePartiesRequest, CustomerResult>("commerce.customers.removeParties", request);
+        }
     }
 }
 

@@ -38,6 +38,16 @@ namespace Sitecore.Commerce.Services.Inventory
         {
             return this.RunPipeline<ProductsAreBackInStockRequest, ProductsAreBackInStockResult>("commerce.inventory.productsAreBackInStock", request);
         }
+
+        public virtual GetStockInformationResult GetStockInformation(GetStockInformationRequest request)
+        {
+            return this.RunPipeline<GetStockInformationRequest, GetStockInformationResult>("commerce.inventory.getStockInformation", request);
+        }
+
+        public virtual StockStatusForIndexingResult StockStatusForIndexing(StockStatusForIndexingRequest request)
+        {
+            return this.RunPipeline<StockStatusForIndexingRequest, StockStatusForIndexingResult>("commerce.inventory.stockStatusForIndexing", request);
+        }
     }
 }
 

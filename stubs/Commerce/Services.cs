@@ -129,6 +129,14 @@ namespace Sitecore.Commerce.Services.GiftCards
     {
         public GiftCard GiftCard { get; set; }
     }
+
+    public class GiftCardServiceProvider : ServiceProvider
+    {
+        public virtual GetGiftCardResult GetGiftCard(GetGiftCardRequest request)
+        {
+            return this.RunPipeline<GetGiftCardRequest, GetGiftCardResult>("commerce.giftCards.getGiftCard", request);
+        }
+    }
 }
 
 namespace Sitecore.Commerce.Services.Inventory
@@ -203,6 +211,20 @@ namespace Sitecore.Commerce.Services.LoyaltyPrograms
 
     public class LoyaltyProgramServiceProvider : ServiceProvider
     {
+        public virtual GetLoyaltyCardsResult GetLoyaltyCards(GetLoyaltyCardsRequest request)
+        {
+            return this.RunPipeline<GetLoyaltyCardsRequest, GetLoyaltyCardsResult>("commerce.loyaltyPrograms.getLoyaltyCards", request);
+        }
+
+        public virtual GetLoyaltyCardTransactionsResult GetLoyaltyCardTransactions(GetLoyaltyCardTransactionsRequest request)
+        {
+            return this.RunPipeline<GetLoyaltyCardTransactionsRequest, GetLoyaltyCardTransactionsResult>("commerce.loyaltyPrograms.getLoyaltyCardTransactions", request);
+        }
+
+        public virtual JoinLoyaltyProgramResult JoinLoyaltyProgram(JoinLoyaltyProgramRequest request)
+        {
+            return this.RunPipeline<JoinLoyaltyProgramRequest, JoinLoyaltyProgramResult>("commerce.loyaltyPrograms.joinLoyaltyProgram", request);
+        }
     }
 }
 
@@ -240,6 +262,19 @@ namespace Sitecore.Commerce.Services.Prices
 
     public class GetProductBulkPricesResult : GetProductPricesResult
     {
+    }
+
+    public class PricingServiceProvider : ServiceProvider
+    {
+        public virtual GetProductPricesResult GetProductPrices(GetProductPricesRequest request)
+        {
+            return this.RunPipeline<GetProductPricesRequest, GetProductPricesResult>("commerce.prices.getProductPrices", request);
+        }
+
+        public virtual GetProductBulkPricesResult GetProductBulkPrices(GetProductBulkPricesRequest request)
+        {
+            return this.RunPipeline<GetProductBulkPricesRequest, GetProductBulkPricesResult>("commerce.prices.getProductBulkPrices", request);
+        }
     }
 }
 
@@ -378,5 +413,48 @@ namespace Sitecore.Commerce.Services.WishLists
     public class RemoveWishListLinesResult : WishListResult
     {
         public ReadOnlyCollection<WishListLine> RemovedLines { get; set; }
+    }
+
+    public class WishListServiceProvider : ServiceProvider
+    {
+        public virtual CreateWishListResult CreateWishList(CreateWishListRequest request)
+        {
+            return this.RunPipeline<CreateWishListRequest, CreateWishListResult>("commerce.wishLists.createWishList", request);
+        }
+
+        public virtual GetWishListResult GetWishList(GetWishListRequest request)
+        {
+            return this.RunPipeline<GetWishListRequest, GetWishListResult>("commerce.wishLists.getWishList", request);
+        }
+
+        public virtual GetWishListsResult GetWishLists(GetWishListsRequest request)
+        {
+            return this.RunPipeline<GetWishListsRequest, GetWishListsResult>("commerce.wishLists.getWishLists", request);
+        }
+
+        public virtual UpdateWishListResult UpdateWishList(UpdateWishListRequest request)
+        {
+            return this.RunPipeline<UpdateWishListRequest, UpdateWishListResult>("commerce.wishLists.updateWishList", request);
+        }
+
+        public virtual DeleteWishListResult DeleteWishList(DeleteWishListRequest request)
+        {
+            return this.RunPipeline<DeleteWishListRequest, DeleteWishListResult>("commerce.wishLists.deleteWishList", request);
+        }
+
+        public virtual AddLinesToWishListResult AddLinesToWishList(AddLinesToWishListRequest request)
+        {
+            return this.RunPipeline<AddLinesToWishListRequest, AddLinesToWishListResult>("commerce.wishLists.addLinesToWishList", request);
+        }
+
+        public virtual UpdateWishListLinesResult UpdateWishListLines(UpdateWishListLinesRequest request)
+        {
+            return this.RunPipeline<UpdateWishListLinesRequest, UpdateWishListLinesResult>("commerce.wishLists.updateWishListLines", request);
+        }
+
+        public virtual RemoveWishListLinesResult RemoveWishListLines(RemoveWishListLinesRequest request)
+        {
+            return this.RunPipeline<RemoveWishListLinesRequest, RemoveWishListLinesResult>("commerce.wishLists.removeWishListLines", request);
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the host platform's switching profile provider: an ASP.NET profile provider that hands each user to
-// the profile providers configured for the user's domain (a default one for every domain), through wrappers.
+// the profile providers configured for the user's domain (a default one for every domain), through wrappers; and for
+// its profile provider over the users store.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -10,18 +11,24 @@ using System.Web.Profile;
 namespace Sitecore.Security
 {
     /// <summary>
-    /// A wrapped provider with the domains it serves ("*" = every domain) and the domains it leaves to others.
+    /// A wrapped provider with the domains it serves ("*" = every domain) and the domains it leaves to others; the
+    /// provider is looked up at its first use (the providers may still be being made when the wrapper is).
     /// </summary>
     public class ProfileProviderWrapper
     {
-        public ProfileProviderWrapper(ProfileProvider provider, IEnumerable<string> domainNames, IEnumerable<string> ignoredDomains)
+        private readonly Lazy<ProfileProvider> provider;
+
+        public ProfileProviderWrapper(Func<ProfileProvider> provider, IEnumerable<string> domainNames, IEnumerable<string> ignoredDomains)
         {
-            this.Provider = provider;
+            this.provider = new Lazy<ProfileProvider>(provider);
             this.DomainNames = domainNames.ToList();
             this.IgnoredDomains = ignoredDomains.ToList();
         }
 
-        public ProfileProvider Provider { get; private set; }
+        public ProfileProvider Provider
+        {
+            get { return this.provider.Value; }
+        }
 
         public IEnumerable<string> DomainNames { get; private set; }
 
@@ -52,7 +59,7 @@ namespace Sitecore.Security
             foreach (var entry in (config["wrappers"] ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var parts = entry.Split(':');
-                this.Add(new ProfileProviderWrapper(getProvider(parts[0].Trim()), parts[1].Split(',').Select(d => d.Trim()), parts.Length > 2 ? parts[2].Split(',').Select(d => d.Trim()) : new string[0]));
+                this.Add(new ProfileProviderWrapper(() => getProvider(parts[0].Trim()), parts[1].Split(',').Select(d => d.Trim()), parts.Length > 2 ? parts[2].Split(',').Select(d => d.Trim()) : new string[0]));
             }
         }
 
@@ -141,6 +148,83 @@ namespace Sitecore.Security
         public override ProfileInfoCollection FindInactiveProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
         {
             return this.DefaultProvider.FindInactiveProfilesByUserName(authenticationOption, usernameToMatch, userInactiveSinceDate, pageIndex, pageSize, out totalRecords);
+        }
+    }
+
+    /// <summary>
+    /// The profile provider of the host's users store: each property is the user's profile property of that name
+    /// (SerializedData as its text), IsAdministrator the account's flag; writes are saved into the profile.
+    /// </summary>
+    public class UserProfileProvider : ProfileProvider
+    {
+        public override string ApplicationName { get; set; }
+
+        public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context, SettingsPropertyCollection collection)
+        {
+            var user = Accounts.User.FromName((string)context["UserName"], true);
+            var values = new SettingsPropertyValueCollection();
+            foreach (SettingsProperty property in collection)
+            {
+                var value = new SettingsPropertyValue(property);
+                if (property.Name == "IsAdministrator")
+                    value.PropertyValue = user.IsAdministrator;
+                else if (property.Name == "SerializedData")
+                    value.PropertyValue = user.Profile.SerializedData;
+                else if (user.Profile[property.Name].Length > 0)
+                    value.PropertyValue = Convert.ChangeType(user.Profile[property.Name], property.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+                value.IsDirty = false;
+                values.Add(value);
+            }
+
+            return values;
+        }
+
+        public override void SetPropertyValues(SettingsContext context, SettingsPropertyValueCollection collection)
+        {
+            var profile = Accounts.User.FromName((string)context["UserName"], true).Profile;
+            foreach (SettingsPropertyValue value in collection)
+                profile[value.Name] = Convert.ToString(value.PropertyValue, System.Globalization.CultureInfo.InvariantCulture);
+            profile.Save();
+        }
+
+        public override int DeleteProfiles(ProfileInfoCollection profiles)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override int DeleteProfiles(string[] usernames)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override int DeleteInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override int GetNumberOfInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override ProfileInfoCollection GetAllProfiles(ProfileAuthenticationOption authenticationOption, int pageIndex, int pageSize, out int totalRecords)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override ProfileInfoCollection GetAllInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override ProfileInfoCollection FindProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, int pageIndex, int pageSize, out int totalRecords)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override ProfileInfoCollection FindInactiveProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -40,9 +40,9 @@ namespace Sitecore.SecurityModel.License
 namespace Sitecore.Security.Accounts
 {
     /// <summary>
-    /// A user; its administrator flag, roles and client language come from its account in the host config
-    /// (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage /&gt;, roles separated by '|'); users
-    /// created at run time are kept in memory.
+    /// A user; its administrator flag, roles, client language and first profile properties come from its account in the
+    /// host config (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage&gt;&lt;property name&gt;value
+    /// &lt;/property&gt;&lt;/account&gt;, roles separated by '|'); users created at run time are kept in memory.
     /// </summary>
     public class User
     {
@@ -75,7 +75,7 @@ namespace Sitecore.Security.Accounts
         /// </summary>
         public UserProfile Profile
         {
-            get { return this.profile ?? (this.profile = new UserProfile(this.Name, this.Account?.GetAttribute("clientLanguage"))); }
+            get { return this.profile ?? (this.profile = new UserProfile(this.Name, this.Account)); }
         }
 
         internal System.Xml.XmlElement Account
@@ -120,7 +120,7 @@ namespace Sitecore.Security.Accounts
     }
 
     /// <summary>
-    /// A user's profile: custom properties by name, kept in memory for the process.
+    /// A user's profile: custom properties by name, kept in memory for the process; until saved, those of the account.
     /// </summary>
     public class UserProfile
     {
@@ -130,14 +130,16 @@ namespace Sitecore.Security.Accounts
 
         private readonly Dictionary<string, string> properties;
 
-        internal UserProfile(string userName, string clientLanguage)
+        internal UserProfile(string userName, System.Xml.XmlElement account)
         {
             this.userName = userName;
+            var clientLanguage = account?.GetAttribute("clientLanguage");
             this.ClientLanguage = string.IsNullOrEmpty(clientLanguage) ? "en" : clientLanguage;
             lock (Saved)
             {
                 Dictionary<string, string> saved;
-                this.properties = Saved.TryGetValue(userName, out saved) ? new Dictionary<string, string>(saved) : new Dictionary<string, string>();
+                this.properties = Saved.TryGetValue(userName, out saved) ? new Dictionary<string, string>(saved)
+                    : account?.SelectNodes("property").Cast<System.Xml.XmlElement>().ToDictionary(p => p.GetAttribute("name"), p => p.InnerText) ?? new Dictionary<string, string>();
             }
         }
 
