@@ -105,7 +105,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.StoreProductAvailabilityServi
     [System.Runtime.Serialization.DataContractAttribute(Name="StoreProductAvailability", Namespace="http://schemas.datacontract.org/2004/07/Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models")]
     public partial class StoreProductAvailability : Address {
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public decimal Distance { get; set; }
+        public string Distance { get; set; }
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         public decimal Latitude { get; set; }
