@@ -20,6 +20,10 @@ namespace Example
             { "report", ReportCommand.Run },
             { "poststep", PostStepCommand.Run },
             { "batch", BatchCommand.Run },
+            { "profile", ProfileCommand.Run },
+            { "rule", RuleCommand.Run },
+            { "warnings", WarningsCommand.Run },
+            { "initialize", InitializeCommand.Run },
         };
 
         public static int Main(string[] args)
