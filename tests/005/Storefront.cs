@@ -5,8 +5,11 @@ using System.Text.RegularExpressions;
 using Sitecore.Commerce.Connect.CommerceServer.Orders;
 using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
 using Sitecore.Commerce.DynamicsRetail.TransactionService;
+using Sitecore.Commerce.Data.Customers;
 using Sitecore.Commerce.Entities.Carts;
+using Sitecore.Commerce.Entities.Customers;
 using Sitecore.Commerce.Services.Carts;
+using Sitecore.Commerce.Services.Customers;
 using Sitecore.Configuration;
 using Tests.TransactionService;
 using OrderServiceProvider = Sitecore.Commerce.Connect.DynamicsRetail.Services.Orders.CommerceOrderServiceProvider;
@@ -29,6 +32,8 @@ namespace Tests.Storefront
         public static CommerceCartServiceProvider Carts => (CommerceCartServiceProvider)Factory.CreateObject("cartServiceProvider", true);
 
         public static OrderServiceProvider Orders => (OrderServiceProvider)Factory.CreateObject("orderServiceProvider", true);
+
+        public static CustomerServiceProvider Customers => (CustomerServiceProvider)Factory.CreateObject("customerServiceProvider", true);
 
         /// <summary>
         /// Rewrites the addresses of the connector's endpoint file (read at the first call) to the served service.
@@ -74,6 +79,18 @@ namespace Tests.Storefront
         {
             var email = Guid.NewGuid().ToString("N") + "@example.com";
             return host.Client<IExtendedCustomerService>("CustomerService").CreateCustomerExtended(email, "Ann", "Lee", email).AccountNumber;
+        }
+
+        /// <summary>
+        /// A storefront user kept in the host's users store as the storefront's registration leaves it (the back office's
+        /// seed customer C0001, Karen Berg); returns the user's name without its domain.
+        /// </summary>
+        public static string StoredUser()
+        {
+            var name = "u" + Guid.NewGuid().ToString("N");
+            var user = new CommerceUser { UserName = @"CommerceUsers\" + name, ExternalId = "C0001", FirstName = "Karen", LastName = "Berg", Shops = Array.AsReadOnly(new[] { "Storefront" }) };
+            ((IUserRepository)Factory.CreateObject("sitecoreUserRepository", true)).Create(user, "secret");
+            return name;
         }
 
         /// <summary>Runs the action as the signed-in user that the host's request would carry.</summary>

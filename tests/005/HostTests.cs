@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Web.Configuration;
+using System.Web.Profile;
+using System.Xml;
+using Sitecore.Analytics.Data.DataAccess.MongoDb;
+using Sitecore.Analytics.Model;
+using Sitecore.Commerce.AnalyticsData;
+using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
+using Sitecore.Commerce.Connect.DynamicsRetail.Pipelines;
+using Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions;
+using Sitecore.Commerce.Entities.Orders;
+using Sitecore.Commerce.Entities.Prices;
+using Sitecore.Commerce.Rules;
+using Sitecore.Configuration;
+using Sitecore.Data;
+using Sitecore.ExperienceAnalytics.Aggregation;
+using Sitecore.Globalization;
+using Sitecore.Pipelines;
+using Sitecore.Pipelines.GetContentEditorWarnings;
+using Sitecore.Rules;
+using Tests.Staging;
+using Tests.TransactionService;
+using Xunit;
+using static Tests.Storefront.Storefront;
+using Events = Sitecore.Commerce.Constants.KnownPageEventIds;
+
+namespace Tests.Storefront
+{
+    /// <summary>
+    /// Part 005's jobs that the host starts (profile reads and saves, rule conditions, content editor warnings, its
+    /// start, the package post-step) and the join with part 013's aggregation, against part 008 served on loopback.
+    /// </summary>
+    [Collection("TransactionService")]
+    public class HostTests
+    {
+        public HostTests(TransactionServiceHost host)
+        {
+            Connect(host);
+        }
+
+        /// <summary>
+        /// The user's profile through the default profile provider, the properties being those of system.web/profile
+        /// with their customProviderData, as the host reads it; the values given are saved through it first.
+        /// </summary>
+        private static SettingsPropertyValueCollection Profile(string userName, string saveName = null, string saveValue = null)
+        {
+            var context = new SettingsContext { ["UserName"] = userName, ["IsAuthenticated"] = true };
+            var properties = new SettingsPropertyCollection();
+            foreach (ProfilePropertySettings setting in ((ProfileSection)ConfigurationManager.GetSection("system.web/profile")).PropertySettings)
+            {
+                var property = new SettingsProperty(setting.Name) { PropertyType = Type.GetType(setting.Type, true), DefaultValue = setting.DefaultValue, SerializeAs = (SettingsSerializeAs)setting.SerializeAs };
+                property.Attributes["CustomProviderData"] = setting.CustomProviderData;
+                properties.Add(property);
+            }
+
+            if (saveName != null)
+                ProfileManager.Provider.SetPropertyValues(context, new SettingsPropertyValueCollection { new SettingsPropertyValue(properties[saveName]) { PropertyValue = saveValue } });
+            return ProfileManager.Provider.GetPropertyValues(context, properties);
+        }
+
+        [Fact]
+        public void AStorefrontUsersProfileReadsTheAxPropertiesFromTheBackOfficeAndSavesOnlyTheOthers()
+        {
+            var userName = @"CommerceUsers\" + StoredUser();
+
+            Profile(userName, "Comment", "Prefers e-mail");
+            var profile = Profile(userName, "Phone", "000");
+
+            Assert.Equal("C0001", profile["ExternalId"].PropertyValue);
+            Assert.Equal("Name=Karen Berg,RegionCode=WA,RegionName=WA,CountryCode=USA,City=Redmond", profile["PrimaryAddress"].PropertyValue);
+            Assert.Equal("Karen", profile["FirstName"].PropertyValue);
+            Assert.Equal("425-555-0100", profile["Phone"].PropertyValue);
+            Assert.Equal("Rewards", profile["LoyaltyProgram"].PropertyValue);
+            Assert.Equal("Gold", profile["LoyaltyTier"].PropertyValue);
+            Assert.Equal("400", profile["LoyaltyPoints"].PropertyValue);
+            Assert.Equal("Prefers e-mail", profile["Comment"].PropertyValue);
+            Assert.Equal(string.Empty, Sitecore.Security.Accounts.User.FromName(userName, true).Profile["Phone"]);
+            Assert.Equal(string.Empty, Profile(@"sitecore\author")["ExternalId"].PropertyValue);
+        }
+
+        [Fact]
+        public void CartConditionsCompareTheVisitorsCartByTheirOperator()
+        {
+            bool Evaluate(CartCondition<RuleContext> condition, string operatorId, string value)
+            {
+                condition.OperatorId = operatorId;
+                condition.Value = value;
+                return condition.Evaluate(new RuleContext());
+            }
+
+            // outside a request the visitor carries no cart cookie, so the "Default" cart loads as a new empty cart
+            Assert.True(Evaluate(new CartTotalCondition<RuleContext>(), "Equal", "0"));
+            Assert.False(Evaluate(new CartTotalCondition<RuleContext>(), "NotEqual", "0"));
+            Assert.True(Evaluate(new CartTotalCondition<RuleContext>(), "LessThan", "0.01"));
+            Assert.False(Evaluate(new TotalProductQuantityCondition<RuleContext>(), "GreaterThan", "0"));
+            Assert.True(Evaluate(new TotalProductQuantityCondition<RuleContext>(), "GreaterThanOrEqual", "0"));
+            Assert.True(Evaluate(new SpecificProductQuantityCondition<RuleContext> { ProductId = Belt }, "LessThanOrEqual", "0"));
+            Assert.Throws<InvalidOperationException>(() => Evaluate(new CartTotalCondition<RuleContext>(), "Between", "0"));
+        }
+
+        [Fact]
+        public void TheContentEditorWarnsOfTheMissingLicence()
+        {
+            var args = new GetContentEditorWarningsArgs();
+
+            CorePipeline.Run("getContentEditorWarnings", args);
+
+            var warning = args.Warnings.Single();
+            Assert.Equal("Required license is missing.", warning.Title);
+            Assert.True(warning.IsExclusive);
+        }
+
+        [Fact]
+        public void TheInitializePipelineRegistersThePartyAsADataModelExtension()
+        {
+            var registration = ConfigReader.Root.SelectNodes("pipelines/initialize/processor").Cast<XmlElement>().Single(p => p.GetAttribute("type").StartsWith(typeof(RegisterDataModelExtensions).FullName));
+
+            ((RegisterDataModelExtensions)Factory.CreateObject(registration, true)).Process(new PipelineArgs());
+
+            Assert.Contains(typeof(CommerceParty), MongoDbObjectMapper.Instance.ModelExtensions);
+        }
+
+        [Fact]
+        public void ThePackagePostStepInstallsTheConnectorsLocalizationFiles()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", "Connect.DynamicsRetails");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "da-DK.xml"), "<localization />");
+            var output = new RecordingOutput();
+
+            new Sitecore.Commerce.Connect.DynamicsRetail.Utilities.InstallPostStep().Run(output, new NameValueCollection());
+
+            Assert.NotNull(Database.GetDatabase("core").GetItem("/sitecore/system/Languages/da-DK"));
+            Assert.EndsWith(": Installing localized content for: Connect.DynamicsRetails.", output.Alerts[0]);
+        }
+
+        [Fact]
+        public void TheAggregationShowsAContactsOrdersByTheStorefrontUsersName()
+        {
+            var userName = StoredUser();
+            var order = new Order { OrderID = "O-" + userName, UserId = userName, CustomerId = "C0001", Total = new Total { Amount = 10m } };
+            var placed = Tests.Analytics.AggregationTests.Event(Events.VisitorOrderCreated, new OrderGoalAnalyticsData { Order = order, Total = order.Total });
+            var visit = new VisitData { Pages = { new PageData { PageEvents = new[] { placed }.ToList() } } };
+
+            var rows = Aggregator.Aggregate(new[] { visit }, Language.Parse("en")).ToList();
+
+            Assert.Equal("Berg, Karen", rows.Single(r => r.Dimension == "ByContactOrders").TransformedKey);
+            Assert.Equal("C0001", rows.Single(r => r.Dimension == "ByCustomerOrders").Key);
+        }
+    }
+}
