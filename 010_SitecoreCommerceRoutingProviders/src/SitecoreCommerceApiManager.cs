@@ -3,6 +3,7 @@ using System.Net;
 using System.Threading;
 using CommerceServer.Core;
 using CommerceServer.Core.Catalog;
+using CatalogContext = CommerceServer.Core.Catalog.CatalogContext;
 using Sitecore.Commerce.Common.Logging;
 using Sitecore.Commerce.Routing.Contexts;
 using Sitecore.Commerce.Routing.Endpoints;

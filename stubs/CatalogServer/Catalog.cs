@@ -15,6 +15,7 @@ using System.Linq;
 using System.Web;
 using Sitecore;
 using Sitecore.Commerce.Connect.CommerceServer;
+using Sitecore.Commerce.Connect.CommerceServer.Extensions;
 using Sitecore.Data;
 using Sitecore.Data.Items;
 using Sitecore.Globalization;
@@ -245,6 +246,19 @@ namespace CommerceServer.Core.Catalog
         public Category GetRootCategory()
         {
             return new StaticCategory(this.Item);
+        }
+
+        /// <summary>
+        /// Deletes the category of that name from the catalog; its subcategories and products move up to where it was.
+        /// </summary>
+        public void DeleteCategory(string categoryName)
+        {
+            var category = CatalogStore.FindEntry(this.Name, categoryName, true, this.Item.Language);
+            if (category == null)
+                throw new CatalogException("The category " + categoryName + " does not exist in catalog " + this.Name + ".");
+            foreach (var child in category.Children.ToList())
+                child.MoveTo(category.Parent);
+            category.DeleteAsCatalogItem();
         }
 
         /// <summary>

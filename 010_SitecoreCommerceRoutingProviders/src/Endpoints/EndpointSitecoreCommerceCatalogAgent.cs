@@ -8,6 +8,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Endpoints
 
     using global::CommerceServer.Core;
     using global::CommerceServer.Core.Catalog;
+    using CatalogContext = global::CommerceServer.Core.Catalog.CatalogContext;
     using System.Threading;
     using System;
     using System.Linq;
@@ -93,7 +94,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Endpoints
             // A Complete export imports in full mode and also imports schema changes, while every
             // other export type imports incrementally with AddAndUpdate.
             var optionsMode = ImportMode.Incremental;
-            if (routeContext.ExportType == ExportTypes.Complete)
+            if (routeContext.ExportType == ExportTypes.Full)
             {
                 optionsMode = ImportMode.Full;
             }
@@ -102,7 +103,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Endpoints
             {
                 Operation = ImportOperation.AddAndUpdate,
                 Mode = optionsMode,
-                ImportSchemaChanges = (routeContext.ExportType == ExportTypes.Complete),
+                ImportSchemaChanges = (routeContext.ExportType == ExportTypes.Full),
             };
 
             // The updateDocument argument is not used here, because the import reads only the file

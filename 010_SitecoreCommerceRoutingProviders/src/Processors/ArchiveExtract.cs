@@ -24,7 +24,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
         /// <param name="routeContext">The route context.</param>
         public override void Process(RouteContext routeContext)
         {
-            string exportTypeLabel = routeContext.ExportType == ExportTypes.Complete ? "Full" : "Incremental";
+            string exportTypeLabel = routeContext.ExportType == ExportTypes.Full ? "Full" : "Incremental";
 
             // let's add an archived file
             var catalogToEndpoint = routeContext.CurrentRoute.CurrentRouteStep.ResolveToEndpoint(routeContext);
@@ -42,7 +42,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
                 // The name follows channel_label_timestamp, so an incremental export at 14:03:05
                 // on the 7th gives "Ch1_Incremental_20240107_140305.xml". Second resolution means
                 // a repeat within one second makes File.Copy throw.
-                var archivedFileName = toEndpoint.RootPath + "\\" + routeContext.SitecoreContext().SitecoreChannel.ExternalChannelId + "_" + exportTypeLabel + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml";
+                var archivedFileName = toEndpoint.RootPath + Path.DirectorySeparatorChar + routeContext.SitecoreContext().SitecoreChannel.ExternalChannelId + "_" + exportTypeLabel + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml";
                 File.Copy(routeContext.RenderedFileName, archivedFileName);
 
                 // Later steps import the archived copy, not the working file.

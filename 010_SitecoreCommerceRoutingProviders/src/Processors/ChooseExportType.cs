@@ -22,7 +22,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
         /// <param name="routeContext">The route context.</param>
         public override void Process(RouteContext routeContext)
         {
-            if (routeContext.ExportType == ExportTypes.Complete)
+            if (routeContext.ExportType == ExportTypes.Full)
             {
                 // Complete is logged as a channel that was never synchronized.
                 LogManager.Log("Channel has never been synchronized:" + routeContext.SitecoreContext().SitecoreChannel.ExternalId);

@@ -26,7 +26,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
         /// <param name="routeContext">The route context.</param>
         public override void Process(RouteContext routeContext)
         {
-            if (routeContext.ExportType == ExportTypes.Complete)
+            if (routeContext.ExportType == ExportTypes.Full)
             {
                 // Unlike ChooseExportType, the full template name here is "Template_Catalog_Full".
                 LogManager.Log("Channel has never been synchronized:" + routeContext.SitecoreContext().SitecoreChannel.ExternalId);
@@ -39,7 +39,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
             }
             // The template path is set before compiling, and it changes the shared TemplateManager
             // path for every later lookup.
-            TemplateManager.TemplatePath = AppDomain.CurrentDomain.BaseDirectory + @"Templates\";
+            TemplateManager.TemplatePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Templates\");
             TemplateManager.GetCompiledTemplate(routeContext.RenderTemplateName);
         }
 

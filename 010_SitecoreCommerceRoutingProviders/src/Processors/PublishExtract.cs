@@ -16,6 +16,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
 
     using global::CommerceServer.Core;
     using global::CommerceServer.Core.Catalog;
+    using CatalogContext = global::CommerceServer.Core.Catalog.CatalogContext;
 
     /// <summary>
     /// Imports the rendered file into the commerce catalog, then prunes the categories that the

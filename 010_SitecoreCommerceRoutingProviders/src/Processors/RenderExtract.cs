@@ -31,7 +31,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
         {
             // This label must match the one in ArchiveExtract so both file names follow the same
             // pattern.
-            string exportTypeLabel = routeContext.ExportType == ExportTypes.Complete ? "Full" : "Incremental";
+            string exportTypeLabel = routeContext.ExportType == ExportTypes.Full ? "Full" : "Incremental";
 
             using (var perf = new PerformanceTelemetry().Start("Render"))
             {
@@ -73,7 +73,7 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
                                 throw new RazorProcessException(routeContext.CurrentRoute.CurrentRouteStep, routeContext, rpex);
                             }
 
-                            routeContext.RenderedFileName = toEndpoint.RootPath + "\\" + routeContext.SitecoreContext().SitecoreChannel.ExternalChannelId + "_" + exportTypeLabel + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml";
+                            routeContext.RenderedFileName = toEndpoint.RootPath + Path.DirectorySeparatorChar + routeContext.SitecoreContext().SitecoreChannel.ExternalChannelId + "_" + exportTypeLabel + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + ".xml";
                             try
                             {
                                 // The file is written as UTF-16 (Encoding.Unicode) with a
