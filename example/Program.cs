@@ -19,6 +19,11 @@ namespace Example
             { "aggregate", AggregateCommand.Run },
             { "report", ReportCommand.Run },
             { "poststep", PostStepCommand.Run },
+            { "batch", BatchCommand.Run },
+            { "profile", ProfileCommand.Run },
+            { "rule", RuleCommand.Run },
+            { "warnings", WarningsCommand.Run },
+            { "initialize", InitializeCommand.Run },
         };
 
         public static int Main(string[] args)
@@ -42,9 +47,12 @@ namespace Example
             return (T)ReadInput(path, typeof(T));
         }
 
+        /// <summary>
+        /// An object may name its type with "$type" where the declared one is a base of it.
+        /// </summary>
         public static object ReadInput(string path, Type type)
         {
-            return JsonConvert.DeserializeObject(File.ReadAllText(path), type);
+            return JsonConvert.DeserializeObject(File.ReadAllText(path), type, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
         }
     }
 }

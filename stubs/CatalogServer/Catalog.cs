@@ -15,9 +15,20 @@ using System.Linq;
 using System.Web;
 using Sitecore;
 using Sitecore.Commerce.Connect.CommerceServer;
+using Sitecore.Commerce.Connect.CommerceServer.Extensions;
 using Sitecore.Data;
 using Sitecore.Data.Items;
 using Sitecore.Globalization;
+
+namespace CommerceServer.Core
+{
+    public class EntityDoesNotExistException : Exception
+    {
+        public EntityDoesNotExistException(string message) : base(message)
+        {
+        }
+    }
+}
 
 namespace CommerceServer.Core.Catalog
 {
@@ -47,6 +58,10 @@ namespace CommerceServer.Core.Catalog
 
     public class CatalogException : Exception
     {
+        public CatalogException()
+        {
+        }
+
         public CatalogException(string message) : base(message)
         {
         }
@@ -240,11 +255,38 @@ namespace CommerceServer.Core.Catalog
         internal Item Item { get; private set; }
 
         /// <summary>
+        /// The catalog's property (its item's field) of that name, null when it has none.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Property")]
+        public object this[string propertyName]
+        {
+            get { return this.HasProperty(propertyName) ? this.Item[propertyName] : null; }
+        }
+
+        public bool HasProperty(string propertyName)
+        {
+            return this.Item.FieldNames.Contains(propertyName, StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// The catalog's top level: its root categories and root products.
         /// </summary>
         public Category GetRootCategory()
         {
             return new StaticCategory(this.Item);
+        }
+
+        /// <summary>
+        /// Deletes the category of that name from the catalog; its subcategories and products move up to where it was.
+        /// </summary>
+        public void DeleteCategory(string categoryName)
+        {
+            var category = CatalogStore.FindEntry(this.Name, categoryName, true, this.Item.Language);
+            if (category == null)
+                throw new CatalogException("The category " + categoryName + " does not exist in catalog " + this.Name + ".");
+            foreach (var child in category.Children.ToList())
+                child.MoveTo(category.Parent);
+            category.DeleteAsCatalogItem();
         }
 
         /// <summary>
@@ -405,6 +447,15 @@ namespace CommerceServer.Core.Catalog
             get { return this.Item.DisplayName; }
         }
 
+        /// <summary>
+        /// The item's property (its item's field) of that name, null when it has none.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Property")]
+        public object this[string propertyName]
+        {
+            get { return this.Item.FieldNames.Contains(propertyName, StringComparer.OrdinalIgnoreCase) ? this.Item[propertyName] : null; }
+        }
+
         public CatalogRelationshipsDataSet RelatedCategories
         {
             get { return this.relatedCategories ?? (this.relatedCategories = CatalogRelationshipsDataSet.Of(this.Item, true)); }
@@ -551,6 +602,11 @@ namespace CommerceServer.Core.Catalog
         }
 
         public CatalogItemsDataSet DataSet { get; private set; }
+
+        public int Count
+        {
+            get { return this.Entities.Count; }
+        }
 
         private List<T> Entities { get; set; }
 

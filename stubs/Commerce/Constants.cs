@@ -36,3 +36,17 @@ namespace Sitecore.Commerce
         }
     }
 }
+
+namespace Sitecore.Commerce
+{
+    public static partial class Constants
+    {
+        /// <summary>
+        /// The template ids the connector knows, as text.
+        /// </summary>
+        public static class KnownTemplateIds
+        {
+            public static readonly string CommerceProductVariantTemplate = Connect.CommerceServer.CommerceConstants.KnownTemplateIds.CommerceProductVariantTemplate.ToString();
+        }
+    }
+}

@@ -21,7 +21,7 @@ namespace Sitecore.Commerce.Services.Inventory
     {
         public ProductsAreBackInStockRequest(string shopName, IEnumerable<InventoryProduct> products)
         {
-            this.Shop = shopName;
+            this.ShopName = shopName;
             this.Products = products;
         }
 
@@ -37,6 +37,16 @@ namespace Sitecore.Commerce.Services.Inventory
         public virtual ProductsAreBackInStockResult ProductsAreBackInStock(ProductsAreBackInStockRequest request)
         {
             return this.RunPipeline<ProductsAreBackInStockRequest, ProductsAreBackInStockResult>("commerce.inventory.productsAreBackInStock", request);
+        }
+
+        public virtual GetStockInformationResult GetStockInformation(GetStockInformationRequest request)
+        {
+            return this.RunPipeline<GetStockInformationRequest, GetStockInformationResult>("commerce.inventory.getStockInformation", request);
+        }
+
+        public virtual StockStatusForIndexingResult StockStatusForIndexing(StockStatusForIndexingRequest request)
+        {
+            return this.RunPipeline<StockStatusForIndexingRequest, StockStatusForIndexingResult>("commerce.inventory.stockStatusForIndexing", request);
         }
     }
 }

@@ -40,11 +40,14 @@ namespace Sitecore.SecurityModel.License
 namespace Sitecore.Security.Accounts
 {
     /// <summary>
-    /// A user; its administrator flag, roles and client language come from its account in the host config
-    /// (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage /&gt;, roles separated by '|').
+    /// A user; its administrator flag, roles, client language and first profile properties come from its account in the
+    /// host config (&lt;accounts&gt;&lt;account name password administrator roles clientLanguage&gt;&lt;property name&gt;value
+    /// &lt;/property&gt;&lt;/account&gt;, roles separated by '|'); users created at run time are kept in memory.
     /// </summary>
     public class User
     {
+        private static readonly HashSet<string> Created = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         private UserProfile profile;
 
         private User(string name, bool isAuthenticated)
@@ -72,7 +75,7 @@ namespace Sitecore.Security.Accounts
         /// </summary>
         public UserProfile Profile
         {
-            get { return this.profile ?? (this.profile = new UserProfile(this.Name, this.Account?.GetAttribute("clientLanguage"))); }
+            get { return this.profile ?? (this.profile = new UserProfile(this.Name, this.Account)); }
         }
 
         internal System.Xml.XmlElement Account
@@ -85,6 +88,30 @@ namespace Sitecore.Security.Accounts
             return new User(userName, isAuthenticated);
         }
 
+        /// <summary>
+        /// Whether the user has an account in the host config or was created.
+        /// </summary>
+        public static bool Exists(string userName)
+        {
+            lock (Created)
+            {
+                return Created.Contains(userName) || new User(userName, false).Account != null;
+            }
+        }
+
+        /// <summary>
+        /// Adds the user to the store (the stand-in keeps no passwords).
+        /// </summary>
+        public static User Create(string userName, string password)
+        {
+            lock (Created)
+            {
+                Created.Add(userName);
+            }
+
+            return new User(userName, false);
+        }
+
         public bool IsInRole(string roleName)
         {
             var roles = this.Account?.GetAttribute("roles") ?? string.Empty;
@@ -93,7 +120,7 @@ namespace Sitecore.Security.Accounts
     }
 
     /// <summary>
-    /// A user's profile: custom properties by name, kept in memory for the process.
+    /// A user's profile: custom properties by name, kept in memory for the process; until saved, those of the account.
     /// </summary>
     public class UserProfile
     {
@@ -103,14 +130,16 @@ namespace Sitecore.Security.Accounts
 
         private readonly Dictionary<string, string> properties;
 
-        internal UserProfile(string userName, string clientLanguage)
+        internal UserProfile(string userName, System.Xml.XmlElement account)
         {
             this.userName = userName;
+            var clientLanguage = account?.GetAttribute("clientLanguage");
             this.ClientLanguage = string.IsNullOrEmpty(clientLanguage) ? "en" : clientLanguage;
             lock (Saved)
             {
                 Dictionary<string, string> saved;
-                this.properties = Saved.TryGetValue(userName, out saved) ? new Dictionary<string, string>(saved) : new Dictionary<string, string>();
+                this.properties = Saved.TryGetValue(userName, out saved) ? new Dictionary<string, string>(saved)
+                    : account?.SelectNodes("property").Cast<System.Xml.XmlElement>().ToDictionary(p => p.GetAttribute("name"), p => p.InnerText) ?? new Dictionary<string, string>();
             }
         }
 
@@ -128,6 +157,21 @@ namespace Sitecore.Security.Accounts
         public void SetCustomProperty(string propertyName, string value)
         {
             this.properties[propertyName] = value;
+        }
+
+        public string this[string propertyName]
+        {
+            get { return this.GetCustomProperty(propertyName); }
+            set { this.SetCustomProperty(propertyName, value); }
+        }
+
+        /// <summary>
+        /// The data the user is serialized into (text), null when none.
+        /// </summary>
+        public object SerializedData
+        {
+            get { return this.properties.TryGetValue("SerializedData", out var value) ? value : null; }
+            set { this.properties["SerializedData"] = value as string; }
         }
 
         public void Save()
@@ -156,5 +200,18 @@ namespace Sitecore.Names
         /// Key of an application's custom property in a user profile: application name, then property name.
         /// </summary>
         public const string UserProfileKeyFormat = "{0}.{1}";
+    }
+}
+
+namespace Sitecore.Security.Domains
+{
+    public class Domain
+    {
+        public Domain(string name)
+        {
+            this.Name = name;
+        }
+
+        public string Name { get; private set; }
     }
 }
