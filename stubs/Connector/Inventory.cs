@@ -117,19 +117,7 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Inventory
         {
             var template = Sitecore.Data.Database.GetDatabase("master").GetTemplate(InventoryStore.SkuTemplateId);
             var type = template?.Fields.FirstOrDefault(f => string.Equals(f.Name, propertyName, StringComparison.OrdinalIgnoreCase))?.Type;
-            switch (type)
-            {
-                case "Checkbox":
-                    return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
-                case "Integer":
-                    return int.Parse(value, CultureInfo.InvariantCulture);
-                case "Number":
-                    return double.Parse(value, CultureInfo.InvariantCulture);
-                case "datetime":
-                    return DateUtil.ParseDateTime(value, DateTime.MinValue, CultureInfo.InvariantCulture);
-                default:
-                    return value;
-            }
+            return InventoryStore.Convert(type, value);
         }
     }
 }
