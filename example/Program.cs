@@ -19,6 +19,7 @@ namespace Example
             { "aggregate", AggregateCommand.Run },
             { "report", ReportCommand.Run },
             { "poststep", PostStepCommand.Run },
+            { "render", RenderCommand.Run },
         };
 
         public static int Main(string[] args)

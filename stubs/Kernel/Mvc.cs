@@ -1,9 +1,14 @@
 // Stand-in for the host platform's MVC presentation layer and client UI controls: renderings with their parameters,
-// parameter resolvers, the MVC pipeline service, and the user-control base of the client renderings.
+// parameter resolvers, the MVC pipeline service and its rendering step, and the user-control base of the client
+// renderings.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Web;
 using Sitecore.Pipelines;
+using Sitecore.Web.UI.Controls.Common.UserControls;
 
 namespace Sitecore.Mvc.Presentation
 {
@@ -104,18 +109,42 @@ namespace Sitecore.Mvc.Pipelines.Response.RenderRendering
 
         public TextWriter Writer { get; private set; }
     }
+
+    /// <summary>
+    /// Renders a rendering whose item (its RenderingItemPath, a path or ID in the context database) names a client
+    /// control in its field Type: creates the control with the public constructor of most parameters, each bound
+    /// to the rendering parameter, else the rendering item's field, of its name (else its default), and writes its
+    /// HTML.
+    /// </summary>
+    public class RenderUserControl
+    {
+        public void Process(RenderRenderingArgs args)
+        {
+            var item = Context.Database.GetItem(args.Rendering["RenderingItemPath"]);
+            if (item == null)
+                throw new InvalidOperationException("Could not find rendering item: " + args.Rendering["RenderingItemPath"]);
+            var constructor = Configuration.Factory.GetType(item["Type"]).GetConstructors().OrderByDescending(c => c.GetParameters().Length).First();
+            var values = constructor.GetParameters().Select(p => args.Rendering.Parameters.ContainsKey(p.Name) ? args.Rendering.Parameters[p.Name]
+                : !string.IsNullOrEmpty(item[p.Name]) ? item[p.Name] : p.HasDefaultValue ? p.DefaultValue : null);
+            args.Writer.Write(((UserControl)constructor.Invoke(values.ToArray())).Render());
+        }
+    }
 }
 
 namespace Sitecore.Web.UI.Controls.Common.UserControls
 {
     /// <summary>
-    /// Base of the client UI's server-side controls; a control renders itself as HTML.
+    /// Base of the client UI's server-side controls; a control renders itself as HTML: an element of class
+    /// sc-&lt;type name&gt; carrying its public properties of simple types as data-sc-&lt;name&gt; attributes.
     /// </summary>
     public abstract class UserControl
     {
         public virtual string Render()
         {
-            return string.Empty;
+            var attributes = this.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string)))
+                .Select(p => new { p.Name, Value = p.GetValue(this) }).Where(p => p.Value != null)
+                .Select(p => " data-sc-" + p.Name.ToLowerInvariant() + "=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(p.Value, CultureInfo.InvariantCulture)) + "\"");
+            return "<div class=\"sc-" + this.GetType().Name + "\"" + string.Concat(attributes) + "></div>";
         }
     }
 }
