@@ -65,8 +65,10 @@ namespace Tests.Merchandising
 
         public ShellClient(string baseUrl)
         {
-            this.client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(baseUrl) };
+            this.client = new HttpClient(new HttpClientHandler { CookieContainer = this.Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(baseUrl) };
         }
+
+        public CookieContainer Cookies { get; } = new CookieContainer();
 
         public string FormToken { get; set; }
 
