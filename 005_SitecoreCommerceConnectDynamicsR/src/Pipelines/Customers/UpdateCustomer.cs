@@ -19,14 +19,14 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
         // Throws an ArgumentException-derived exception, caught below, so a missing customer
         // yields a failed result rather than an exception.
         Assert.IsNotNull(request.CommerceCustomer, "request.CommerceCustomer");
-        var customer = this.TranslateCustomerEntityToCustomer(request.CommerceCustomer, new Sitecore.Commerce.Connect.DynamicsRetail.CustomerService.Customer(), updateCustomerResult);
+        var customer = (Customer)this.TranslateCustomerEntityToCustomer(request.CommerceCustomer, new Sitecore.Commerce.Connect.DynamicsRetail.CustomerService.Customer(), updateCustomerResult);
         using (var client = this.GetClient())
         {
           NullResponse result = client.UpdateCustomer(customer);
           // Each error is reported as "code - message", or the message alone when the code is
           // empty; Success depends on whether any errors came back.
           updateCustomerResult.Success = PipelineUtility.HandleResponseErrors(
-            result.Errors.Select(error => !string.IsNullOrEmpty(error.ErrorCode) ? error.ErrorCode + " - " + error.ErrorMessage : error.ErrorMessage).ToList(),
+            result.Errors,
             updateCustomerResult);
         }
       }
