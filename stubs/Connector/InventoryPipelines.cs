@@ -154,11 +154,8 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines
     {
         public override void Process(ServicePipelineArgs args)
         {
-            foreach (CommerceInventoryProduct product in ((GetStockInformationRequest)args.Request).Products)
-            {
-                var sku = InventoryStore.GetSku(product.CatalogName, product.ProductId, product.VariantId);
-                ((GetStockInformationResult)args.Result).StockInformation.Add(sku == null ? new CommerceStockInformation() : InventoryStore.StockInformation(sku));
-            }
+            ((GetStockInformationResult)args.Result).StockInformation = ((GetStockInformationRequest)args.Request).Products.Cast<CommerceInventoryProduct>()
+                .Select(p => InventoryStore.GetSku(p.CatalogName, p.ProductId, p.VariantId)).Select(s => s == null ? new CommerceStockInformation() : InventoryStore.StockInformation(s)).ToList();
         }
     }
 
