@@ -24,6 +24,7 @@ namespace Example
             { "rule", RuleCommand.Run },
             { "warnings", WarningsCommand.Run },
             { "initialize", InitializeCommand.Run },
+            { "render", RenderCommand.Run },
         };
 
         public static int Main(string[] args)
