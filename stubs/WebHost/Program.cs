@@ -249,6 +249,7 @@ namespace WebHost
             }
 
             var data = this.output.ToArray();
+            response.KeepAlive = false;
             response.ContentLength64 = data.Length;
             response.OutputStream.Write(data, 0, data.Length);
             response.Close();

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Sitecore.Commerce.Routing.Contexts;
 using Sitecore.Commerce.Routing.Endpoints;
 using Sitecore.Commerce.Routing.Exceptions;
@@ -13,6 +11,7 @@ using Sitecore.Commerce.Routing.Providers.LanvaRa.Processors;
 using Sitecore.Configuration;
 using Sitecore.Data.Items;
 using Stubs.ItemService;
+using Tests.Support;
 using Xunit;
 
 namespace Tests.Routing
@@ -51,10 +50,7 @@ namespace Tests.Routing
     {
         public RouteRunnerRun()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = WebSite.FreePort();
             var endpoint = Get("{BFBD4B40-8763-4BC5-8542-80AC63ABD098}");
             endpoint["Host"] = "localhost:" + port;
             this.Service = new ItemWebService(endpoint["Host"], @"sitecore\tests", "secret");

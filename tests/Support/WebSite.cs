@@ -16,11 +16,7 @@ namespace Tests.Support
 
         public WebSite(string siteFolder)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
+            var port = FreePort();
             var webHost = Path.Combine(RepositoryRoot, "stubs", "WebHost", "bin", "Debug", "net48", "WebHost.exe");
             this.process = Process.Start(new ProcessStartInfo("mono", "\"" + webHost + "\" \"" + siteFolder + "\" " + port)
             {
@@ -36,7 +32,32 @@ namespace Tests.Support
             this.BaseUrl = "http://127.0.0.1:" + port + "/";
         }
 
+        private static int nextPort = new Random().Next(20000, 30000);
+
         public string BaseUrl { get; private set; }
+
+        /// <summary>
+        /// A loopback port that nothing listens on, each handed out once per run, below the system's range for outgoing
+        /// connections: a port of that range may be taken by a client's connection (or a connection to itself) between
+        /// the pick and the server's start.
+        /// </summary>
+        public static int FreePort()
+        {
+            while (true)
+            {
+                var port = System.Threading.Interlocked.Increment(ref nextPort);
+                try
+                {
+                    var listener = new TcpListener(IPAddress.Loopback, port);
+                    listener.Start();
+                    listener.Stop();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+            }
+        }
 
         /// <summary>
         /// What the site wrote to standard error (the host log).
