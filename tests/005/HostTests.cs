@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Web.Configuration;
 using System.Web.Profile;
+using System.Web.Script.Serialization;
 using System.Xml;
 using Sitecore.Analytics.Data.DataAccess.MongoDb;
 using Sitecore.Analytics.Model;
@@ -14,7 +17,6 @@ using Sitecore.Commerce.Connect.DynamicsRetail.Pipelines;
 using Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions;
 using Sitecore.Commerce.Entities.Orders;
 using Sitecore.Commerce.Entities.Prices;
-using Sitecore.Commerce.Rules;
 using Sitecore.Configuration;
 using Sitecore.Data;
 using Sitecore.ExperienceAnalytics.Aggregation;
@@ -23,6 +25,7 @@ using Sitecore.Pipelines;
 using Sitecore.Pipelines.GetContentEditorWarnings;
 using Sitecore.Rules;
 using Tests.Staging;
+using Tests.Support;
 using Tests.TransactionService;
 using Xunit;
 using static Tests.Storefront.Storefront;
@@ -37,8 +40,11 @@ namespace Tests.Storefront
     [Collection("TransactionService")]
     public class HostTests
     {
+        private readonly TransactionServiceHost host;
+
         public HostTests(TransactionServiceHost host)
         {
+            this.host = host;
             Connect(host);
         }
 
@@ -82,24 +88,61 @@ namespace Tests.Storefront
             Assert.Equal(string.Empty, Profile(@"sitecore\author")["ExternalId"].PropertyValue);
         }
 
+        /// <summary>
+        /// The example's rule command, started as the README starts it, over a copy of the example's folder whose connector
+        /// endpoints are the served Transaction Service's: the conditions, evaluated in a request of the visitor who brings
+        /// the cart cookie of the cart id.
+        /// </summary>
+        private string[] Rule(string cartId, params object[] conditions)
+        {
+            var folder = WebSite.CopySite(Path.Combine(WebSite.RepositoryRoot, "example", "bin", "Debug", "net48"));
+            try
+            {
+                Connect(this.host, folder);
+                File.WriteAllText(Path.Combine(folder, "rule.json"), new JavaScriptSerializer().Serialize(new { CartId = cartId, Conditions = conditions }));
+                var start = new ProcessStartInfo("mono", "Example.exe rule rule.json") { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                using (var process = Process.Start(start))
+                {
+                    process.BeginErrorReadLine();
+                    var output = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                    return new JavaScriptSerializer().Deserialize<string[]>(output);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void CartConditionsCompareTheVisitorsCartByTheirOperator()
         {
-            bool Evaluate(CartCondition<RuleContext> condition, string operatorId, string value)
+            object Condition(Type type, string operatorId, string value, string productId = null)
             {
-                condition.OperatorId = operatorId;
-                condition.Value = value;
-                return condition.Evaluate(new RuleContext());
+                return new Dictionary<string, string> { ["$type"] = type.FullName + ", " + type.Assembly.GetName().Name, ["OperatorId"] = operatorId, ["Value"] = value, ["ProductId"] = productId };
             }
 
-            // outside a request the visitor carries no cart cookie, so the "Default" cart loads as a new empty cart
-            Assert.True(Evaluate(new CartTotalCondition<RuleContext>(), "Equal", "0"));
-            Assert.False(Evaluate(new CartTotalCondition<RuleContext>(), "NotEqual", "0"));
-            Assert.True(Evaluate(new CartTotalCondition<RuleContext>(), "LessThan", "0.01"));
-            Assert.False(Evaluate(new TotalProductQuantityCondition<RuleContext>(), "GreaterThan", "0"));
-            Assert.True(Evaluate(new TotalProductQuantityCondition<RuleContext>(), "GreaterThanOrEqual", "0"));
-            Assert.True(Evaluate(new SpecificProductQuantityCondition<RuleContext> { ProductId = Belt }, "LessThanOrEqual", "0"));
-            Assert.Throws<InvalidOperationException>(() => Evaluate(new CartTotalCondition<RuleContext>(), "Between", "0"));
+            // the visitor's cart of an earlier request: belt 2 x $50 less the 10 % offer, shoes $90, 8 % tax
+            var cart = AddLines(NewCart(), Line(Belt, 2), Line(Shoes, 1));
+
+            Assert.Equal(
+                new[]
+                {
+                    "CartTotalCondition Equal 194.40: True", "CartTotalCondition NotEqual 194.40: False", "CartTotalCondition LessThan 194.40: False",
+                    "TotalProductQuantityCondition GreaterThan 2: True", "TotalProductQuantityCondition GreaterThanOrEqual 4: False",
+                    "SpecificProductQuantityCondition Equal 2: True", "SpecificProductQuantityCondition LessThanOrEqual 0: False",
+                },
+                this.Rule(
+                    cart.ExternalId,
+                    Condition(typeof(CartTotalCondition<RuleContext>), "Equal", "194.40"),
+                    Condition(typeof(CartTotalCondition<RuleContext>), "NotEqual", "194.40"),
+                    Condition(typeof(CartTotalCondition<RuleContext>), "LessThan", "194.40"),
+                    Condition(typeof(TotalProductQuantityCondition<RuleContext>), "GreaterThan", "2"),
+                    Condition(typeof(TotalProductQuantityCondition<RuleContext>), "GreaterThanOrEqual", "4"),
+                    Condition(typeof(SpecificProductQuantityCondition<RuleContext>), "Equal", "2", Belt),
+                    Condition(typeof(SpecificProductQuantityCondition<RuleContext>), "LessThanOrEqual", "0", Shoes)));
+            Assert.Throws<InvalidOperationException>(() => new CartTotalCondition<RuleContext> { OperatorId = "Between", Value = "0" }.Evaluate(new RuleContext()));
         }
 
         [Fact]

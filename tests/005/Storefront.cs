@@ -36,7 +36,7 @@ namespace Tests.Storefront
         public static CustomerServiceProvider Customers => (CustomerServiceProvider)Factory.CreateObject("customerServiceProvider", true);
 
         /// <summary>
-        /// Rewrites the addresses of the connector's endpoint file (read at the first call) to the served service.
+        /// Rewrites the addresses of the tests' own endpoint file (read at the first call) to the served service.
         /// </summary>
         public static void Connect(TransactionServiceHost host)
         {
@@ -44,10 +44,18 @@ namespace Tests.Storefront
             {
                 if (connected)
                     return;
-                var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Config", "DynamicsRetail.Connectors.Services.config");
-                File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "http://127\\.0\\.0\\.1:\\d+/", host.BaseUrl));
+                Connect(host, AppDomain.CurrentDomain.BaseDirectory);
                 connected = true;
             }
+        }
+
+        /// <summary>
+        /// Rewrites the addresses of the connector's endpoint file under a program's folder to the served service.
+        /// </summary>
+        public static void Connect(TransactionServiceHost host, string folder)
+        {
+            var file = Path.Combine(folder, "App_Config", "DynamicsRetail.Connectors.Services.config");
+            File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "http://127\\.0\\.0\\.1:\\d+/", host.BaseUrl));
         }
 
         /// <summary>A new cart of an anonymous visitor (user id a GUID) or of a signed-in customer (the account number).</summary>
