@@ -153,6 +153,22 @@ namespace Tests.Merchandising
         }
 
         [Fact]
+        public void UpdateKeepsTheStockOfProductsAndVariantsAfterCheckingIt()
+        {
+            const string Tent2PRed = "{BBBE673B-BA17-444C-A2A0-9D97BB8A4A8C}";
+
+            this.Update("CommerceProduct", Tent4P, "inventory[OnHandQuantity]", "30", "inventory[InventoryStatus]", "BackOrderable");
+            var invalid = this.client.Call("CommerceProduct/Update", "itemId", Tent4P, "currentLanguage", "en-US", "overrideChanges", "true", "inventory[OnHandQuantity]", "many");
+            this.Update("CommerceVariant", Tent2PRed, "inventory[OnHandQuantity]", "7", "inventory[InventoryCatalogName]", "Default");
+            var product = this.client.Call("CommerceProduct/GetInventoryDetailsForProduct", "id", Tent4P).Json;
+            var variant = this.client.Call("CommerceVariant/GetInventoryDetailsForVariant", "id", Tent2PRed).Json;
+
+            Assert.Equal(new[] { "OnHandQuantity must be a number." }, Values(invalid, "Errors", "ErrorMessage"));
+            Assert.Equal("30:BackOrderable:20", product["OnHandQuantity"] + ":" + product["InventoryStatus"] + ":" + product["TargetQuantity"]);
+            Assert.Equal("7:Default", variant["OnHandQuantity"] + ":" + variant["InventoryCatalogName"]);
+        }
+
+        [Fact]
         public void ValidateChecksTheFormWithoutSavingAndPendingCategoryAddsMustBeNew()
         {
             var invalid = this.client.Call("CommerceProduct/Validate", "itemId", Tent4P, "currentLanguage", "en-US", "ListPrice", "cheap", "Capacity", "four");
