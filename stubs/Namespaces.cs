@@ -1,4 +1,4 @@
-// Namespaces of the host platform, its content search, client UI and commerce framework that part 012 (and part 005)
+// Namespaces of the host platform, its content search, client UI and commerce framework that parts 012, 005 and 001
 // import and use nothing from: each holds one internal marker so that the imports compile.
 namespace Sitecore.Data.Engines
 {
@@ -64,6 +64,13 @@ namespace Sitecore.Commerce.Services.Catalog
 }
 
 namespace Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines.Arguments
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Sitecore.Resources.Media
 {
     internal static class NamespaceMarker
     {
