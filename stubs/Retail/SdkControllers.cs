@@ -884,7 +884,7 @@ namespace Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Controllers
                 store.ProductAvailabilities = new Collection<StoreProductAvailabilityItem>(products.Select(p => new StoreProductAvailabilityItem
                 {
                     ProductId = p.RecordId,
-                    ItemId = p.ItemId,
+                    ItemId = p.RecordId.ToString(CultureInfo.InvariantCulture),
                     InventoryLocationId = store.StoreId,
                     AvailableQuantity = store.Stock.ContainsKey(p.RecordId) ? store.Stock[p.RecordId] : 0m
                 }).ToList());

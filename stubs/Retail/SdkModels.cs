@@ -635,7 +635,13 @@ namespace Microsoft.Dynamics.Retail.Ecommerce.Sdk.Core.Models
         public DateTime ValidFrom { get; set; }
 
         [DataMember]
+        public string ValidFromFriendly { get; set; }
+
+        [DataMember]
         public DateTime ValidTo { get; set; }
+
+        [DataMember]
+        public string ValidToFriendly { get; set; }
     }
 
     [DataContract]
