@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sitecore.Commerce.Connect.CommerceServer.Inventory.Models;
@@ -44,7 +45,7 @@ namespace Tests.Storefront
 
         private static WishListServiceProvider WishLists => Provider<WishListServiceProvider>("wishListServiceProvider");
 
-        private static CommerceInventoryProduct Product(string id, string variantId = null) => new CommerceInventoryProduct { ProductId = id, VariantId = variantId, CatalogName = "Retail" };
+        private static CommerceInventoryProduct Product(string id, string variantId = null, string catalog = "Retail") => new CommerceInventoryProduct { ProductId = id, VariantId = variantId, CatalogName = catalog };
 
         [Fact]
         public void AGiftCardShowsItsBalanceAndAnUnknownOneIsNotFound()
@@ -76,16 +77,18 @@ namespace Tests.Storefront
         }
 
         [Fact]
-        public void StockForIndexingPutsEachProductInOrOutOfStockAtTheDefaultLocation()
+        public void StockForIndexingPutsEachProductOfEachCatalogInOrOutOfStockAtTheDefaultLocation()
         {
             var inventory = Provider<InventoryServiceProvider>("inventoryServiceProvider");
 
-            var stock = inventory.StockStatusForIndexing(new StockStatusForIndexingRequest("Storefront", new[] { Product(Belt), Product("22565421005") })).IndexStockInformation.ToList();
+            var stock = inventory.StockStatusForIndexing(new StockStatusForIndexingRequest("Storefront", new[] { Product(Belt), Product("22565421005"), Product("22565421003", catalog: "Outlet") })).IndexStockInformation.ToList();
 
+            Assert.Equal(new[] { Belt, "22565421005", "22565421003" }, stock.Select(s => s.Product.ProductId));
             Assert.Equal(new[] { "Default" }, stock[0].InStockLocations);
             Assert.Empty(stock[0].OutOfStockLocations);
             Assert.Equal(new[] { "Default" }, stock[1].OutOfStockLocations);
             Assert.Empty(stock[1].OrderableLocations);
+            Assert.Equal(new[] { "Default" }, stock[2].InStockLocations);
         }
 
         [Fact]
@@ -94,6 +97,8 @@ namespace Tests.Storefront
             var cards = Loyalty.GetLoyaltyCards(new GetLoyaltyCardsRequest("C0001", "Storefront", null)).LoyaltyCards.Cast<Sitecore.Commerce.Connect.DynamicsRetail.Entities.LoyaltyPrograms.LoyaltyCard>().ToList();
             Assert.Equal(new[] { "LC0001", "LC0002" }, cards.Select(c => c.CardNumber));
             Assert.Equal("Gold", cards[0].LoyaltyPrograms.Single().LoyaltyTiers.Single().TierId);
+            var tier = cards[0].LoyaltyPrograms.Single().LoyaltyCardTiers.Single();
+            Assert.Equal(new[] { new DateTime(2020, 1, 1), new DateTime(2099, 12, 31) }, new[] { tier.ValidFrom, tier.ValidTo });
             Assert.Equal(400m, cards[0].RewardPoints.Single().ActivePoints);
             Assert.Equal("LC0001", Loyalty.GetLoyaltyCards(new GetLoyaltyCardsRequest("C0001", "Storefront", "LC0001")).LoyaltyCards.Single().CardNumber);
 
@@ -142,6 +147,7 @@ namespace Tests.Storefront
 
             var withStock = stores.GetNearbyStoresWithAvailability(new GetNearbyStoresWithAvailabilityRequest(47.61m, -122.33m, new[] { Product(Belt, Belt), Product(Shoes, Shoes) })).Stores.ToList();
             Assert.Equal(new[] { 5d, 2d }, withStock[0].ProductAvailabilities.Select(a => a.OnHandQuantity));
+            Assert.Equal(new[] { Belt, Shoes }, withStock[0].ProductAvailabilities.Select(a => a.Product.ProductId));
             Assert.Equal("S003", withStock.Last().ExternalId);
         }
 

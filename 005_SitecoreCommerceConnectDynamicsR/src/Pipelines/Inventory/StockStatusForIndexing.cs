@@ -40,6 +40,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Inventory
                 var productGroups = from CommerceInventoryProduct product in request.Products
                                     where product != null
                                     group product by product.CatalogName;
+                var indexStockInformationList = new List<IndexStockInformation>();
 
                 foreach (var productGroup in productGroups)
                 {
@@ -61,14 +62,9 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Inventory
                         // untouched rather than clearing it.
                         if (result.Success && response.ListingAvailableQuantities != null && response.ListingAvailableQuantities.Any())
                         {
-                            var indexStockInformationList = new List<IndexStockInformation>();
-
                             result.IndexStockInformation = indexStockInformationList;
 
-                            // Maps every product in the request, not just this catalog group, and
-                            // replaces the list set by any earlier group, so with several catalogs
-                            // only the last successful group's answer is kept.
-                            indexStockInformationList.AddRange(request.Products.Select(p => (IndexStockInformation)this.PopulateStockInformation((CommerceInventoryProduct)p, request, result, response.ListingAvailableQuantities)));
+                            indexStockInformationList.AddRange(productGroup.Select(p => (IndexStockInformation)this.PopulateStockInformation((CommerceInventoryProduct)p, request, result, response.ListingAvailableQuantities)));
                         }
                     }
                 }
