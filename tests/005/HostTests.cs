@@ -15,6 +15,7 @@ using Sitecore.Commerce.AnalyticsData;
 using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
 using Sitecore.Commerce.Connect.DynamicsRetail.Pipelines;
 using Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions;
+using Sitecore.Commerce.Connect.DynamicsRetail.Services.Orders;
 using Sitecore.Commerce.Entities.Orders;
 using Sitecore.Commerce.Entities.Prices;
 using Sitecore.Configuration;
@@ -35,7 +36,8 @@ namespace Tests.Storefront
 {
     /// <summary>
     /// Part 005's jobs that the host starts (profile reads and saves, rule conditions, content editor warnings, its
-    /// start, the package post-step) and the join with part 013's aggregation, against part 008 served on loopback.
+    /// start, the package post-step, provider calls of a signed-in visitor) and the join with part 013's aggregation,
+    /// against part 008 served on loopback.
     /// </summary>
     [Collection("TransactionService")]
     public class HostTests
@@ -89,25 +91,72 @@ namespace Tests.Storefront
         }
 
         /// <summary>
-        /// The example's rule command, started as the README starts it, over a copy of the example's folder whose connector
-        /// endpoints are the served Transaction Service's: the conditions, evaluated in a request of the visitor who brings
-        /// the cart cookie of the cart id.
+        /// A copy of the example's folder whose connector endpoints are the served Transaction Service's.
+        /// </summary>
+        private string ExampleFolder()
+        {
+            var folder = WebSite.CopySite(Path.Combine(WebSite.RepositoryRoot, "example", "bin", "Debug", "net48"));
+            Connect(this.host, folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// The example's command, started in the folder as the README starts it, with the input as its file; what it prints.
+        /// </summary>
+        private static string Example(string folder, string command, object input)
+        {
+            File.WriteAllText(Path.Combine(folder, "input.json"), new JavaScriptSerializer().Serialize(input));
+            var start = new ProcessStartInfo("mono", "Example.exe " + command + " input.json") { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var process = Process.Start(start))
+            {
+                process.BeginErrorReadLine();
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        /// <summary>
+        /// The example's rule command: the conditions, evaluated in a request of the visitor who brings the cart cookie of
+        /// the cart id.
         /// </summary>
         private string[] Rule(string cartId, params object[] conditions)
         {
-            var folder = WebSite.CopySite(Path.Combine(WebSite.RepositoryRoot, "example", "bin", "Debug", "net48"));
+            var folder = this.ExampleFolder();
             try
             {
-                Connect(this.host, folder);
-                File.WriteAllText(Path.Combine(folder, "rule.json"), new JavaScriptSerializer().Serialize(new { CartId = cartId, Conditions = conditions }));
-                var start = new ProcessStartInfo("mono", "Example.exe rule rule.json") { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                using (var process = Process.Start(start))
+                return new JavaScriptSerializer().Deserialize<string[]>(Example(folder, "rule", new { CartId = cartId, Conditions = conditions }));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheExamplesProviderCallsRunAsTheNamedStorefrontUserWhoMergesACartAndFindsTheOrderInTheHistory()
+        {
+            string TypeName(Type type) => type.FullName + ", " + type.Assembly.GetName().Name;
+            var anonymous = AddLines(NewCart(), Line(Belt, 1));
+            var karen = new Dictionary<string, object> { ["ShopName"] = "Storefront", ["UserId"] = "C0001", ["CustomerId"] = "C0001" };
+            var folder = this.ExampleFolder();
+            try
+            {
+                dynamic Provider(string call, Dictionary<string, object> input)
                 {
-                    process.BeginErrorReadLine();
-                    var output = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                    return new JavaScriptSerializer().Deserialize<string[]>(output);
+                    input["$user"] = @"CommerceUsers\karen";
+                    return new JavaScriptSerializer().DeserializeObject(Example(folder, "provider " + call, input));
                 }
+
+                var merged = Provider("cartServiceProvider MergeCart", new Dictionary<string, object> { ["fromCart"] = new { anonymous.ExternalId, anonymous.ShopName, anonymous.UserId }, ["toCart"] = karen })["Cart"];
+                Assert.Equal("C0001", merged["UserId"]);
+                karen["ExternalId"] = merged["ExternalId"];
+                karen["Parties"] = new[] { new Dictionary<string, object> { ["$type"] = TypeName(typeof(CommerceParty)), ["ExternalId"] = "billing", ["Name"] = "Karen Berg", ["Address1"] = "1 Main Street", ["City"] = "Redmond", ["State"] = "WA", ["ZipPostalCode"] = "98052", ["Country"] = "USA" } };
+                karen["Payment"] = new[] { new Dictionary<string, object> { ["$type"] = TypeName(typeof(CommerceCreditCardPaymentInfo)), ["PartyID"] = "billing", ["PaymentMethodID"] = "VISA", ["CreditCardNumber"] = "4111111111111111", ["ExpirationMonth"] = 12, ["ExpirationYear"] = 2030, ["Amount"] = merged["Total"]["Amount"] } };
+                var order = Provider("orderServiceProvider SubmitVisitorOrder", new Dictionary<string, object> { ["$type"] = TypeName(typeof(SubmitVisitorOrderRequest)), ["userEmail"] = "karen@example.com", ["cart"] = karen })["Order"];
+
+                var history = (object[])Provider("orderServiceProvider GetVisitorOrders", new Dictionary<string, object> { ["customerId"] = "C0001", ["shopName"] = "Storefront" })["OrderHeaders"];
+                Assert.Contains((string)order["OrderID"], history.Select(h => (string)((dynamic)h)["OrderID"]));
             }
             finally
             {
