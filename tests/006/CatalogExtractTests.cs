@@ -212,6 +212,22 @@ namespace Tests.DataExchange
             Assert.Equal(new[] { "Failed", "Full", "" }, new[] { history["LastSynchronizationStatus"], history["LastSynchronizationType"], history["SyncToken"] });
         }
 
+        [Fact]
+        public void ABlankChannelIdRunsTheBatchOnTheDefaultChannel()
+        {
+            var folder = Path.GetDirectoryName(this.runs.ExtractFolder);
+            var endpoint = CatalogExtractBatchRuns.Get(CatalogExtractBatchRuns.Endpoint);
+            CatalogExtractBatchRuns.Get("{DEE4E8EF-C4ED-46E8-877F-52C2DF641258}")["RootPath"] = Path.Combine(folder, "default-extract");
+            CatalogExtractBatchRuns.Get("{851F2ADC-FA3F-41D0-B81C-27F7D9F1F226}")["RootPath"] = Path.Combine(folder, "default-archive");
+            endpoint["ChannelId"] = endpoint["SyncToken"] = string.Empty;
+
+            var log = PipelineBatchRunner.Run(new Guid("{F454F658-B6AD-4DC2-B7F4-4D9E05EDC940}")).Logger.Entries;
+
+            Assert.DoesNotContain(log, e => e.StartsWith("ERROR"));
+            Assert.Equal("Processed", endpoint["LastSynchronizationStatus"]);
+            Assert.Matches(@"^5637144592_Full_\d{8}_\d{6}\.xml$", Path.GetFileName(endpoint["LastSynchronizedFile"]));
+        }
+
         /// <summary>
         /// The connection string that the manager hands to the runtime.
         /// </summary>

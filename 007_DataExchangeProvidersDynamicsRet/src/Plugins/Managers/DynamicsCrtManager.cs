@@ -61,12 +61,7 @@ namespace DataExchange.Providers.DynamicsRetail.Plugins.Managers
 
         public override ChannelConfiguration GetChannelConfiguration(bool updateSyncToken)
         {
-            // If no channel was set this parses "0", so the identity carries channel 0 rather than
-            // the default channel.
-            var anonymousIdentity = new CommerceIdentity(long.Parse(this.ChannelId, CultureInfo.InvariantCulture),
-                new[] {"Storefront"});
-
-            using (var anonymousRuntime = CommerceRuntime.Create(GetCrtConfiguration(), new CommercePrincipal(anonymousIdentity)))
+            using (var anonymousRuntime = GetCommerceRuntime())
             {
                 var channelManager = ChannelManager.Create(anonymousRuntime);
                 if (!updateSyncToken)
@@ -108,8 +103,7 @@ namespace DataExchange.Providers.DynamicsRetail.Plugins.Managers
 
         public override OnlineChannel GetOnlineChannel()
         {
-            var channelIdentifier = long.Parse(this.ChannelId, CultureInfo.InvariantCulture);
-            return ChannelManager.GetOnlineChannel(channelIdentifier);
+            return ChannelManager.GetOnlineChannel(long.Parse(this.ChannelId, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
