@@ -142,6 +142,12 @@ namespace Tests.DataExchange
         }
 
         [Fact]
+        public void CategoryNamesAreEscapedSoTheFullExtractParses()
+        {
+            Assert.Equal("Gifts & Cards", (string)this.runs.Full.Descendants("Category").Last().Attribute("Name"));
+        }
+
+        [Fact]
         public void AttributesAreMatchedToTheDefinitionsAndTheUnmatchedPropertiesAdded()
         {
             var attributes = this.runs.Full.Descendants("Attribute").ToList();
