@@ -135,6 +135,12 @@ namespace Tests.Publishing
         }
 
         [Fact]
+        public void AVariantsImagesFieldHoldsItsImageItemIdNotTheBackOfficesPath()
+        {
+            Assert.Equal("{DEFAULT}", CatalogPublishRuns.Catalog("Departments/5637145401/5637145403/22565421002/22565421022")["Variant_Images"]);
+        }
+
+        [Fact]
         public void CategoriesTheChannelNoLongerHoldsAreDeleted()
         {
             Assert.Null(CatalogPublishRuns.Catalog("Discontinued"));
