@@ -9,8 +9,10 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using Sitecore.Commerce.Connect.CommerceServer;
+using Sitecore.Commerce.Connect.CommerceServer.Catalog;
 using Sitecore.Data;
 using Sitecore.Data.Items;
+using Sitecore.Data.Validators;
 using Sitecore.Events;
 
 namespace CommerceServer.Core.Catalog
@@ -39,8 +41,16 @@ namespace CommerceServer.Core.Catalog
         public void OnItemSaving(object sender, EventArgs args)
         {
             var item = (Item)Event.ExtractParameter(args, 0);
-            if (!CatalogStore.Is(item, CommerceConstants.KnownTemplateIds.CommerceDynamicCatalogSetTemplate) || string.IsNullOrWhiteSpace(item["Expression"]))
-                return;
+            if (CatalogStore.Is(item, CommerceConstants.KnownTemplateIds.CommerceDynamicCatalogSetTemplate) && !string.IsNullOrWhiteSpace(item["Expression"]))
+                item["IncludedCatalogs"] = SelectCatalogs(item);
+        }
+
+        /// <summary>
+        /// The names of the catalogs the group's expression selects, '|'; a ValidationException when the expression
+        /// cannot be evaluated.
+        /// </summary>
+        internal static string SelectCatalogs(Item item)
+        {
             var catalogs = item.Database.GetItem(CommerceConstants.KnownItemIds.CatalogsItem, item.Language).Children.Where(CatalogStore.IsCatalog).ToList();
             var table = new DataTable();
             foreach (var name in catalogs.SelectMany(c => c.FieldNames).Distinct(StringComparer.OrdinalIgnoreCase))
@@ -49,11 +59,35 @@ namespace CommerceServer.Core.Catalog
                 table.Rows.Add(table.Columns.Cast<DataColumn>().Select(c => (object)catalog[c.ColumnName]).ToArray());
             try
             {
-                item["IncludedCatalogs"] = string.Join("|", table.Select(item["Expression"]).Select(r => r["CatalogName"]));
+                return string.Join("|", table.Select(item["Expression"]).Select(r => r["CatalogName"]));
             }
             catch (Exception exception) when (exception is InvalidExpressionException || exception is ArgumentException)
             {
                 throw new ValidationException("The expression " + item["Expression"] + " is invalid: " + exception.Message);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The rule of a dynamic catalog group's Expression field: the catalog property checks, then the expression must
+    /// be one the catalog server can evaluate, so a group is refused before it is saved.
+    /// </summary>
+    public class CatalogSetExpressionValidator : CatalogFieldValidator
+    {
+        public override ValidatorResult ValidateItem(Item item)
+        {
+            var result = base.ValidateItem(item);
+            if (result != ValidatorResult.Valid || string.IsNullOrWhiteSpace(item["Expression"]))
+                return result;
+            try
+            {
+                CatalogItemEvents.SelectCatalogs(item);
+                return ValidatorResult.Valid;
+            }
+            catch (ValidationException exception)
+            {
+                this.Text = exception.Message;
+                return ValidatorResult.Error;
             }
         }
     }

@@ -276,7 +276,7 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Catalog
     /// </summary>
     public class CatalogFieldValidator : BaseValidator
     {
-        public ValidatorResult ValidateItem(Item item)
+        public virtual ValidatorResult ValidateItem(Item item)
         {
             var definition = item.Database.GetItem(this.FieldID, item.Language);
             var name = string.IsNullOrEmpty(definition["Title"]) ? definition.Name : definition["Title"];

@@ -103,6 +103,16 @@ namespace Tests.Merchandising
         }
 
         [Fact]
+        public void CreateRefusesADynamicGroupWhoseExpressionCannotBeEvaluatedAndKeepsNoGroup()
+        {
+            var refused = this.client.Call("CommerceDynamicCatalogGroup/Create", "templateId", DynamicGroupTemplate, "parentId", GroupsRoot, "name", "Broken", "__Display name", "Broken", "Expression", "Currency === 'EUR'");
+
+            Assert.Equal("failed", refused.Json["Status"]);
+            Assert.Equal(new[] { "Expression" }, Values(refused, "Errors", "ControlId"));
+            Assert.DoesNotContain("Broken", Values(this.client.Call("CommerceSearch/GetCatalogSets"), "name"));
+        }
+
+        [Fact]
         public void UpdateAnswersPriorUpdateForAStaleStampUnlessOverridden()
         {
             var product = Create(this.client, "CommerceProduct", GearTemplate, Skis, "SKI-170", "Ski 170", "ListPrice", "100.00");
