@@ -372,14 +372,11 @@ namespace Sitecore.Data.Items
         }
 
         /// <summary>
-        /// The item in every language it has a version in, and in its own language when asked, even without one.
+        /// The item in every language it has a version in; a language without one is never listed.
         /// </summary>
         public Item[] GetVersions(bool addCurrentLanguage)
         {
-            var languages = this.item.Data.Versions.Keys.ToList();
-            if (addCurrentLanguage && this.item.Language != null && !languages.Contains(this.item.Language.Name, StringComparer.OrdinalIgnoreCase))
-                languages.Add(this.item.Language.Name);
-            return languages.Select(l => new Item(this.item.Data, Globalization.Language.Parse(l), this.item.Database)).ToArray();
+            return this.item.Data.Versions.Keys.Select(l => new Item(this.item.Data, Globalization.Language.Parse(l), this.item.Database)).ToArray();
         }
 
         public Item AddVersion()
