@@ -15,14 +15,15 @@ namespace Sitecore
         }
 
         /// <summary>
-        /// Reads the stored form yyyyMMddTHHmmss, a trailing Z allowed; the default for null, empty or other text.
+        /// Reads the stored form yyyyMMddTHHmmss or a bare day yyyyMMdd, a trailing Z allowed; the default for null,
+        /// empty or other text.
         /// </summary>
         public static DateTime ParseDateTime(string dateTime, DateTime defaultValue, CultureInfo culture)
         {
             DateTime result;
             if (string.IsNullOrEmpty(dateTime))
                 return defaultValue;
-            return DateTime.TryParseExact(dateTime.TrimEnd('Z'), "yyyyMMdd'T'HHmmss", culture, DateTimeStyles.None, out result) ? result : defaultValue;
+            return DateTime.TryParseExact(dateTime.TrimEnd('Z'), new[] { "yyyyMMdd'T'HHmmss", "yyyyMMdd" }, culture, DateTimeStyles.None, out result) ? result : defaultValue;
         }
 
         public static DateTime ToUniversalTime(DateTime dateTime)
