@@ -3,6 +3,7 @@
 // commercesearchitemtype and commerceancestorids.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CommerceServer.Core.Catalog;
 using Sitecore.Commerce.Connect.CommerceServer.Search.Models;
@@ -58,12 +59,25 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Search
             if (!string.IsNullOrWhiteSpace(searchOptions.SortField))
             {
                 var field = searchOptions.SortField;
-                query = searchOptions.SortDirection == CommerceConstants.SortDirection.Descending ? query.OrderByDescending(d => d[field]) : query.OrderBy(d => d[field]);
+                query = searchOptions.SortDirection == CommerceConstants.SortDirection.Descending
+                    ? query.OrderByDescending(d => Number(d, field)).ThenByDescending(d => d[field])
+                    : query.OrderBy(d => Number(d, field)).ThenBy(d => d[field]);
             }
 
             if (searchOptions.NumberOfItemsToReturn > 0)
                 query = query.Skip(searchOptions.StartPageIndex * searchOptions.NumberOfItemsToReturn).Take(searchOptions.NumberOfItemsToReturn);
             return query;
+        }
+
+        /// <summary>
+        /// The document's value as a number when the field is a number field (Integer or Number) of its item's
+        /// template, as the index keeps those; null otherwise, so that other fields sort as text.
+        /// </summary>
+        private static decimal? Number(SearchResultItem document, string field)
+        {
+            decimal number;
+            var type = document.GetItem()?.Template?.Fields.FirstOrDefault(f => string.Equals(f.Name.Replace(' ', '_'), field, StringComparison.OrdinalIgnoreCase))?.Type;
+            return (type == "Integer" || type == "Number") && decimal.TryParse(document[field], NumberStyles.Number, CultureInfo.InvariantCulture, out number) ? number : (decimal?)null;
         }
     }
 

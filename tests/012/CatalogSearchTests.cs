@@ -105,6 +105,18 @@ namespace Tests.Merchandising
             Assert.Equal(new[] { "catalogname:Outdoor=2", "brand:Summit=1,Trailhead=1" }, Facets(searchPage));
         }
 
+        [Fact]
+        public void CategoryProductsSortByListPriceAsNumbers()
+        {
+            var category = Create(this.client, "CommerceCategory", CategoryTemplate, Winter, "Boards", "Boards");
+            Create(this.client, "CommerceProduct", GearTemplate, category, "BOARD-1", "Board", "ListPrice", "689.00");
+            Create(this.client, "CommerceProduct", GearTemplate, category, "BOARD-2", "Big Board", "ListPrice", "1175.00");
+
+            var sorted = this.client.Call("CommerceSearch/GetCategoryProducts", "id", category, "fields", "name|listprice", "sorting", "dlistprice");
+
+            Assert.Equal(new[] { "1175.00", "689.00" }, Values(sorted, "listprice"));
+        }
+
         private static string[] Facets(ShellResponse response)
         {
             return ((object[])response.Json["Facets"]).Select(f => (dynamic)f).Select(f => (string)f["Name"] + ":" + string.Join(",", ((object[])f["FoundValues"]).Select(v => (dynamic)v).OrderBy(v => (string)v["Name"]).Select(v => v["Name"] + "=" + v["AggregateCount"]))).ToArray();
