@@ -103,6 +103,29 @@ namespace CommerceServer.Core.Catalog
         }
 
         /// <summary>
+        /// Why the template's items cannot keep one of the values (text that is no value of its field's type, such
+        /// as "two" for an Integer); null when they can keep them all.
+        /// </summary>
+        internal static string Refusal(ID templateId, IEnumerable<Sitecore.Commerce.Entities.PropertyItem> values)
+        {
+            var fields = CatalogStore.Database.GetTemplate(templateId).Fields;
+            foreach (var value in values.Where(v => v.Value is string && (string)v.Value != string.Empty))
+            {
+                var type = fields.FirstOrDefault(f => string.Equals(f.Name, value.Key, StringComparison.OrdinalIgnoreCase))?.Type;
+                try
+                {
+                    Convert(type, (string)value.Value);
+                }
+                catch (Exception exception) when (exception is FormatException || exception is OverflowException)
+                {
+                    return "The value " + value.Value + " of " + value.Key + " is no " + type + ".";
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// The properties of an inventory catalog or SKU: its template's fields but the standard ones.
         /// </summary>
         internal static IEnumerable<string> PropertyNames(Item item)

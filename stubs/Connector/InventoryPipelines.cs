@@ -46,6 +46,13 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines
                 return;
             }
 
+            var refusal = InventoryStore.Refusal(InventoryStore.InventoryCatalogTemplateId, location.Properties);
+            if (refusal != null)
+            {
+                Fail(args, refusal);
+                return;
+            }
+
             var item = InventoryStore.Root.Add(location.InventoryCatalogName, InventoryStore.Root.Database.GetTemplate(InventoryStore.InventoryCatalogTemplateId));
             InventoryStore.Write(item, location.Properties.Where(p => p.Key != "AssociatedProductCatalogs").ToDictionary(p => p.Key, p => p.Value), "DateCreated", "LastModified");
         }
@@ -57,7 +64,10 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines
         {
             var location = ((UpdateStockLocationRequest)args.Request).Location;
             var item = Find(args, location.InventoryCatalogName);
-            if (item != null)
+            var refusal = InventoryStore.Refusal(InventoryStore.InventoryCatalogTemplateId, location.Properties);
+            if (refusal != null)
+                Fail(args, refusal);
+            else if (item != null)
                 InventoryStore.Write(item, location.Properties.Where(p => p.Key != "AssociatedProductCatalogs" && p.Key != "DateCreated").ToDictionary(p => p.Key, p => p.Value), "LastModified");
         }
     }
