@@ -57,6 +57,11 @@ namespace WebHost
             while (true)
             {
                 var context = listener.GetContext();
+
+                // The listener answers some requests itself and closes their response (411 for a POST without a
+                // length); those go no further.
+                if (context.Response.StatusCode != 200)
+                    continue;
                 try
                 {
                     HttpRuntime.ProcessRequest(new ListenerWorkerRequest(context));
@@ -64,8 +69,16 @@ namespace WebHost
                 catch (Exception exception)
                 {
                     Console.Error.WriteLine(exception);
-                    context.Response.StatusCode = 500;
-                    context.Response.Close();
+                    try
+                    {
+                        context.Response.StatusCode = 500;
+                        context.Response.Close();
+                    }
+                    catch (Exception answering)
+                    {
+                        // The response is gone already (sent, closed, or the client left).
+                        Console.Error.WriteLine(answering.Message);
+                    }
                 }
             }
         }
