@@ -64,10 +64,12 @@ namespace Sitecore.Commerce.Connect.CommerceServer.Inventory.Pipelines
         {
             var location = ((UpdateStockLocationRequest)args.Request).Location;
             var item = Find(args, location.InventoryCatalogName);
+            if (item == null)
+                return;
             var refusal = InventoryStore.Refusal(InventoryStore.InventoryCatalogTemplateId, location.Properties);
             if (refusal != null)
                 Fail(args, refusal);
-            else if (item != null)
+            else
                 InventoryStore.Write(item, location.Properties.Where(p => p.Key != "AssociatedProductCatalogs" && p.Key != "DateCreated").ToDictionary(p => p.Key, p => p.Value), "LastModified");
         }
     }
