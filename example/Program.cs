@@ -53,7 +53,15 @@ namespace Example
         /// </summary>
         public static object ReadInput(string path, Type type)
         {
-            return JsonConvert.DeserializeObject(File.ReadAllText(path), type, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+            return JsonConvert.DeserializeObject(File.ReadAllText(path), type, InputSettings);
+        }
+
+        /// <summary>
+        /// How inputs are read: "$type" names a subclass of the declared type.
+        /// </summary>
+        internal static JsonSerializerSettings InputSettings
+        {
+            get { return new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }; }
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Example
                 Sitecore.Context.User = User.FromName((string)user.Value, true);
             }
 
-            var request = input.ToObject(method.GetParameters()[0].ParameterType, JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
+            var request = input.ToObject(method.GetParameters()[0].ParameterType, JsonSerializer.Create(Program.InputSettings));
             return method.Invoke(provider, new[] { request });
         }
     }
