@@ -65,10 +65,7 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.CartDetails.Proce
                     // line appends to the same builder.
                     var pathBuilder = new StringBuilder();
 
-                    foreach (var adjustment in cartLine.Adjustments)
-                    {
-                        this.PopulateRow(outcomeData, cart, cartLine, adjustment, sourceRow, reportTable, pathBuilder);
-                    }
+                    this.PopulateLineRows(outcomeData, cart, cartLine, sourceRow, reportTable, pathBuilder);
                 }
             }
         }
@@ -102,10 +99,11 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.CartDetails.Proce
             DataRow targetRow = reportTable.NewRow();
 
             // Each call appends this line's number to the shared path, e.g. line 2 then its
-            // sub-line 1 gives "2" then "2.1". The path is never shortened, so a second adjustment
-            // on line 2 gives "2.1.2".
+            // sub-line 1 gives "2" then "2.1". The path is restored afterwards, so a second adjustment
+            // on line 2 gives "2" again.
             if (cartLineNumberPath != null)
             {
+                int parentLength = cartLineNumberPath.Length;
                 if (cartLineNumberPath.Length > 0)
                 {
                     cartLineNumberPath.Append(".");
@@ -113,6 +111,7 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.CartDetails.Proce
 
                 cartLineNumberPath.Append(cartLine.LineNumber.ToString(CultureInfo.InvariantCulture));
                 targetRow[ReportConstants.ClientReportSchemaColumns.CartLineNumber.Name] = cartLineNumberPath.ToString();
+                cartLineNumberPath.Length = parentLength;
             }
             else
             {
@@ -126,18 +125,32 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.CartDetails.Proce
             // A zero amount shows blank so percentage-only adjustments don't display a zero price.
             targetRow[ReportConstants.ClientReportSchemaColumns.Amount.Name] = adjustment.Amount == decimal.Zero ? string.Empty : this.FormatToCurrencyColumn(adjustment.Amount, cart.CurrencyCode);
             reportTable.Rows.Add(targetRow);
+        }
+
+        private void PopulateLineRows(BaseOutcomeData outcomeData, Cart cart, CartLine cartLine, DataRow sourceRow, DataTable reportTable, StringBuilder cartLineNumberPath)
+        {
+            foreach (var adjustment in cartLine.Adjustments)
+            {
+                this.PopulateRow(outcomeData, cart, cartLine, adjustment, sourceRow, reportTable, cartLineNumberPath);
+            }
 
             // Sub-line adjustments are visited recursively and extend the same path, so their rows
-            // follow the parent row.
-            if (cartLine != null && cartLine.SubLines != null)
+            // follow the parent rows.
+            if (cartLine.SubLines != null)
             {
+                int parentLength = cartLineNumberPath.Length;
+                if (parentLength > 0)
+                {
+                    cartLineNumberPath.Append(".");
+                }
+
+                cartLineNumberPath.Append(cartLine.LineNumber.ToString(CultureInfo.InvariantCulture));
                 foreach (var subCartLine in cartLine.SubLines)
                 {
-                    foreach (var subAdjustment in subCartLine.Adjustments)
-                    {
-                        this.PopulateRow(outcomeData, cart, subCartLine, subAdjustment, sourceRow, reportTable, cartLineNumberPath);
-                    }
+                    this.PopulateLineRows(outcomeData, cart, subCartLine, sourceRow, reportTable, cartLineNumberPath);
                 }
+
+                cartLineNumberPath.Length = parentLength;
             }
         }
     }
