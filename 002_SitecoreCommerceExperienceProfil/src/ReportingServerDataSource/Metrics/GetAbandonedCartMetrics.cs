@@ -137,10 +137,9 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             row[ReportConstants.ReportServerColumns.TotalAmountDataList] = JsonConvert.SerializeObject(CartTotalAmountList);
             row[ReportConstants.ReportServerColumns.TotalNumberOfCarts] = TotalNumberOfCarts;
             row[ReportConstants.ReportServerColumns.TotalNumberOfProducts] = TotalNumberOfProducts;
-            // A null DateTime? is boxed as null here, so with no carts these cells may need DBNull
-            // instead.
-            row[ReportConstants.ReportServerColumns.DateOfFirstCart] = DateOfFirstCart;
-            row[ReportConstants.ReportServerColumns.DateOfLastCart] = DateOfLastCart;
+            // A null DateTime? is stored as DBNull here, so with no carts these cells are empty.
+            row[ReportConstants.ReportServerColumns.DateOfFirstCart] = (object)DateOfFirstCart ?? DBNull.Value;
+            row[ReportConstants.ReportServerColumns.DateOfLastCart] = (object)DateOfLastCart ?? DBNull.Value;
             row[ReportConstants.ReportServerColumns.TotalNumberOfUniqueProducts] = UniqueProductIds.Count;
 
             var totalNumberOfAbandonment = new TimeSpan(0);
