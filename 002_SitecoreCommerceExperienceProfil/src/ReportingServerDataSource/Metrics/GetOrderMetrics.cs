@@ -64,10 +64,9 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             if (analyticsData.Order != null)
             {
                 TotalNumberOfOrders += 1;
-                if (analyticsData.Order.Total != null)
+                if (analyticsData.Total != null)
                 {
-                    // The null check is on Order.Total, but the amount recorded is
-                    // analyticsData.Total.
+                    // The amount recorded is analyticsData.Total, the value checked for null above.
                     OrderTotalAmountList.Add(new ExperienceProfile.Common.Models.AmountData(analyticsData.Total, pageEvent.DateTime));
                 }
 
@@ -143,8 +142,8 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             row[ReportConstants.ReportServerColumns.TotalAmountDataList] = JsonConvert.SerializeObject(OrderTotalAmountList);
             row[ReportConstants.ReportServerColumns.TotalNumberOfOrders] = TotalNumberOfOrders;
             row[ReportConstants.ReportServerColumns.TotalNumberOfProducts] = TotalNumberOfProducts;
-            row[ReportConstants.ReportServerColumns.DateOfFirstOrder] = DateOfFirstOrder;
-            row[ReportConstants.ReportServerColumns.DateOfLastOrder] = DateOfLastOrder;
+            row[ReportConstants.ReportServerColumns.DateOfFirstOrder] = (object)DateOfFirstOrder ?? DBNull.Value;
+            row[ReportConstants.ReportServerColumns.DateOfLastOrder] = (object)DateOfLastOrder ?? DBNull.Value;
             row[ReportConstants.ReportServerColumns.TotalNumberOfUniqueProducts] = UniqueProductIds.Count;
 
             var totalNumberOfAbandonment = new TimeSpan(0);
