@@ -111,10 +111,13 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Outcomes
             {
                 var local = new Dictionary<string, string>();
                 // Only the keys in CustomValueKeyList are copied. A key missing from the outcome's
-                // values is looked up anyway.
+                // values is skipped.
                 foreach (var customValueKey in CustomValueKeyList)
                 {
-                    local.Add(customValueKey, contactOutcome.CustomValues[customValueKey]);
+                    if (contactOutcome.CustomValues.ContainsKey(customValueKey))
+                    {
+                        local.Add(customValueKey, contactOutcome.CustomValues[customValueKey]);
+                    }
                 }
 
                 // The CustomValues column stays DBNull when no keys are configured, rather than
