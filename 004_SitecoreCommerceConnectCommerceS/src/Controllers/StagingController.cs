@@ -174,6 +174,11 @@ namespace Sitecore.Commerce.Connect.CommerceServer.PublishingExtensions.Controll
 
       Assert.ArgumentNotNull(projects, nameof(projects));
 
+      if (!Context.User.IsAdministrator && !Context.User.IsInRole(@"sitecore\Commerce Staging"))
+      {
+        return this.Json(new { Success = false });
+      }
+
       foreach (var project in projects)
       {
         try
