@@ -65,8 +65,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Entities.LoyaltyPrograms
 
     public static bool operator ==(LoyaltyCardTenderType first, LoyaltyCardTenderType second)
     {
-      // A null left operand always compares unequal, even when the right one is null too.
-      return !object.ReferenceEquals(first, null) && (object.ReferenceEquals(first, second) || first.Equals(second));
+      // Two null operands compare equal; a null left operand is otherwise unequal.
+      return object.ReferenceEquals(first, second) || (!object.ReferenceEquals(first, null) && first.Equals(second));
     }
 
     public override int GetHashCode()
