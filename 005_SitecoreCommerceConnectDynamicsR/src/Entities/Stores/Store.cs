@@ -37,7 +37,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Entities.Stores
         }
 
         decimal latitude;
-        bool success = decimal.TryParse(number.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out latitude);
+        bool success = decimal.TryParse(Convert.ToString(number, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out latitude);
 
         if (!success)
         {
@@ -62,7 +62,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Entities.Stores
         }
 
         decimal longitude;
-        bool success = decimal.TryParse(number.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out longitude);
+        bool success = decimal.TryParse(Convert.ToString(number, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out longitude);
 
         if (!success)
         {
