@@ -34,7 +34,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
         /// Gets or sets the commerce user.
         /// </summary>
         /// <value>The commerce user.</value>
-        protected CommerceUser CommerceUser { get; set; }
+        protected CommerceUser CommerceUser { get { return commerceUser; } set { commerceUser = value; } }
+
+        [ThreadStatic]
+        private static CommerceUser commerceUser;
 
         /// <summary>
         /// Processes the specified message.
