@@ -79,14 +79,17 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
             
             var shippingCosts = new List<Sitecore.Commerce.Entities.Carts.ShippingInfo>();
             // A cart-wide delivery mode yields one shipping entry that covers every line. Items is
-            // iterated without a null check here, so a cart with a delivery mode but a null Items
-            // would throw.
+            // skipped when null, so a cart with a delivery mode but a null Items gets an entry
+            // that covers no lines.
             if (shoppingCart.DeliveryModeId != null)
             {
                 var lineIds = new List<string>();
-                foreach (var line in shoppingCart.Items)
+                if (shoppingCart.Items != null)
                 {
-                    lineIds.Add(line.LineId);
+                    foreach (var line in shoppingCart.Items)
+                    {
+                        lineIds.Add(line.LineId);
+                    }
                 }
 
                 var shippingInfo = this.EntityFactory.Create<CommerceShippingInfo>("ShippingInfo");
