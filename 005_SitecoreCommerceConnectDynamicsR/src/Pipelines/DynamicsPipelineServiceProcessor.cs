@@ -122,9 +122,9 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines
         return;
       }
 
-      // Success is overwritten, not combined, so a failed current result can become successful
-      // again if the inner pipeline reports success with messages.
-      currentResult.Success = pipelineResult.Success;
+      // Success is combined, so a failed current result stays failed even if the inner pipeline
+      // reports success with messages.
+      currentResult.Success = currentResult.Success && pipelineResult.Success;
       // Messages are appended in order; duplicates already on the current result are not filtered
       // out.
       foreach (var message in pipelineResult.SystemMessages)
@@ -164,7 +164,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines
       // the pipeline name must match a configured pipeline.
       var result = PipelineUtility.RunDynamicsConnectPipeline<TranslateShoppingCartToEntityRequest, TranslateShoppingCartToEntityResult>("translate.shoppingCartToEntity", request);
       // Merging after the call means translator messages show up on the caller's result and may
-      // overwrite its Success flag.
+      // clear its Success flag.
       this.MergeResults(currentResult, result);
 
       return result.TranslatedEntity;
