@@ -20,13 +20,17 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines
     /// <returns>Returns the collection of the list to be updated on dynamics server.</returns>
     protected virtual IEnumerable<Listing> TranslateWishListLineListing(IEnumerable<Commerce.Entities.WishLists.WishListLine> lines)
     {
-      // Each request line becomes one listing in input order, so an empty input yields an empty
-      // array sent to the service.
+      // Each request line whose product is a CommerceCartProduct becomes one listing in input order,
+      // so an empty input yields an empty array sent to the service.
       var listLines = new List<Listing>();
       foreach (var wishListLine in lines)
       {
         var productMetadata = string.Empty;
         var product = wishListLine.Product as CommerceCartProduct;
+        if (product == null)
+        {
+          continue;
+        }
 
         // Product metadata is only built when the line product is a CommerceCartProduct with a
         // catalog and id; otherwise the listing carries an empty ProductDetails string.
