@@ -36,10 +36,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
             destination.AllowBackordersAndPreorders = false;
 
             var total = EntityFactory.Create<CommerceTotal>("Total");
-            // Unlike the discount, tax and price parses, this conversion uses the current thread
-            // culture, so a value such as "1,234.50" may parse differently depending on the
+            // Like the discount, tax and price parses, this conversion uses the invariant
+            // culture, so a value such as "1,234.50" parses the same regardless of the
             // server's locale.
-            total.Amount = string.IsNullOrEmpty(axOrderLineExtendEntity.NetAmountWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(axOrderLineExtendEntity.NetAmountWithCurrency));
+            total.Amount = string.IsNullOrEmpty(axOrderLineExtendEntity.NetAmountWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(axOrderLineExtendEntity.NetAmountWithCurrency), CultureInfo.InvariantCulture);
             total.CurrencyCode = DefaultCurrency;
 
             total.LineItemDiscountAmount = string.IsNullOrEmpty(axOrderLineExtendEntity.DiscountAmountWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(axOrderLineExtendEntity.DiscountAmountWithCurrency), CultureInfo.InvariantCulture);
