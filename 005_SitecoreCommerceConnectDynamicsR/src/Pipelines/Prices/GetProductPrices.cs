@@ -26,8 +26,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
       try
       {
         Assert.IsNotNullOrEmpty(request.ProductId, "request.ProductId");
-        // The product id must be a whole number in Int64 range; a non-numeric value throws
-        // FormatException, which the ArgumentException handler does not catch.
+        // The product id must be a whole number in Int64 range; a non-numeric or out-of-range value
+        // is recorded as a failure message below.
         List<long> catalogIds = new List<long> { Convert.ToInt64(request.ProductId, CultureInfo.InvariantCulture) };
 
         // An unset DateTime (MinValue) means the current UTC time, so prices are as of now unless
@@ -57,6 +57,16 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
         }
       }
       catch (ArgumentException ex)
+      {
+        result.Success = false;
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(ex));
+      }
+      catch (FormatException ex)
+      {
+        result.Success = false;
+        result.SystemMessages.Add(PipelineUtility.CreateMessage(ex));
+      }
+      catch (OverflowException ex)
       {
         result.Success = false;
         result.SystemMessages.Add(PipelineUtility.CreateMessage(ex));
