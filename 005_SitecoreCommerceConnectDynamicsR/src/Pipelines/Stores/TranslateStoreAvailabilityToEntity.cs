@@ -66,7 +66,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Stores
                 // Matches on the variant id first, then the product id, ignoring case, and takes
                 // the first requested product that fits. When no requested product matches,
                 // Product stays null, but the stock entry is still added.
-                stockInformation.Product = products.FirstOrDefault(p => p.VariantId.Equals(item.ItemId, StringComparison.OrdinalIgnoreCase) || p.ProductId.Equals(item.ItemId, StringComparison.OrdinalIgnoreCase));
+                stockInformation.Product = products.FirstOrDefault(p => (p.VariantId != null && p.VariantId.Equals(item.ItemId, StringComparison.OrdinalIgnoreCase)) || p.ProductId.Equals(item.ItemId, StringComparison.OrdinalIgnoreCase));
                 productAvailabilities.Add(stockInformation);
             }
 
