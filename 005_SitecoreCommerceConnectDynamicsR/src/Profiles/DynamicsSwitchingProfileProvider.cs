@@ -62,7 +62,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Profiles
 
         if (profileProviderWrapper.Provider.GetPropertyValues(profileProviderWrapper.Localize(context), collection)["IsAdministrator"] != null)
         {
-          isAdministrator = profileProviderWrapper.Provider.GetPropertyValues(profileProviderWrapper.Localize(context), collection)["IsAdministrator"].PropertyValue as bool?;
+          isAdministrator = (profileProviderWrapper.Provider.GetPropertyValues(profileProviderWrapper.Localize(context), collection)["IsAdministrator"].PropertyValue as bool?) ?? false;
         }
 
         foreach (SettingsPropertyValue value in profileProviderWrapper.Provider.GetPropertyValues(profileProviderWrapper.Localize(context), collection))
