@@ -32,10 +32,13 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail
             var channelFactory = GetChannelFactory<T>(configurationFile, endpointConfigurationName, channelId);
             // Cached factories are reused, so this check keeps the behavior from being added again
             // on every call.
-            var behaviors = channelFactory.Endpoint.EndpointBehaviors.OfType<CustomEndpointBehavior>();
-            if (!behaviors.Any())
+            lock (channelFactory)
             {
-                channelFactory.Endpoint.EndpointBehaviors.Add(new CustomEndpointBehavior(channelId));
+                var behaviors = channelFactory.Endpoint.EndpointBehaviors.OfType<CustomEndpointBehavior>();
+                if (!behaviors.Any())
+                {
+                    channelFactory.Endpoint.EndpointBehaviors.Add(new CustomEndpointBehavior(channelId));
+                }
             }
 
             return channelFactory.CreateChannel();
