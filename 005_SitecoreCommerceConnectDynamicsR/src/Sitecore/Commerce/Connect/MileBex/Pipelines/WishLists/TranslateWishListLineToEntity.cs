@@ -40,9 +40,9 @@ namespace Sitecore.Commerce.Connect.MileBex.Pipelines.WishLists
             {
                 if (!string.IsNullOrEmpty(result["AdjustedPrice"] as string))
                 {
-                    // Parsed with the current culture, unlike the back-end price, so a decimal
-                    // separator that differs from the server culture can misparse or throw.
-                    casted = (decimal)Convert.ToDecimal(result["AdjustedPrice"]);
+                    // Parsed invariantly, like the back-end price, so the catalog's dot separator
+                    // reads the same in any server culture.
+                    casted = (decimal)Convert.ToDecimal(result["AdjustedPrice"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 cartProduct.ProductId = (string)result.Name;
