@@ -16,11 +16,11 @@ namespace DataExchange.DynamicsRetail.Common.Exceptions
             : base() { }
 
         /// <summary>
-        /// This constructor does not pass the message to the base Exception, so Message keeps its
-        /// default text and the prefixed text is found only in ConfigurationMessage.
+        /// This constructor passes the message to the base Exception, and the prefixed text is
+        /// also kept in ConfigurationMessage.
         /// </summary>
         public IncorrectCrtConfigurationException(string message)
-            : base()
+            : base(message)
         {
             this.ConfigurationMessage = "Dynamics CRT Configuration Error: " + message;
         }
