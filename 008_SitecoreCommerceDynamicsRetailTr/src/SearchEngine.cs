@@ -16,7 +16,6 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
     public class SearchEngine : ISearchEngine
     {      
         private readonly List<Tuple<long, string, ProductPropertyDictionary>> _propertiesTuple = new List<Tuple<long, string, ProductPropertyDictionary>>();        
-        private static Uri _applicationRootPathValue;
         private static string _imagesLocationValue;
                 
         private static ChannelManager _channelManager;
@@ -91,14 +90,8 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
         {
             get
             {
-                if (_applicationRootPathValue != null)
-                {
-                    return _applicationRootPathValue;
-                }
-
                 HttpRequest httpRequest = HttpContext.Current.Request;
-                _applicationRootPathValue = new Uri(httpRequest.Url.Scheme + "://" + httpRequest.Url.Authority + httpRequest.ApplicationPath);
-                return _applicationRootPathValue;
+                return new Uri(httpRequest.Url.Scheme + "://" + httpRequest.Url.Authority + httpRequest.ApplicationPath);
             }
         }
 
@@ -111,12 +104,13 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
                     return _imagesLocationValue;
                 }
 
-                _imagesLocationValue = WebConfigurationManager.AppSettings[CommonConstants.ImagesLocationKeyName];
-                if (!Uri.IsWellFormedUriString(_imagesLocationValue, UriKind.Absolute))
+                string imagesLocation = WebConfigurationManager.AppSettings[CommonConstants.ImagesLocationKeyName];
+                if (!Uri.IsWellFormedUriString(imagesLocation, UriKind.Absolute))
                 {
-                    _imagesLocationValue = ApplicationRootPath + _imagesLocationValue;
+                    return ApplicationRootPath + imagesLocation;
                 }
 
+                _imagesLocationValue = imagesLocation;
                 return _imagesLocationValue;
             }
         }
