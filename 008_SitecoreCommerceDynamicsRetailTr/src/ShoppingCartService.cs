@@ -276,14 +276,17 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
                             var customerCart = this.Controller.GetActiveShoppingCart(customerId, dataLevel, this.ProductValidator, this.SearchEngine);
                             response.ShoppingCart = customerCart == null ? this.Controller.ClaimAnonymousCart(anonymousShoppingCartId, customerId, dataLevel, this.ProductValidator, this.SearchEngine) : this.Controller.MoveItemsBetweenCarts(anonymousShoppingCartId, customerCart.CartId, customerId, dataLevel, this.ProductValidator, this.SearchEngine);
 
-                            try
+                            if (customerCart != null)
                             {
-                                this.Controller.RemoveItems(anonymousShoppingCartId, string.Empty, anonymousCart.Items.ToList().Select(i => i.LineId), ShoppingCartDataLevel.Minimal, this.ProductValidator, this.SearchEngine);
-                            }
-                            catch (Exception ex)
-                            {
-                                // This is business that merge still works, so swallow the error so we can log it internally..
-                                NetTracer.Error(ex, "Failed to delete shopping cart after shopping merge.");
+                                try
+                                {
+                                    this.Controller.RemoveItems(anonymousShoppingCartId, string.Empty, anonymousCart.Items.ToList().Select(i => i.LineId), ShoppingCartDataLevel.Minimal, this.ProductValidator, this.SearchEngine);
+                                }
+                                catch (Exception ex)
+                                {
+                                    // This is business that merge still works, so swallow the error so we can log it internally..
+                                    NetTracer.Error(ex, "Failed to delete shopping cart after shopping merge.");
+                                }
                             }
                         }
                     });
