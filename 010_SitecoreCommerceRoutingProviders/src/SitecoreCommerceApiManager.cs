@@ -90,14 +90,16 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent
                 progress.Refresh();
             }
 
-            // Both Failed and CompletedWithErrors only log the per-line errors and skip the cache
-            // refresh, so a partial import leaves the caches untouched.
+            // Both Failed and CompletedWithErrors log the per-line errors, skip the cache
+            // refresh and throw, so a partial import leaves the caches untouched.
             if (progress.Status == CatalogOperationsStatus.Failed || progress.Status == CatalogOperationsStatus.CompletedWithErrors)
             {
                 foreach (CatalogError error in progress.Errors)
                 {
                     LogManager.LogError(error.LineNumber, error.Message);
                 }
+
+                throw new InvalidOperationException("Import of file " + fileName + " finished with status " + progress.Status);
             }
             else
             {

@@ -43,8 +43,8 @@ namespace Sitecore.Commerce.Routing.Providers.SitecoreCommerceAgent.Processors
 
             endpoint.PublishViaCatalogContext(routeContext, routeContext.RenderedFileName, routeContext.RenderedExtract);
 
-            // Pruning still runs after a failed import, because PublishViaCatalogContext returns
-            // normally on failure.
+            // Pruning runs only after a successful import, because PublishViaCatalogContext
+            // throws on failure.
             ProcessCategories(routeContext);
         }
 
