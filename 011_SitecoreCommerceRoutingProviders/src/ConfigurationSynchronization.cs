@@ -229,9 +229,12 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
                 {
                     GetRouteSteps(routeContext, commerceRoute);
 
-                    // First() throws InvalidOperationException when no step is enabled, and that
-                    // exception is not caught here.
-                    commerceRoute.CurrentRouteStep = commerceRoute.RouteSteps.First();
+                    // A route with no enabled step has no current step and is flagged as invalid.
+                    commerceRoute.CurrentRouteStep = commerceRoute.RouteSteps.FirstOrDefault();
+                    if (commerceRoute.CurrentRouteStep == null)
+                    {
+                        commerceRoute.IsInvalid = true;
+                    }
                 }
                 catch (InvalidRouteStepException)
                 {
