@@ -156,8 +156,8 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints
        
         /// <summary>
         /// Logs in, then sends one call on the same HttpClient, so the login cookies carry over.
-        /// Returns null when login does not answer 200 OK, and callers that read the response then
-        /// throw a NullReferenceException.
+        /// Returns the login response when login does not answer 200 OK, so callers see its failed
+        /// status.
         /// </summary>
         private HttpResponseMessage ProcessRequest(string action, string method, ItemModel itemModel)
         {
@@ -199,6 +199,8 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints
                         // the login.
                         throw new SetLastSynchronizationException(String.Format(CultureInfo.InvariantCulture, "Method {0} not found.", method));
                     }
+
+                    return repsonseData;
                 }
             }
             catch (ItemNotFoundException e)
@@ -227,8 +229,6 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints
                 LogManager.Log(e.ToString());
                 throw new SetLastSynchronizationException(e.ToString());
             }
-
-            return null;
         }
 
         /// <summary>
