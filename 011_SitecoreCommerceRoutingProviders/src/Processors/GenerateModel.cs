@@ -126,6 +126,14 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
                 {"TemplateID", "{41573B51-20B3-442B-A4C5-7783ECB784B6}"} 
             };
 
+            if (definitionType == "product")
+            {
+                // First throws if a "BaseProperties", "BasicIsWasPricing" or "Property" block
+                // was not loaded in Process, which stops the whole sync.
+                model["Extensions"] = _modelExtensions.First(p => p.Name == "BaseProperties").Id + "|" +
+                                      _modelExtensions.First(p => p.Name == "BasicIsWasPricing").Id;
+            }
+
             _commerceEndpoint.ExecuteCreate(path, model);
 
             var knownProperties = new List<ModelExtensionProperty>();
@@ -133,15 +141,6 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
             switch (definitionType)
             {
                 case "product":
-
-                    // First throws if a "BaseProperties", "BasicIsWasPricing" or "Property" block
-                    // was not loaded in Process, which stops the whole sync.
-                    var extensions = _modelExtensions.First(p => p.Name == "BaseProperties").Id +
-                                     "|" +
-                                     _modelExtensions.First(p => p.Name == "BasicIsWasPricing").Id;
-
-                    // Extensions is set on the model after ExecuteCreate has already run with it.
-                    model["Extensions"] = extensions;
 
                     foreach (var x in _modelExtensions.First(p => p.Name == "BaseProperties").Properties)
                     {
