@@ -79,7 +79,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                 Item item = catalogsItem.Children[catalogName];
                 if (item != null)
                 {
-                    Item catalogItem = item.Versions.GetVersions(true).SingleOrDefault(p => p.Language.Name == language);
+                    Item catalogItem = item.Versions.GetVersions(true).LastOrDefault(p => p.Language.Name == language);
 
                     if (catalogItem != null)
                     {
