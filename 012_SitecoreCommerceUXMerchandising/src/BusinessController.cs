@@ -32,7 +32,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             // If the language cookie contains a language code then use that
             if (string.IsNullOrWhiteSpace(language))
             {
-                language = System.Web.HttpContext.Current.Request.Cookies["commerceLang"].Value;
+                System.Web.HttpCookie langCookie = System.Web.HttpContext.Current.Request.Cookies["commerceLang"];
+                language = langCookie != null ? langCookie.Value : Language.Current.Name;
             }
 
             return CommerceUtility.ConvertCultureToLanguage(language);
@@ -40,7 +41,13 @@ namespace Sitecore.Commerce.UX.Merchandising
 
         public static Language GetUserDisplayLanguage()
         {
-            string unformattedLanguage = CommerceUtility.ConvertCultureToLanguage(System.Web.HttpContext.Current.Request.Cookies["commerceLang"].Value);
+            System.Web.HttpCookie langCookie = System.Web.HttpContext.Current.Request.Cookies["commerceLang"];
+            if (langCookie == null)
+            {
+                return Language.Current;
+            }
+
+            string unformattedLanguage = CommerceUtility.ConvertCultureToLanguage(langCookie.Value);
             Language currentLanguage;
             if (Language.TryParse(unformattedLanguage, out currentLanguage))
             {
