@@ -96,6 +96,8 @@ namespace Sitecore.Commerce.UX.Merchandising
         {
           if (!string.IsNullOrWhiteSpace(targetId))
           {
+            this.tokens.Clear();
+            this.clickPath = null;
             var item = this.database.GetItem(ID.Parse(targetId));
 
             if (item != null)
