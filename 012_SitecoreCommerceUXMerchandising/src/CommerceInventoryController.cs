@@ -291,7 +291,12 @@ namespace Sitecore.Commerce.UX.Merchandising
             {
                 var request = new UpdateStockLocationRequest(model);
 
-                _serviceProvider.UpdateStockLocation(request);
+                var updateResult = _serviceProvider.UpdateStockLocation(request);
+                if (!updateResult.Success)
+                {
+                    var result1 = new { status = "failed", messages = updateResult.SystemMessages.Select(msg => msg.Message) };
+                    return this.Json(result1);
+                }
 
                 var catalogName = collection["InventoryCatalogName"];
                 var associatedCatalogs = collection["associatedCatalogs"];
@@ -346,7 +351,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
             // The count passed here covers only the unassociated catalogs, not the full number of
             // rows in the model.
-            var query = new Models.QueryResponse(model.ToArray(), null, unassociatedCatalogsResult.ProductCatalogs.Count);
+            var query = new Models.QueryResponse(model.ToArray(), null, (unassociatedCatalogsResult != null && unassociatedCatalogsResult.ProductCatalogs != null) ? unassociatedCatalogsResult.ProductCatalogs.Count : 0);
             return this.Json(query);
         }
 
