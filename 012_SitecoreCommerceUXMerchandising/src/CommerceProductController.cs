@@ -320,9 +320,12 @@ namespace Sitecore.Commerce.UX.Merchandising
 
       if (!string.IsNullOrWhiteSpace(editedRelationships))
       {
-        // This assigns rather than combines, so a successful edit overrides an earlier add or
+        // A failed edit marks the result as failed; a successful edit keeps any earlier add or
         // delete failure.
-        success = this.UpdateRelationshipsForItem(CatalogClassTypes.ProductClass, productItem, editedRelationships);
+        if (!this.UpdateRelationshipsForItem(CatalogClassTypes.ProductClass, productItem, editedRelationships))
+        {
+          success = false;
+        }
       }
 
       return success;
