@@ -135,12 +135,12 @@ namespace Sitecore.Commerce.UX.Merchandising.Controllers
         /// <returns>Json result.</returns>
         public JsonResult GetDefaultLanguage()
         {
-            var language = CommerceUtility.ConvertLanguageToCulture(Request.Cookies["commerceLang"].Value);
+            var language = CommerceUtility.ConvertLanguageToCulture(Request.Cookies["commerceLang"] != null ? Request.Cookies["commerceLang"].Value : Context.Language.Name);
             var culture = Language.GetCultureInfo(language);
 
             var mapped = new Dictionary<string, object>();
             // Here itemId and language both hold the culture name taken from the commerceLang
-            // cookie.
+            // cookie, or from the context language when that cookie is absent.
             mapped.Add("itemId", language);
             mapped.Add("language", language);
             // The LCID is written as an invariant decimal string, like the itemId of the other
