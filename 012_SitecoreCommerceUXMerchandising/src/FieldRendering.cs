@@ -145,10 +145,9 @@ namespace Sitecore.Commerce.UX.Merchandising
 
       string isRequiredValue = fieldByName.InnerItem[CommerceConstants.KnownItemIds.IsRequiredField];
       bool isRequired = false;
-      // Here a required flag must parse as "true"; a stored "1" yields false, unlike the form
-      // builder, which only accepts "1".
+      // A required flag is the checkbox value "1", or a value that parses as "true".
       bool.TryParse(isRequiredValue, out isRequired);
-      field.IsRequired = isRequired;
+      field.IsRequired = isRequired || isRequiredValue == "1";
 
       if (this.Helper.LanguageSpecificTargetItem != null)
       {
