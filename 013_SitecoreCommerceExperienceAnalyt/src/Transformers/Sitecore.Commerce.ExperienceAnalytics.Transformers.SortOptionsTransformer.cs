@@ -16,13 +16,13 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Transformers
     /// </summary>
     public override string Transform(string key, Language language)
     {
-      // Only the first two parts are used, so a sort key that itself contains an underscore is
-      // split at its first underscore.
+      // The last part is the direction and the parts before it form the name, so a sort key that
+      // itself contains an underscore is kept whole.
       var keys = key.Split('_');
       if (keys.Count() > 1)
       {
-        var name = keys[0];
-        var sortDirectionValue = keys[1];
+        var name = string.Join("_", keys.Take(keys.Length - 1));
+        var sortDirectionValue = keys[keys.Length - 1];
         if (!string.IsNullOrWhiteSpace(sortDirectionValue))
         {
           // Convert.ToInt32 throws on text that is not an integer.
