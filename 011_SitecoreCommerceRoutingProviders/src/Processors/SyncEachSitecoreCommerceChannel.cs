@@ -42,7 +42,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
 
                     routeContextChild.CurrentRoute = route;
 
-                    routeContextChild.CurrentRoute.CurrentRouteStep = routeContextChild.CurrentRoute.RouteSteps.First();
+                    routeContextChild.CurrentRoute.CurrentRouteStep = routeContextChild.CurrentRoute.RouteSteps.FirstOrDefault();
 
                     route.Process(routeContextChild);
 

@@ -39,7 +39,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
                 
             routeContextChild.CurrentRoute = route;
 
-            routeContextChild.CurrentRoute.CurrentRouteStep = route.RouteSteps.First();
+            routeContextChild.CurrentRoute.CurrentRouteStep = route.RouteSteps.FirstOrDefault();
 
             try
             {
