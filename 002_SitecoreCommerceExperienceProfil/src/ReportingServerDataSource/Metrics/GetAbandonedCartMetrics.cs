@@ -54,7 +54,10 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             var localValues = new Dictionary<string, string>();
             foreach (var customValueKey in CustomValueKeyList)
             {
-                localValues.Add(customValueKey, outcome.CustomValues[customValueKey]);
+                if (outcome.CustomValues.ContainsKey(customValueKey))
+                {
+                    localValues.Add(customValueKey, outcome.CustomValues[customValueKey]);
+                }
             }
 
             var abandonedCartOutcomeData = OutcomeDataFactory.Create<AbandonedCartOutcomeData>();
