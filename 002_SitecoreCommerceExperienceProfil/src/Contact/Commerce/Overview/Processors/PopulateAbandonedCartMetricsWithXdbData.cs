@@ -73,7 +73,7 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.Overview.Processo
       // The average divides the converted total by the number of carts. For example, 16 over 2
       // carts gives 8.
       int totalCount = System.Convert.ToInt32(sourceRow[ReportConstants.ReportServerColumns.TotalNumberOfCarts], CultureInfo.InvariantCulture);
-      var averageTotal = totalAmount / totalCount;
+      var averageTotal = totalCount > 0 ? totalAmount / totalCount : decimal.Zero;
 
       // The total and average are stored as formatted currency strings, not as numbers.
       string totalFormattedPrice = this.FormatToCurrencyColumn(totalAmount, destinationCurrency);

@@ -73,7 +73,7 @@ namespace Sitecore.Commerce.ExperienceProfile.Contact.Commerce.Overview.Processo
       // The average is the converted total divided by the order count. For example, 60 over 3
       // orders gives 20.
       int totalCount = System.Convert.ToInt32(sourceRow[ReportConstants.ReportServerColumns.TotalNumberOfOrders], CultureInfo.InvariantCulture);
-      var averageTotal = totalAmount / totalCount;
+      var averageTotal = totalCount > 0 ? totalAmount / totalCount : decimal.Zero;
 
       // Both values are stored as currency strings, which the transformer later puts into display
       // columns.
