@@ -134,6 +134,10 @@ namespace Tests.Storefront
             var prices = pricing.GetProductBulkPrices(new GetProductBulkPricesRequest(new[] { Belt, Shoes, "not-a-listing" })).Prices;
             Assert.Equal(new[] { Belt, Shoes }, prices.Keys);
             Assert.Equal(45m, ((CommercePrice)prices[Belt]).ListPrice);
+
+            var notANumber = pricing.GetProductPrices(new GetProductPricesRequest("ABC", "C0001"));
+            Assert.False(notANumber.Success);
+            Assert.NotEmpty(notANumber.SystemMessages);
         }
 
         [Fact]
@@ -145,7 +149,7 @@ namespace Tests.Storefront
             Assert.Equal(new[] { "S001", "S002" }, nearby.Select(s => s.ExternalId));
             Assert.Equal("Seattle", nearby[0].Address.City);
 
-            var withStock = stores.GetNearbyStoresWithAvailability(new GetNearbyStoresWithAvailabilityRequest(47.61m, -122.33m, new[] { Product(Belt, Belt), Product(Shoes, Shoes) })).Stores.ToList();
+            var withStock = stores.GetNearbyStoresWithAvailability(new GetNearbyStoresWithAvailabilityRequest(47.61m, -122.33m, new[] { Product(Belt), Product(Shoes, Shoes) })).Stores.ToList();
             Assert.Equal(new[] { 5d, 2d }, withStock[0].ProductAvailabilities.Select(a => a.OnHandQuantity));
             Assert.Equal(new[] { Belt, Shoes }, withStock[0].ProductAvailabilities.Select(a => a.Product.ProductId));
             Assert.Equal("S003", withStock.Last().ExternalId);
