@@ -124,6 +124,21 @@ namespace Tests.Staging
         }
 
         [Fact]
+        public void ASignedInUserOutsideTheStagingRoleStartsNoProject()
+        {
+            string cookie;
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                client.UploadString(this.sites.Staging.BaseUrl + "sitecore/login", @"username=sitecore\author&password=author");
+                cookie = client.ResponseHeaders[HttpResponseHeader.SetCookie].Split(';')[0];
+            }
+
+            Assert.Equal(false, Post(this.sites.Staging, "projects=MarketingProject", cookie)["Success"]);
+            Assert.Contains(Projects(Get(this.sites.Staging, "GetIdleStagingProjects")), p => (string)p["value"] == "MarketingProject");
+        }
+
+        [Fact]
         public void FailingStagingCallsAnswerNoSuccessAndAreLogged()
         {
             File.WriteAllText(this.sites.FlagFile, string.Empty);
@@ -154,11 +169,13 @@ namespace Tests.Staging
                 return (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(client.DownloadString(site.BaseUrl + "api/Staging/" + action));
         }
 
-        private static Dictionary<string, object> Post(WebSite site, string form)
+        private static Dictionary<string, object> Post(WebSite site, string form, string cookie = null)
         {
             using (var client = new WebClient())
             {
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                if (cookie != null)
+                    client.Headers[HttpRequestHeader.Cookie] = cookie;
                 return (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(client.UploadString(site.BaseUrl + "api/Staging/StartStagingProjects", form));
             }
         }
