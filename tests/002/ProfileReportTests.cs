@@ -18,6 +18,7 @@ using Sitecore.Commerce.Services.Carts;
 using Sitecore.Commerce.Services.Orders;
 using Sitecore.Cintel.Reporting;
 using Sitecore.Data;
+using Sitecore.Pipelines;
 using Xunit;
 using Events = Sitecore.Commerce.Constants.KnownPageEventIds;
 using Outcomes = Sitecore.Commerce.Constants.KnownItemIds;
@@ -208,6 +209,24 @@ namespace Tests.Profile
                 this.Rows("commerce-order-metrics", null, "TotalOrderAmount", "AverageOrderTotal", "TotalNumberOfOrders", "TotalNumberOfProducts", "TotalNumberOfUniqueProducts", "FrequencyOfTransactions", "FormattedFrequencyOfTransactions", "FormattedTotalOrderAmount"));
             Assert.Equal(new[] { "10.0|USD; 5.0|USD; 2; 1; 86400; " + Day + "; " + Day.AddDays(2) },
                 this.Rows("commerce-cart-metrics", null, "TotalCartAmount", "AverageCartTotal", "TotalNumberOfCarts", "TotalNumberOfProducts", "FrequencyOfTransactions", "DateOfFirstCart", "DateOfLastCart"));
+        }
+
+        [Fact]
+        public void MetricsQueriesLeaveTheDatesEmptyWhenNoEventCarriesAnOrderOrCart()
+        {
+            this.Visit(Event(Events.VisitorOrderCreated, new OrderGoalAnalyticsData(), 0));
+            this.Outcome(Outcomes.AbandonedCartOutcome, 0, new AbandonedCartOutcomeData { ShopName = "Outlet" });
+
+            // The query steps of the metrics views; their populate steps then divide by the zero count, so the views fail anyway.
+            Func<string, string[], string> query = (pipeline, columns) =>
+            {
+                var args = new ReportProcessorArgs(new ReportParameters { ContactId = this.contact });
+                CorePipeline.Run(pipeline, args);
+                return string.Join("; ", columns.Select(c => args.QueryResult.Rows.Cast<DataRow>().Single()[c]));
+            };
+
+            Assert.Equal("0; ; ", query("commerce.experienceProfile.query.getOrderMetrics", new[] { "TotalNumberOfOrders", "DateOfFirstOrder", "DateOfLastOrder" }));
+            Assert.Equal("0; ; ", query("commerce.experienceProfile.query.getAbandonedCartMetrics", new[] { "TotalNumberOfCarts", "DateOfFirstCart", "DateOfLastCart" }));
         }
 
         [Fact]
