@@ -128,6 +128,9 @@ namespace Tests.Profile
         {
             this.Outcome(Outcomes.ProductPurchaseOutcome, 0, new SubmittedOrderOutcomeData { Order = new Order { OrderID = "O-1", ShopName = "Storefront", CurrencyCode = "EUR", Total = new Total { Amount = 10.25m }, Lines = Many(Line("P-1", 2), Line("P-2", 1)) } });
             this.Outcome(Outcomes.AbandonedCartOutcome, 1, new AbandonedCartOutcomeData { Cart = new Cart { ShopName = "Outlet", Total = new Total { Amount = 4m, CurrencyCode = "EUR" }, Lines = Many(Line("P-3", 4)) } });
+            // Outcomes lacking the view's configured value keys are left out, not read as empty values.
+            this.Outcome(Outcomes.ProductPurchaseOutcome, 2, new SubmittedOrderOutcomeData());
+            this.Outcome(Outcomes.AbandonedCartOutcome, 2, new AbandonedCartOutcomeData());
 
             Assert.Equal(new[] { "O-1; Storefront; 2; 3; 20.50|USD; USD 20.50" }, this.Rows("commerce-orders", null, "OrderNumber", "ShopName", "NumberOfLines", "NumberOfProducts", "OrderTotal", "FormattedOrderTotal"));
             Assert.Equal(new[] { "Outlet; 1; 4; 8.0|USD; USD 8.00" }, this.Rows("commerce-abandoned-carts", null, "ShopName", "NumberOfLines", "NumberOfProducts", "CartTotal", "FormattedCartTotal"));
