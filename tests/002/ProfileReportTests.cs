@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using Sitecore.Analytics.Data;
 using Sitecore.Analytics.Data.DataAccess;
 using Sitecore.Analytics.Model;
@@ -12,6 +13,7 @@ using Sitecore.Commerce.Entities;
 using Sitecore.Commerce.Entities.Carts;
 using Sitecore.Commerce.Entities.Orders;
 using Sitecore.Commerce.Entities.Prices;
+using Sitecore.Commerce.ExperienceProfile;
 using Sitecore.Commerce.OutcomeData;
 using Sitecore.Commerce.Pipelines;
 using Sitecore.Commerce.Services.Carts;
@@ -148,6 +150,26 @@ namespace Tests.Profile
             Assert.Equal(new[] { "P-1; Trail Runner; 2", "P-2; n/a; 1" }, this.Rows("commerce-cart-lines", order, "ProductId", "ProductName", "Quantity"));
             Assert.Equal(new[] { "Charge; shipping; 5.0|USD; n/a", "Allowance; Discount; 2.0|USD; 25 %" }, this.Rows("commerce-cart-adjustments", order, "Adjustment", "Description", "Amount", "FormattedPercentage"));
             Assert.Equal(new[] { "SHIP; Shipping; 2", "BILL; Billing; 1" }, this.Rows("commerce-cart-parties", order, "PartyId", "PartyType", "LineIdList"));
+        }
+
+        [Fact]
+        public void IncludedLineAdjustmentsAreNumberedByTheirLineAndSubLine()
+        {
+            var subLine = new CartLine { LineNumber = 1, Adjustments = Many(new CartAdjustment { Description = "Gift wrap" }) };
+            var line = new CartLine { LineNumber = 2, Adjustments = Many(new CartAdjustment { Description = "Bundle" }, new CartAdjustment { Description = "Coupon" }), SubLines = Many(subLine) };
+            var order = this.Outcome(Outcomes.ProductPurchaseOutcome, 0, new SubmittedOrderOutcomeData { Order = new Order { OrderID = "O-1", Lines = Many(line) } });
+
+            // As with the setting Commerce.ExperienceProfile.IncludeCartLineAdjustments "true", read once per app domain.
+            var include = typeof(CommerceReportContext).GetField("_includeCartLineAdjustments", BindingFlags.NonPublic | BindingFlags.Instance);
+            include.SetValue(CommerceReportContext.Current, true);
+            try
+            {
+                Assert.Equal(new[] { "2; Bundle", "2; Coupon", "2.1; Gift wrap" }, this.Rows("commerce-cart-adjustments", order, "CartLineNumber", "Description"));
+            }
+            finally
+            {
+                include.SetValue(CommerceReportContext.Current, false);
+            }
         }
 
         [Fact]
