@@ -183,11 +183,12 @@ namespace Tests.Analytics
                 Event(Events.Search, new SearchAnalyticsData { SearchTerm = "trail", NumberOfHits = 3 }), Event(Events.Search, new SearchAnalyticsData { SearchTerm = "trail", NumberOfHits = 2 }),
                 Event(Events.Search, new SearchAnalyticsData { SearchTerm = "Trail", NumberOfHits = 1 }), Event(Events.Search, null),
                 Event(Events.ProductSorting, new ProductSortingAnalyticsData { SortKey = "Price ", SortDirection = 0 }), Event(Events.ProductSorting, new ProductSortingAnalyticsData { SortKey = "Name", SortDirection = 5 }),
+                Event(Events.ProductSorting, new ProductSortingAnalyticsData { SortKey = "List_Price", SortDirection = 1 }),
                 Event(Events.FacetsApplied, new FacetAppliedAnalyticsData { Facet = "Color", IsApplied = true }), Event(Events.FacetsApplied, new FacetAppliedAnalyticsData { Facet = "Size" }),
                 Event(Events.CultureChosen, new CultureChosenAnalyticsData { Culture = "da-DK" }), Event(Events.CultureChosen, new CultureChosenAnalyticsData { Culture = "da-DK" }));
 
             Assert.Equal(new[] { "trail => trail: 5/7/1/2", "Trail => Trail: 1/7/1/2" }, rows["BySearchTerms"]);
-            Assert.Equal(new[] { "Price_0 => Price (Ascending): 1/7/1/2", "Name_5 => Name: 1/7/1/2" }, rows["BySortOptions"]);
+            Assert.Equal(new[] { "Price_0 => Price (Ascending): 1/7/1/2", "Name_5 => Name: 1/7/1/2", "List_Price_1 => List_Price (Descending): 1/7/1/2" }, rows["BySortOptions"]);
             Assert.Equal(new[] { "Color => Color: 1/7/1/2" }, rows["ByFacetsApplied"]);
             Assert.Equal(new[] { "da-DK => da-DK: 2/7/1/2" }, rows["ByCultureSelected"]);
         }
