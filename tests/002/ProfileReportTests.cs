@@ -20,7 +20,6 @@ using Sitecore.Commerce.Services.Carts;
 using Sitecore.Commerce.Services.Orders;
 using Sitecore.Cintel.Reporting;
 using Sitecore.Data;
-using Sitecore.Pipelines;
 using Xunit;
 using Events = Sitecore.Commerce.Constants.KnownPageEventIds;
 using Outcomes = Sitecore.Commerce.Constants.KnownItemIds;
@@ -237,21 +236,13 @@ namespace Tests.Profile
         }
 
         [Fact]
-        public void MetricsQueriesLeaveTheDatesEmptyWhenNoEventCarriesAnOrderOrCart()
+        public void MetricsOfEventsWithoutAnOrderOrCartHaveNoDatesAndAZeroAverage()
         {
             this.Visit(Event(Events.VisitorOrderCreated, new OrderGoalAnalyticsData(), 0));
             this.Outcome(Outcomes.AbandonedCartOutcome, 0, new AbandonedCartOutcomeData { ShopName = "Outlet" });
 
-            // The query steps of the metrics views; their populate steps then divide by the zero count, so the views fail anyway.
-            Func<string, string[], string> query = (pipeline, columns) =>
-            {
-                var args = new ReportProcessorArgs(new ReportParameters { ContactId = this.contact });
-                CorePipeline.Run(pipeline, args);
-                return string.Join("; ", columns.Select(c => args.QueryResult.Rows.Cast<DataRow>().Single()[c]));
-            };
-
-            Assert.Equal("0; ; ", query("commerce.experienceProfile.query.getOrderMetrics", new[] { "TotalNumberOfOrders", "DateOfFirstOrder", "DateOfLastOrder" }));
-            Assert.Equal("0; ; ", query("commerce.experienceProfile.query.getAbandonedCartMetrics", new[] { "TotalNumberOfCarts", "DateOfFirstCart", "DateOfLastCart" }));
+            Assert.Equal(new[] { "0; 0|USD; ; " }, this.Rows("commerce-order-metrics", null, "TotalNumberOfOrders", "AverageOrderTotal", "DateOfFirstOrder", "DateOfLastOrder"));
+            Assert.Equal(new[] { "0; 0|USD; ; " }, this.Rows("commerce-cart-metrics", null, "TotalNumberOfCarts", "AverageCartTotal", "DateOfFirstCart", "DateOfLastCart"));
         }
 
         [Fact]
