@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
+using System.Net.Http;
 using Xunit;
 
 namespace Tests.Merchandising
@@ -56,6 +59,17 @@ namespace Tests.Merchandising
                 client.Call("CommerceMetadata/IsVirtualCatalog", "id", Outdoor).Body,
             };
             Assert.Equal(new[] { "true", "false", "true", "false", "true", "true", "true", "false" }, flags);
+        }
+
+        [Fact]
+        public void OnAFirstVisitWithoutLanguageOrLanguageCookieTheContextLanguageIsUsed()
+        {
+            var client = this.site.SignIn(@"sitecore\merchandiser", "merchandiser");
+            System.Func<string, string, dynamic> call = (action, id) => client.Send(HttpMethod.Post, MerchandisingSite.Merchandising + action, new Dictionary<string, string> { { "id", id } }, true).Json;
+
+            Assert.Equal("en-US", call("CommerceMetadata/GetDefaultLanguage", string.Empty)["Items"][0]["language"]);
+            Assert.Equal("Outdoor Gear", call("CommerceSearch/GetItem", TwoPersonTent)["catalogDisplayName"]);
+            Assert.Contains("Season (Outdoor Category)", ((object[])call("Workspace/AllColumns", string.Empty)["Items"]).Select(c => ((dynamic)c)["DisplayName"]));
         }
     }
 }
