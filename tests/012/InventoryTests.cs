@@ -48,6 +48,9 @@ namespace Tests.Merchandising
             Assert.Equal(0, catalogs["TotalCount"]);
             Assert.Equal("success", client.Call("CommerceInventory/Update", "InventoryCatalogName", "Warehouse", "associatedCatalogs", string.Empty).Body);
             Assert.Equal("Winter", client.Call("CommerceInventory/GetProductCatalogsForInventory", "id", "Default").Json["Items"][1]["name"]);
+            var gone = client.Call("CommerceInventory/Update", "InventoryCatalogName", "Nowhere", "InventoryCatalogDescription", "North", "associatedCatalogs", string.Empty).Json;
+            Assert.Equal("failed", gone["status"]);
+            Assert.Equal(new object[] { "The inventory catalog Nowhere does not exist." }, gone["messages"]);
 
             var deletion = client.Call("CommerceInventory/DeleteInventoryCatalogs", "deletedInventoryCatalogs", "Default|Warehouse|Nowhere").Json;
             Assert.Equal(new object[] { "The default inventory catalog cannot be deleted.", "Delete of Nowhere inventory catalog failed." }, deletion["messages"]);
