@@ -135,6 +135,14 @@ namespace Tests.Routing
         }
 
         [Fact]
+        public void RouteWithoutStepsRunsEmptyAsARequestsRouteAndAsEachChannelsChildRoute()
+        {
+            Assert.StartsWith("Route Processed  ", RouteRunnerRun.History("Route Requests/No Steps", "Request History").Single());
+            Assert.Equal(4, RouteRunnerRun.History("Empty").Length);
+            Assert.All(RouteRunnerRun.History("Empty"), name => Assert.StartsWith("Route Processed  ", name));
+        }
+
+        [Fact]
         public void BookkeepingStepsWriteChannelHistoryAndClearTheLastSynchronization()
         {
             var extract = RouteRunnerRun.Get("{7CA63C36-F25B-4932-948E-194F24730BF4}");
