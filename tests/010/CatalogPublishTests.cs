@@ -125,6 +125,7 @@ namespace Tests.Publishing
             Assert.Equal("string", model("Properties/Brand")["Data Type"]);
             Assert.Equal("1", model("Properties/ListPrice")["BuiltIn"]);
             Assert.NotNull(model("Definitions/CommerceProductMaster/Variants/Color"));
+            Assert.Equal(2, model("Definitions/CommerceProductMaster")["Extensions"].Split('|').Count(id => Guid.TryParse(id, out _)));
         }
 
         [Fact]
