@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using Sitecore.Analytics.Data;
 using Sitecore.Analytics.Data.DataAccess;
 using Sitecore.Analytics.Model;
@@ -12,6 +13,7 @@ using Sitecore.Commerce.Entities;
 using Sitecore.Commerce.Entities.Carts;
 using Sitecore.Commerce.Entities.Orders;
 using Sitecore.Commerce.Entities.Prices;
+using Sitecore.Commerce.ExperienceProfile;
 using Sitecore.Commerce.OutcomeData;
 using Sitecore.Commerce.Pipelines;
 using Sitecore.Commerce.Services.Carts;
@@ -127,6 +129,9 @@ namespace Tests.Profile
         {
             this.Outcome(Outcomes.ProductPurchaseOutcome, 0, new SubmittedOrderOutcomeData { Order = new Order { OrderID = "O-1", ShopName = "Storefront", CurrencyCode = "EUR", Total = new Total { Amount = 10.25m }, Lines = Many(Line("P-1", 2), Line("P-2", 1)) } });
             this.Outcome(Outcomes.AbandonedCartOutcome, 1, new AbandonedCartOutcomeData { Cart = new Cart { ShopName = "Outlet", Total = new Total { Amount = 4m, CurrencyCode = "EUR" }, Lines = Many(Line("P-3", 4)) } });
+            // Outcomes lacking the view's configured value keys are left out, not read as empty values.
+            this.Outcome(Outcomes.ProductPurchaseOutcome, 2, new SubmittedOrderOutcomeData());
+            this.Outcome(Outcomes.AbandonedCartOutcome, 2, new AbandonedCartOutcomeData());
 
             Assert.Equal(new[] { "O-1; Storefront; 2; 3; 20.50|USD; USD 20.50" }, this.Rows("commerce-orders", null, "OrderNumber", "ShopName", "NumberOfLines", "NumberOfProducts", "OrderTotal", "FormattedOrderTotal"));
             Assert.Equal(new[] { "Outlet; 1; 4; 8.0|USD; USD 8.00" }, this.Rows("commerce-abandoned-carts", null, "ShopName", "NumberOfLines", "NumberOfProducts", "CartTotal", "FormattedCartTotal"));
@@ -144,6 +149,26 @@ namespace Tests.Profile
             Assert.Equal(new[] { "P-1; Trail Runner; 2", "P-2; n/a; 1" }, this.Rows("commerce-cart-lines", order, "ProductId", "ProductName", "Quantity"));
             Assert.Equal(new[] { "Charge; shipping; 5.0|USD; n/a", "Allowance; Discount; 2.0|USD; 25 %" }, this.Rows("commerce-cart-adjustments", order, "Adjustment", "Description", "Amount", "FormattedPercentage"));
             Assert.Equal(new[] { "SHIP; Shipping; 2", "BILL; Billing; 1" }, this.Rows("commerce-cart-parties", order, "PartyId", "PartyType", "LineIdList"));
+        }
+
+        [Fact]
+        public void IncludedLineAdjustmentsAreNumberedByTheirLineAndSubLine()
+        {
+            var subLine = new CartLine { LineNumber = 1, Adjustments = Many(new CartAdjustment { Description = "Gift wrap" }) };
+            var line = new CartLine { LineNumber = 2, Adjustments = Many(new CartAdjustment { Description = "Bundle" }, new CartAdjustment { Description = "Coupon" }), SubLines = Many(subLine) };
+            var order = this.Outcome(Outcomes.ProductPurchaseOutcome, 0, new SubmittedOrderOutcomeData { Order = new Order { OrderID = "O-1", Lines = Many(line) } });
+
+            // As with the setting Commerce.ExperienceProfile.IncludeCartLineAdjustments "true", read once per app domain.
+            var include = typeof(CommerceReportContext).GetField("_includeCartLineAdjustments", BindingFlags.NonPublic | BindingFlags.Instance);
+            include.SetValue(CommerceReportContext.Current, true);
+            try
+            {
+                Assert.Equal(new[] { "2; Bundle", "2; Coupon", "2.1; Gift wrap" }, this.Rows("commerce-cart-adjustments", order, "CartLineNumber", "Description"));
+            }
+            finally
+            {
+                include.SetValue(CommerceReportContext.Current, false);
+            }
         }
 
         [Fact]
@@ -208,6 +233,16 @@ namespace Tests.Profile
                 this.Rows("commerce-order-metrics", null, "TotalOrderAmount", "AverageOrderTotal", "TotalNumberOfOrders", "TotalNumberOfProducts", "TotalNumberOfUniqueProducts", "FrequencyOfTransactions", "FormattedFrequencyOfTransactions", "FormattedTotalOrderAmount"));
             Assert.Equal(new[] { "10.0|USD; 5.0|USD; 2; 1; 86400; " + Day + "; " + Day.AddDays(2) },
                 this.Rows("commerce-cart-metrics", null, "TotalCartAmount", "AverageCartTotal", "TotalNumberOfCarts", "TotalNumberOfProducts", "FrequencyOfTransactions", "DateOfFirstCart", "DateOfLastCart"));
+        }
+
+        [Fact]
+        public void MetricsOfEventsWithoutAnOrderOrCartHaveNoDatesAndAZeroAverage()
+        {
+            this.Visit(Event(Events.VisitorOrderCreated, new OrderGoalAnalyticsData(), 0));
+            this.Outcome(Outcomes.AbandonedCartOutcome, 0, new AbandonedCartOutcomeData { ShopName = "Outlet" });
+
+            Assert.Equal(new[] { "0; 0|USD; ; " }, this.Rows("commerce-order-metrics", null, "TotalNumberOfOrders", "AverageOrderTotal", "DateOfFirstOrder", "DateOfLastOrder"));
+            Assert.Equal(new[] { "0; 0|USD; ; " }, this.Rows("commerce-cart-metrics", null, "TotalNumberOfCarts", "AverageCartTotal", "DateOfFirstCart", "DateOfLastCart"));
         }
 
         [Fact]
