@@ -1,11 +1,10 @@
-namespace Sitecore.Commerce.Connect.MileBex.Pipelines.WishLists
+namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
 {
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using Sitecore.Commerce.Connect.CommerceServer.Orders.Models;
     using Sitecore.Commerce.Connect.CommerceServer.Search.Models;
-    using Sitecore.Commerce.Connect.DynamicsRetail.Pipelines;
     using Sitecore.Commerce.Entities;
     using Sitecore.Commerce.Entities.WishLists;
     using Sitecore.Data.Items;
