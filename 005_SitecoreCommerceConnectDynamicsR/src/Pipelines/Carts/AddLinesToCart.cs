@@ -141,10 +141,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                 // type throws InvalidCastException, which Process does not catch.
                 var commerceLine = (CommerceCartLine)line;
                 var product = (CommerceCartProduct)commerceLine.Product;
-                var crossTier = this.GetProduct(product.ProductCatalog, product.ProductId);
+                var catalogProduct = this.GetProduct(product.ProductCatalog, product.ProductId);
                 // A line whose product is not found is skipped without a message, so fewer
                 // listings than request lines can be sent.
-                if (crossTier != null)
+                if (catalogProduct != null)
                 {
                     var productUrl = line.Properties["ProductUrl"] as string;
                     var imageUrl = line.Properties["ImageUrl"] as string;
@@ -153,7 +153,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                     var serializeObject = JsonConvert.SerializeObject(
                         new Dictionary<string, object>
                         {
-                             { "Name", crossTier.DisplayName },
+                             { "Name", catalogProduct.DisplayName },
                              { "ProductNumber", product.ProductId },
                              { "ProductUrl", productUrl },
                             { "ImageUrl", imageUrl },
@@ -166,7 +166,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                     // Both ids must be numeric strings, e.g. product "1000" with variant "1002"
                     // gives ListingId 1002, and product "1000" with no variant gives 1000. A
                     // non-numeric id throws FormatException, which Process does not catch.
-                    var commerceCartLines = new Listing()
+                    var listing = new Listing()
                     {
                         // If an item is a variant, this should be the variant it's adding, not the master product
                         ListingId = string.IsNullOrEmpty(product.ProductVariantId) ? Convert.ToInt64(product.ProductId, CultureInfo.InvariantCulture) : Convert.ToInt64(product.ProductVariantId, CultureInfo.InvariantCulture),
@@ -178,10 +178,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                     {
                         // Parsed with the invariant culture, so "25.50" is 25.5 whatever the site
                         // culture.
-                        commerceCartLines.GiftCardAmount = Convert.ToDecimal(line.Properties["GiftCardAmount"], CultureInfo.InvariantCulture);
+                        listing.GiftCardAmount = Convert.ToDecimal(line.Properties["GiftCardAmount"], CultureInfo.InvariantCulture);
                     }
 
-                    listings.Add(commerceCartLines);
+                    listings.Add(listing);
                 }
             }
 

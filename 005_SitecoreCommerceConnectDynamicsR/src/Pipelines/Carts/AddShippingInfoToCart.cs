@@ -75,15 +75,15 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                     else
                     {
                         var lineDeliveryOptions = new System.Collections.Generic.List<Commerce.Connect.DynamicsRetail.CheckoutService.SelectedLineDeliveryOption>();
-                        foreach (var disjointedShippingInfo in request.ShippingInfo)
+                        foreach (var lineShippingInfo in request.ShippingInfo)
                         {
                             // Each shipping entry becomes one line option, keyed by the first of
                             // its line IDs only; other IDs in the same entry are not sent.
-                            var disjointedDeliveryOption = new Commerce.Connect.DynamicsRetail.CheckoutService.SelectedLineDeliveryOption { LineId = disjointedShippingInfo.LineIDs.FirstOrDefault() };
+                            var lineDeliveryOption = new Commerce.Connect.DynamicsRetail.CheckoutService.SelectedLineDeliveryOption { LineId = lineShippingInfo.LineIDs.FirstOrDefault() };
                             // The line option is passed where a SelectedDeliveryOption is
                             // expected, so lines are filled by the same rules as the whole order.
-                            this.FillSelectedShippingOption(disjointedShippingInfo as CommerceShippingInfo, disjointedDeliveryOption, request, result);
-                            lineDeliveryOptions.Add(disjointedDeliveryOption);
+                            this.FillSelectedShippingOption(lineShippingInfo as CommerceShippingInfo, lineDeliveryOption, request, result);
+                            lineDeliveryOptions.Add(lineDeliveryOption);
                         }
 
                         response = client.SetLineDeliveryOptionsExtended(shoppingCartId, customerAccountNumber, lineDeliveryOptions.ToArray(), CheckoutService.ShoppingCartDataLevel.All);

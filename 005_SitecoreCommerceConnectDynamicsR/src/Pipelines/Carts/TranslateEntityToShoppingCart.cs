@@ -34,13 +34,13 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
             dynamicCart.CartType = this.GetCartType(source.CartType);
 
             // Sets the total amount
-            if (source.Total is CommerceTotal counterpartTotal)
+            if (source.Total is CommerceTotal commerceTotal)
             {
-                dynamicCart.TotalAmount = counterpartTotal.Amount;
+                dynamicCart.TotalAmount = commerceTotal.Amount;
                 // Amounts are written as invariant-culture strings so the decimal separator stays
                 // '.' whatever the server culture is, e.g. 12.5 becomes "12.5", not "12,5".
-                dynamicCart.TaxAmountWithCurrency = counterpartTotal.TaxTotal.Amount.ToString(CultureInfo.InvariantCulture);
-                dynamicCart.ChargeAmountWithCurrency = counterpartTotal.ShippingTotal.ToString(CultureInfo.InvariantCulture);
+                dynamicCart.TaxAmountWithCurrency = commerceTotal.TaxTotal.Amount.ToString(CultureInfo.InvariantCulture);
+                dynamicCart.ChargeAmountWithCurrency = commerceTotal.ShippingTotal.ToString(CultureInfo.InvariantCulture);
             }
 
             Collection<TransactionItem> transactionItems = new Collection<TransactionItem>();
@@ -69,12 +69,12 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
                 var shipping = source.Parties.Cast<CommerceParty>().FirstOrDefault(p => !string.IsNullOrEmpty(p.Name) && p.Name.Equals("Shipping", StringComparison.OrdinalIgnoreCase));
                 if (shipping != null)
                 {
-                    var transformParty = new TranslateEntityToAddressRequest()
+                    var addressRequest = new TranslateEntityToAddressRequest()
                     {
                         TranslateSource = shipping,
                         TranslateDestination = new Address()
                     };
-                    var partyResult = PipelineUtility.RunDynamicsConnectPipeline<TranslateEntityToAddressRequest, TranslateEntityToAddressResult>("translate.entityToAddress", transformParty);
+                    var partyResult = PipelineUtility.RunDynamicsConnectPipeline<TranslateEntityToAddressRequest, TranslateEntityToAddressResult>("translate.entityToAddress", addressRequest);
                     dynamicCart.ShippingAddress = partyResult.TranslatedObject;
                 }
             }

@@ -59,29 +59,29 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
         productDetails.TryGetValue("SC_VariantId", out var variantIdObj);
         productDetails.TryGetValue("SC_ProductCatalog", out var productCatalogObj);
         productDetails.TryGetValue("SC_ProductCategory", out var productCategoryObj);
-        var product1 = GetProduct(productCatalogObj as string, productIdObj as string);
+        var catalogProduct = GetProduct(productCatalogObj as string, productIdObj as string);
         // When the catalog lookup finds nothing, the product keeps only the price set below, with
         // no id, name or description, because the else branch does not run here.
-        if (product1 != null)
+        if (catalogProduct != null)
         {
           var variantIdStr = variantIdObj as string;
           product.ProductCatalog = productCatalogObj as string;
           product.ProductCategory = productCategoryObj as string;
           product.ProductId = productIdObj as string;
           product.ProductVariantId = variantIdStr;
-          product.DisplayName = product1.DisplayName;
-          product.ProductName = product1.DisplayName;
-          product.Description = product1["Description"] as string;
-          destination.SetPropertyValue("_product_Images", product1["Images"]);
+          product.DisplayName = catalogProduct.DisplayName;
+          product.ProductName = catalogProduct.DisplayName;
+          product.Description = catalogProduct["Description"] as string;
+          destination.SetPropertyValue("_product_Images", catalogProduct["Images"]);
           // set color for products with variants
           if (!string.IsNullOrEmpty(variantIdStr))
           {
-            var product2 = product1 as ProductFamily;
-            if (product2 != null && product2.Variants.Count > 0)
+            var productFamily = catalogProduct as ProductFamily;
+            if (productFamily != null && productFamily.Variants.Count > 0)
             {
               // The variant id is matched ignoring case, so "ab1" and "AB1" select the same
               // variant; the first match wins if ids repeat.
-              var variant = product2.Variants.FirstOrDefault(v => v.VariantId.Equals(variantIdStr, StringComparison.OrdinalIgnoreCase));
+              var variant = productFamily.Variants.FirstOrDefault(v => v.VariantId.Equals(variantIdStr, StringComparison.OrdinalIgnoreCase));
               if (variant != null)
                 product.SetPropertyValue("Color", variant["ProductColor"] as string);
             }

@@ -157,11 +157,11 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Carts
             // itself.
             if (shoppingCart.DiscountCodes != null && shoppingCart.DiscountCodes.Length > 0)
             {
-                foreach (var campaignCode in shoppingCart.DiscountCodes)
+                foreach (var discountCode in shoppingCart.DiscountCodes)
                 {
                     var adjustment = this.EntityFactory.Create<CartAdjustment>("CartAdjustment");
                     adjustment.IsCharge = false;
-                    adjustment.Description = campaignCode;
+                    adjustment.Description = discountCode;
                     adjustments.Add(adjustment);
                 }
             }

@@ -42,9 +42,9 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.LoyaltyPrograms
           {
             // Each transaction is translated separately and every translation merges into the same
             // result, so a later translation can change Success.
-            var locationAvailabilities = serviceResponse.LoyaltyCardTransactions.Select(transaction => this.TranslateLoyaltyCardTransactionToEntity(transaction, result)).ToList();
+            var transactions = serviceResponse.LoyaltyCardTransactions.Select(transaction => this.TranslateLoyaltyCardTransactionToEntity(transaction, result)).ToList();
             // Exposed read-only so consumers cannot change the list on the result.
-            result.LoyaltyCardTransactions = locationAvailabilities.AsReadOnly();
+            result.LoyaltyCardTransactions = transactions.AsReadOnly();
           }
         }
       }

@@ -51,8 +51,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.LoyaltyPrograms
             LoyaltyService.LoyaltyCardTenderType cardTenderType;
             // Matching is by enum member name, ignoring case, so a source type renamed on either
             // side quietly falls back to NoTender instead of failing.
-            var cretParsed = Enum.TryParse(sourceCardTenderType.Name, true, out cardTenderType);
-            if (cretParsed)
+            var parsed = Enum.TryParse(sourceCardTenderType.Name, true, out cardTenderType);
+            if (parsed)
             {
                 return cardTenderType;
             }

@@ -108,12 +108,12 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.LoyaltyPrograms
 
       foreach (var sourceGroup in sourceLoyaltyGroups)
       {
-        var newgroup = this.EntityFactory.Create<LoyaltyProgramStatus>("LoyaltyProgramStatus");
+        var programStatus = this.EntityFactory.Create<LoyaltyProgramStatus>("LoyaltyProgramStatus");
         // The record id is formatted with the invariant culture so the external id stays the same
         // string whatever the server's culture.
-        newgroup.ExternalId = sourceGroup.RecordId.ToString(CultureInfo.InvariantCulture);
-        newgroup.Name = sourceGroup.Name;
-        newgroup.Description = sourceGroup.Description;
+        programStatus.ExternalId = sourceGroup.RecordId.ToString(CultureInfo.InvariantCulture);
+        programStatus.Name = sourceGroup.Name;
+        programStatus.Description = sourceGroup.Description;
         var cardTiers = new List<LoyaltyCardTier>();
         foreach (var sourceCardTier in sourceGroup.LoyaltyCardTiers)
         {
@@ -145,9 +145,9 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.LoyaltyPrograms
         }
         // Card tiers (the card's tier validity periods) and program tiers (the tier definitions)
         // are kept as separate lists and are not matched to each other by TierId.
-        newgroup.LoyaltyCardTiers = cardTiers.AsReadOnly();
-        newgroup.LoyaltyTiers = tiers.AsReadOnly();
-        newGroups.Add(newgroup);
+        programStatus.LoyaltyCardTiers = cardTiers.AsReadOnly();
+        programStatus.LoyaltyTiers = tiers.AsReadOnly();
+        newGroups.Add(programStatus);
       }
 
       return newGroups.AsReadOnly();

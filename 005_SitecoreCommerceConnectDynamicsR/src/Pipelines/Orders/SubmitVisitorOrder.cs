@@ -87,10 +87,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
             result.Order = null;
 
             // Put the errors (to be surfaced to the user) to the shopping cart object
-            var errMgsString = PipelineUtility.CreateBasketErrors(result.SystemMessages); // BasketErrors
+            var basketErrors = PipelineUtility.CreateBasketErrors(result.SystemMessages); // BasketErrors
             // The errors are stored on the cart as one string so they travel with the cart
             // returned in CartWithErrors.
-            cart.SetPropertyValue("_Basket_Errors", errMgsString);
+            cart.SetPropertyValue("_Basket_Errors", basketErrors);
 
             // we need to pass/serialize back the cart in order to have a record of errors
             // in the cart

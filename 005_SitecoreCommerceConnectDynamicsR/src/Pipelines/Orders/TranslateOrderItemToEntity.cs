@@ -124,12 +124,12 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
             // The record id is stored as text so the line can be tied back to its back-office
             // address while the translated entity holds the address details.
             destination.ShippingAddressId = axOrderLineExtendEntity.ShippingAddress.RecordId.ToString();
-            var request1 = new TranslateAddressToEntityRequest
+            var addressRequest = new TranslateAddressToEntityRequest
             {
                 TranslateSource = axOrderLineExtendEntity.ShippingAddress,
             };
 
-            var response = PipelineUtility.RunDynamicsConnectPipeline<TranslateAddressToEntityRequest, TranslateAddressToEntityResult>("translate.addressToEntity", request1);
+            var response = PipelineUtility.RunDynamicsConnectPipeline<TranslateAddressToEntityRequest, TranslateAddressToEntityResult>("translate.addressToEntity", addressRequest);
             destination.Properties["ShippingAddress"] = response.TranslatedEntity;
 
             if (axOrderLineExtendEntity.OfferNames != null)

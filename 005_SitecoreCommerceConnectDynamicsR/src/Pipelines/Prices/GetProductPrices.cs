@@ -28,7 +28,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
         Assert.IsNotNullOrEmpty(request.ProductId, "request.ProductId");
         // The product id must be a whole number in Int64 range; a non-numeric or out-of-range value
         // is recorded as a failure message below.
-        List<long> catalogIds = new List<long> { Convert.ToInt64(request.ProductId, CultureInfo.InvariantCulture) };
+        List<long> listingIds = new List<long> { Convert.ToInt64(request.ProductId, CultureInfo.InvariantCulture) };
 
         // An unset DateTime (MinValue) means the current UTC time, so prices are as of now unless
         // a time is given.
@@ -36,7 +36,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Prices
 
         using (IExtendedPricingServiceChannel client = this.GetClient())
         {
-          ListingPriceResponse response = client.GetActiveListingPriceExtended(catalogIds.ToArray(), request.UserId, priceDateTime);
+          ListingPriceResponse response = client.GetActiveListingPriceExtended(listingIds.ToArray(), request.UserId, priceDateTime);
 
           // check errors
           result.Success = PipelineUtility.HandleResponseErrors(response.Errors, result);

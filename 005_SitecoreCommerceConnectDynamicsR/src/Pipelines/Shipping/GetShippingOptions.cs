@@ -74,11 +74,11 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Shipping
                         // One LineShippingOption is produced per line the service returns, each
                         // keyed by its LineId. A line with no preferences gets an empty, not null,
                         // list.
-                        foreach (var deliveryPreferece in deliveryPreferences.LineDeliveryPreferences)
+                        foreach (var deliveryPreference in deliveryPreferences.LineDeliveryPreferences)
                         {
                             var line = this.EntityFactory.Create<LineShippingOption>("LineShippingOption");
-                            line.LineId = deliveryPreferece.LineId;
-                            line.ShippingOptions = deliveryPreferece.DeliveryPreferenceTypes.Select(this.TranslateShippingOption).ToList().AsReadOnly();
+                            line.LineId = deliveryPreference.LineId;
+                            line.ShippingOptions = deliveryPreference.DeliveryPreferenceTypes.Select(this.TranslateShippingOption).ToList().AsReadOnly();
 
                             lines.Add(line);
                         }

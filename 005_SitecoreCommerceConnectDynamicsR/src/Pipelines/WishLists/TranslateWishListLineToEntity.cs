@@ -22,18 +22,18 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
         {
             base.Translate(request, (object)source, destination);
 
-            dynamic adapter = source;
+            dynamic dynamicsLine = source;
             // Starts as the back end's price with its currency symbol stripped, parsed
             // invariantly, so "12.50" reads as 12.50 in any culture; an empty string gives 0. The
             // catalog's adjusted price may replace it below.
-            var casted = (decimal)(string.IsNullOrEmpty(adapter.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(adapter.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
+            var linePrice = (decimal)(string.IsNullOrEmpty(dynamicsLine.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(dynamicsLine.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
 
-            destination.ExternalId = (string)adapter.LineId;
-            destination.Quantity = (uint)Convert.ToUInt32(adapter.Quantity, System.Globalization.CultureInfo.InvariantCulture);
+            destination.ExternalId = (string)dynamicsLine.LineId;
+            destination.Quantity = (uint)Convert.ToUInt32(dynamicsLine.Quantity, System.Globalization.CultureInfo.InvariantCulture);
 
             Item item;
             List<Item> productVariants;
-            var result = PipelineUtility.SearchProductById(Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture), this.Catalogs, new CommerceSearchOptions(1, 0), out productVariants);
+            var result = PipelineUtility.SearchProductById(Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture), this.Catalogs, new CommerceSearchOptions(1, 0), out productVariants);
             var cartProduct = this.EntityFactory.Create<CommerceCartProduct>("CartProduct");
             if (result != null)
             {
@@ -41,7 +41,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
                 {
                     // Parsed invariantly, like the back-end price, so the catalog's dot separator
                     // reads the same in any server culture.
-                    casted = (decimal)Convert.ToDecimal(result["AdjustedPrice"], System.Globalization.CultureInfo.InvariantCulture);
+                    linePrice = (decimal)Convert.ToDecimal(result["AdjustedPrice"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 cartProduct.ProductId = (string)result.Name;
@@ -51,9 +51,9 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
                 cartProduct.SetPropertyValue("_product_Images", result["Images"]);
 
                 // Assume only a parent product was found
-                if (Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture) != result.Name)
+                if (Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture) != result.Name)
                 {
-                    cartProduct.ProductVariantId = (string)Convert.ToString(adapter.ProductId, System.Globalization.CultureInfo.InvariantCulture);
+                    cartProduct.ProductVariantId = (string)Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture);
                     // Colour, size and style are set only when the variant is among the returned
                     // variants; otherwise they stay unset.
                     item = productVariants.Find(v => v.Name == cartProduct.ProductVariantId);
@@ -70,15 +70,15 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
             var price = this.EntityFactory.Create<CommercePrice>("Price");
             // ListPrice always keeps the back-end price, while Amount takes the adjusted price
             // when the catalog has one, so the two can differ.
-            price.ListPrice = (decimal)(string.IsNullOrEmpty(adapter.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(adapter.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
-            price.Amount = casted;
+            price.ListPrice = (decimal)(string.IsNullOrEmpty(dynamicsLine.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(dynamicsLine.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
+            price.Amount = linePrice;
 
             cartProduct.Price = price;
             destination.Product = cartProduct;
             var total = this.EntityFactory.Create<CommerceTotal>("Total");
             // Uses the possibly adjusted price, e.g. 12.50 × 3 = 37.50. With no catalog match, the
             // total is the back-end price times quantity.
-            total.Amount = casted * destination.Quantity;
+            total.Amount = linePrice * destination.Quantity;
             destination.Total = total;
         }
 
