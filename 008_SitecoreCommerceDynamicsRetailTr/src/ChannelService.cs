@@ -94,12 +94,12 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
             // action, so an exception leaves the response with errors in place of partial data.
             this.ExecuteAfterRequestValidation(response, () =>
             {
-                var details = this.Controller.GetTenderTypes();
-                response.SetTenderTypes(details);
+                var tenderTypes = this.Controller.GetTenderTypes();
+                response.SetTenderTypes(tenderTypes);
 
                 // Fetching channel configuration
-                ChannelConfiguration salesTaxGroup = this.Controller.GetChannelConfiguration();
-                response.GiftCardItemId = salesTaxGroup.GiftCardItemId;
+                ChannelConfiguration channelConfiguration = this.Controller.GetChannelConfiguration();
+                response.GiftCardItemId = channelConfiguration.GiftCardItemId;
             });
 
             return response;

@@ -102,9 +102,9 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
         return response;
       }
 
-      var argumentCollection = response.ListingPrices.Where(l => productIds.Any(lid => lid == l.ListingId));
+      var listingPrices = response.ListingPrices.Where(l => productIds.Any(productId => productId == l.ListingId));
 
-      response.ListingPrices = argumentCollection;
+      response.ListingPrices = listingPrices;
       return response;
     }
 
@@ -173,8 +173,8 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
              response,
              () =>
              {
-               var argumentCollection = this.Controller.GetActiveListingPrice(productIds, 0, null, date.Value, customerId, affiliationLoyaltyTierIds).Where(l => productIds.Any(lid => lid == l.ListingId));
-               response.ListingPrices = argumentCollection;
+               var listingPrices = this.Controller.GetActiveListingPrice(productIds, 0, null, date.Value, customerId, affiliationLoyaltyTierIds).Where(l => productIds.Any(productId => productId == l.ListingId));
+               response.ListingPrices = listingPrices;
              });
       return response;
     }
@@ -218,8 +218,8 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
              response,
              () =>
              {
-               var argumentCollection = this.Controller.GetActiveListingPrice(productIds, channelId, catalogId, date.Value, customerId, affiliationLoyaltyTierIds).Where(l => productIds.Any(lid => lid == l.ListingId));
-               response.ListingPrices = argumentCollection;
+               var listingPrices = this.Controller.GetActiveListingPrice(productIds, channelId, catalogId, date.Value, customerId, affiliationLoyaltyTierIds).Where(l => productIds.Any(productId => productId == l.ListingId));
+               response.ListingPrices = listingPrices;
              });
       return response;
     }

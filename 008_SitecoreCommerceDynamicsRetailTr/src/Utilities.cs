@@ -529,14 +529,14 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
         /// <summary>
         /// Process aggregate exceptions.
         /// </summary>
-        /// <param name="aggregrateException">The aggregate exception that was encountered.</param>
+        /// <param name="aggregateException">The aggregate exception that was encountered.</param>
         /// <returns>A collection of response errors resulting from the aggregate exception.</returns>
-        private static IEnumerable<ResponseError> ProcessAggregateException(AggregateException aggregrateException)
+        private static IEnumerable<ResponseError> ProcessAggregateException(AggregateException aggregateException)
         {
             var responseErrors = new Collection<ResponseError>();
-            foreach (var innnerException in aggregrateException.InnerExceptions)
+            foreach (var innerException in aggregateException.InnerExceptions)
             {
-                var error = innnerException.GetType() == typeof(CommerceRuntimeException) ? ProcessCommerceRuntimeException((CommerceRuntimeException)innnerException) : ProcessUnrecognizedException(innnerException);
+                var error = innerException.GetType() == typeof(CommerceRuntimeException) ? ProcessCommerceRuntimeException((CommerceRuntimeException)innerException) : ProcessUnrecognizedException(innerException);
 
                 responseErrors.AddRange(error);
             }
