@@ -21,13 +21,13 @@ namespace Sitecore.Commerce.Routing.Activities
         }
 
         /// <summary>
-        /// Caller must pass a non-null step and context. Each call adds another completion handler,
+        /// Caller must pass a non-null route and context. Each call adds another completion handler,
         /// so starting the same instance twice logs twice.
         /// </summary>
-        public BaseTelemetry Start(RouteContext routeContext, CommerceRoute step)
+        public BaseTelemetry Start(RouteContext routeContext, CommerceRoute route)
         {
-            Start(step.Name);
-            _route = step;
+            Start(route.Name);
+            _route = route;
             _routeContext = routeContext;
 
             ActivityComplete += ActivityCompleted;

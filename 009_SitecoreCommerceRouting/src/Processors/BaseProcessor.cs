@@ -17,10 +17,10 @@ namespace Sitecore.Commerce.Routing.Processors
             var unescapedImagePath = Uri.UnescapeDataString(imageUrl).ToLowerInvariant().Replace(".png", "").Replace(".jpg", "");
             // A backslash takes precedence over a forward slash; with neither, the whole path is
             // the name. Example: "a/b/Pic.PNG" gives "pic".
-            var imageNameUrl = unescapedImagePath.LastIndexOf("\\", StringComparison.Ordinal) == -1
+            var lastSeparatorIndex = unescapedImagePath.LastIndexOf("\\", StringComparison.Ordinal) == -1
                 ? unescapedImagePath.LastIndexOf("/", StringComparison.Ordinal)
                 : unescapedImagePath.LastIndexOf("\\", StringComparison.Ordinal);
-            var imageName = imageNameUrl == -1 ? unescapedImagePath : unescapedImagePath.Substring(imageNameUrl + 1);
+            var imageName = lastSeparatorIndex == -1 ? unescapedImagePath : unescapedImagePath.Substring(lastSeparatorIndex + 1);
             return imageName;
         }
     }
