@@ -126,8 +126,8 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
             {
                 // Whole minutes since the last run, truncated. With a delay of 30, a last run 29.9
                 // minutes ago gives 29 and is refused; 30.0 minutes gives 30 and is approved.
-                int repeatableIn = (int)DateTime.Now.Subtract(routeRequest.LastRun).TotalMinutes;
-                if (repeatableIn >= routeRequest.RepeatDelay)
+                int minutesSinceLastRun = (int)DateTime.Now.Subtract(routeRequest.LastRun).TotalMinutes;
+                if (minutesSinceLastRun >= routeRequest.RepeatDelay)
                 {
                     return true;
                 }

@@ -110,7 +110,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
         public static string GetImageGuidFromSitecore(CommerceEndpoint commerceEndpoint, string fileName)
         {
             var filePath = commerceEndpoint.ProductImagesPath + "/{0}";
-            var serachTerm = string.Format(CultureInfo.InvariantCulture, filePath, fileName);
+            var searchTerm = string.Format(CultureInfo.InvariantCulture, filePath, fileName);
             var endpoint = EndpointLanvaRa.Instance;
             try
             {
@@ -131,7 +131,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
                     var items = JsonConvert.DeserializeObject<List<ItemModel>>(result["Results"].ToString());
                     // Exact, case-sensitive comparison against the product images path plus file
                     // name filters out same-named files elsewhere.
-                    var item = items.Where(i => i["ItemPath"].Equals(serachTerm)).FirstOrDefault();
+                    var item = items.Where(i => i["ItemPath"].Equals(searchTerm)).FirstOrDefault();
                     if (item != null)
                     {
                         // The identifier is wrapped in braces before being returned.
@@ -159,7 +159,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
         {
             // Same lookup as for product images, but matched against the category images path.
             var filePath = commerceEndpoint.CategoryImagesPath + "/{0}";
-            var serachTerm = string.Format(CultureInfo.InvariantCulture, filePath, fileName);
+            var searchTerm = string.Format(CultureInfo.InvariantCulture, filePath, fileName);
             var endpoint = EndpointLanvaRa.Instance;
             try
             {
@@ -174,7 +174,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
                 if ((long?)result["TotalCount"] > 0)
                 {
                     var items = JsonConvert.DeserializeObject<List<ItemModel>>(result["Results"].ToString());
-                    var item = items.Where(i => i["ItemPath"].Equals(serachTerm)).FirstOrDefault();
+                    var item = items.Where(i => i["ItemPath"].Equals(searchTerm)).FirstOrDefault();
                     if (item != null)
                     {
                         return "{" + item["ItemID"] + "}";

@@ -174,8 +174,8 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints
                     
                     // .Result blocks until the call ends, so every call here is synchronous and
                     // any fault surfaces as an AggregateException.
-                    HttpResponseMessage repsonseData = httpClient.PostAsync("sitecore/api/ssc/auth/login", contentLogin).Result;
-                    if (repsonseData.StatusCode.Equals(HttpStatusCode.OK))
+                    HttpResponseMessage responseData = httpClient.PostAsync("sitecore/api/ssc/auth/login", contentLogin).Result;
+                    if (responseData.StatusCode.Equals(HttpStatusCode.OK))
                     {
                         switch (method)
                         {
@@ -200,7 +200,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Endpoints
                         throw new SetLastSynchronizationException(String.Format(CultureInfo.InvariantCulture, "Method {0} not found.", method));
                     }
 
-                    return repsonseData;
+                    return responseData;
                 }
             }
             catch (ItemNotFoundException e)

@@ -217,21 +217,21 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
         }
 
         /// <summary>
-        /// Always adds the block's properties to the list; with addAsGhoat true it also creates one
+        /// Always adds the block's properties to the list; with addAsGhost true it also creates one
         /// ghost item per property under path.
         /// </summary>
-        public void AddModelPropertiesToList(List<ModelExtensionProperty> properties, string modelName, bool addAsGhoat, string path)
+        public void AddModelPropertiesToList(List<ModelExtensionProperty> properties, string modelName, bool addAsGhost, string path)
         {
             foreach (var x in _modelExtensions.First(p => p.Name == modelName).Properties)
             {
                 properties.Add(x);
 
-                if (addAsGhoat)
+                if (addAsGhost)
                 {
                     var m = new ItemModel
                     {
                         {"ItemName", x.Name},
-                        {"TemplateID", "{A2B2CEF0-C9B2-4DB5-A584-3E116BCA1B54}"} // ghoat
+                        {"TemplateID", "{A2B2CEF0-C9B2-4DB5-A584-3E116BCA1B54}"} // ghost
                     };
 
                     _commerceEndpoint.ExecuteCreate(path, m);

@@ -47,11 +47,11 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
                 return;
             }
 
-            const string enfpointLanvaRa = "{27863DED-CEAB-4FE1-A4BF-C1D13D720708}";
+            const string endpointTemplateId = "{27863DED-CEAB-4FE1-A4BF-C1D13D720708}";
 
             // A mismatched template is only logged and processing goes on, mapping items[0]
             // anyway.
-            if (items[0].TemplateID.ToString() != enfpointLanvaRa)
+            if (items[0].TemplateID.ToString() != endpointTemplateId)
             {
                 Log.Error("Invalid Item parameter from the Schedule. Expecting a data item from Endpoint_LanvaRa template.", this);
             }
