@@ -101,8 +101,8 @@ namespace Sitecore.Commerce.UX.Merchandising
         internal Item GetParentCatalog(Item target)
         {
             var catalogTemplateId = "{19988B71-6F3D-43EB-8253-E6D451878922}";
-            var catalogTemplateIdAxie = string.Format(CultureInfo.InvariantCulture, "contains('{0}', @@templateid)", catalogTemplateId);
-            return target.Axes.SelectSingleItem("ancestor-or-self::*[" + catalogTemplateIdAxie + "]");
+            var catalogTemplatePredicate = string.Format(CultureInfo.InvariantCulture, "contains('{0}', @@templateid)", catalogTemplateId);
+            return target.Axes.SelectSingleItem("ancestor-or-self::*[" + catalogTemplatePredicate + "]");
         }
 
         /// <summary>

@@ -167,10 +167,10 @@ namespace Sitecore.Commerce.UX.Merchandising
         }
       }
 
-      var errorString = new List<string>();
+      var errorMessages = new List<string>();
       if (!string.IsNullOrWhiteSpace(deletedRelationships))
       {
-        if (!this.DeleteCatalogRelationshipsForItem(CatalogClassTypes.CategoryClass, itemId, deletedRelationships, errorString))
+        if (!this.DeleteCatalogRelationshipsForItem(CatalogClassTypes.CategoryClass, itemId, deletedRelationships, errorMessages))
         {
           wasSuccessful = false;
         }
@@ -192,9 +192,9 @@ namespace Sitecore.Commerce.UX.Merchandising
 
         // Specific delete error messages take precedence; the generic relationships error is shown
         // only when none were collected.
-        if (errorString.Count > 0)
+        if (errorMessages.Count > 0)
         {
-            errorString.ForEach(msg => actionResult.Errors.Add(new ValidationError { ErrorMessage = msg }));
+            errorMessages.ForEach(msg => actionResult.Errors.Add(new ValidationError { ErrorMessage = msg }));
         }
         else
         {

@@ -199,7 +199,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                 // A rule is reported when any existing rule already targets the same base catalog,
                 // category, product and variant; what kinds of rule count depends on the rule
                 // type.
-                if (this.ConfictingRuleExists(catalog, item))
+                if (this.ConflictingRuleExists(catalog, item))
                 {
                     list.Add(i);
                 }
@@ -378,11 +378,11 @@ namespace Sitecore.Commerce.UX.Merchandising
             // Each segment must be a complete JSON object, so a '|' inside a value would split
             // that rule into two pieces.
             var rulesArray = rulesToEdit.Split('|');
-            var rulesToDeserialize = new JavaScriptSerializer();
+            var serializer = new JavaScriptSerializer();
             var customCatalogRules = new List<CustomCatalogRule>();
             foreach (var rule in rulesArray)
             {
-                customCatalogRules.Add(rulesToDeserialize.Deserialize<CustomCatalogRule>(rule));
+                customCatalogRules.Add(serializer.Deserialize<CustomCatalogRule>(rule));
             }
 
             return customCatalogRules;
@@ -393,7 +393,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         /// <param name="rule">The rule.</param>
         /// <returns>Whether a conflicting rule exists.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        private bool ConfictingRuleExists(VirtualCatalog catalog, CustomCatalogRule rule)
+        private bool ConflictingRuleExists(VirtualCatalog catalog, CustomCatalogRule rule)
         {
             Assert.IsNotNull(catalog, "catalog");
             Assert.IsNotNull(rule, "rule");

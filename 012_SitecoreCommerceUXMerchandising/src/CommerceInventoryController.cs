@@ -54,8 +54,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             var errors = ValidationHelper.ValidateInventoryCatalog(collection);
             if (errors != null && errors.Count > 0)
             {
-                var result1 = new { status = "failed", messages = errors };
-                return this.Json(result1);
+                var failedResult = new { status = "failed", messages = errors };
+                return this.Json(failedResult);
             }
 
             var provider = new CommerceInventoryServiceProvider();
@@ -75,8 +75,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             {
                 // Provider failures use the same failed shape as validation errors, built from the
                 // system message texts.
-                var result1 = new { status = "failed", messages = result.SystemMessages.Select(msg => msg.Message) };
-                return this.Json(result1);
+                var failedResult = new { status = "failed", messages = result.SystemMessages.Select(msg => msg.Message) };
+                return this.Json(failedResult);
             }
 
             return this.Json("success");
@@ -112,7 +112,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             // another.
             CultureInfo currentCulture = CultureInfo.GetCultureInfo(requestedLanguage);
 
-            var model1 = new Models.QueryResponse(
+            var response = new Models.QueryResponse(
                 result.Locations.Select(
                        inventoryCatalog => new
                        {
@@ -123,7 +123,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                            description = inventoryCatalog.InventoryCatalogDescription
                        }).ToArray(),
                 result.TotalRecords.Value);
-            return this.Json(model1);
+            return this.Json(response);
         }
 
         /// <summary>
@@ -172,15 +172,15 @@ namespace Sitecore.Commerce.UX.Merchandising
 
                     // The dictionary is serialized to a string before Json is called, so the
                     // client receives a JSON-encoded string and has to parse it a second time.
-                    var result1 = new JavaScriptSerializer().Serialize(properties);
-                    return this.Json(result1);
+                    var propertiesJson = new JavaScriptSerializer().Serialize(properties);
+                    return this.Json(propertiesJson);
                 }
             }
 
             // A blank item id or a location that was not found returns an empty QueryResponse
             // instead of an error.
-            var model1 = new Models.QueryResponse();
-            return this.Json(model1);
+            var response = new Models.QueryResponse();
+            return this.Json(response);
         }
 
         /// <summary>
@@ -273,8 +273,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             var errors = ValidationHelper.ValidateInventoryCatalog(collection);
             if (errors != null && errors.Count > 0)
             {
-                var result1 = new { status = "failed", messages = errors };
-                return this.Json(result1);
+                var failedResult = new { status = "failed", messages = errors };
+                return this.Json(failedResult);
             }
 
             var model = new CommerceStockLocation();
@@ -294,8 +294,8 @@ namespace Sitecore.Commerce.UX.Merchandising
                 var updateResult = _serviceProvider.UpdateStockLocation(request);
                 if (!updateResult.Success)
                 {
-                    var result1 = new { status = "failed", messages = updateResult.SystemMessages.Select(msg => msg.Message) };
-                    return this.Json(result1);
+                    var failedResult = new { status = "failed", messages = updateResult.SystemMessages.Select(msg => msg.Message) };
+                    return this.Json(failedResult);
                 }
 
                 var catalogName = collection["InventoryCatalogName"];

@@ -124,20 +124,20 @@ namespace Sitecore.Commerce.UX.Merchandising
         var messages = new List<string>();
         if (!this.UpdateProductRelationships(collection, inner, messages))
         {
-          var errors2 = new List<ValidationError>();
+          var relationshipErrors = new List<ValidationError>();
           if (messages.Count > 0)
           {
-            messages.ForEach(s => errors2.Add(new ValidationError { ErrorMessage = s }));
+            messages.ForEach(s => relationshipErrors.Add(new ValidationError { ErrorMessage = s }));
           }
           else
           {
-            errors2.Add(new ValidationError { ControlId = "relationships", ErrorMessage = Translate.Text("An error occurred while saving relationship changes for this item.") });
+            relationshipErrors.Add(new ValidationError { ControlId = "relationships", ErrorMessage = Translate.Text("An error occurred while saving relationship changes for this item.") });
           }
 
-          var actionResult2 = new UpdateActionResult();
-          actionResult2.Status = "failed";
-          actionResult2.Errors.AddRange(errors2);
-          return this.Json(actionResult2);
+          var relationshipResult = new UpdateActionResult();
+          relationshipResult.Status = "failed";
+          relationshipResult.Errors.AddRange(relationshipErrors);
+          return this.Json(relationshipResult);
         }
         else
         {

@@ -84,8 +84,8 @@ namespace Sitecore.Commerce.UX.Merchandising
                 var variantImages = item["Variant_Images"];
                 var alt = item["Alt"];
                 var currency = item["Currency"];
-                // isId is true for both base catalogs and virtual catalogs.
-                bool isId = CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCatalogTemplate) || CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceVirtualCatalogTemplate);
+                // isCatalog is true for both base catalogs and virtual catalogs.
+                bool isCatalog = CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCatalogTemplate) || CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceVirtualCatalogTemplate);
                 bool isProduct = CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceProductTemplate);
                 bool isCategory = CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate);
                 bool isVariant = CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceProductVariantTemplate);
@@ -104,7 +104,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                     variantImages,
                     alt,
                     currency,
-                    isId,
+                    isId = isCatalog,
                     isProduct,
                     isCategory,
                     isVariant,
@@ -1891,10 +1891,10 @@ namespace Sitecore.Commerce.UX.Merchandising
                     itemId =>
                     {
                         // Search for item with that Id in the request's language
-                        var catalogs2 = catalogItemResults.Where(i => i.ItemId == itemId && i.Language == requestedLanguage);
-                        if (catalogs2.Any())
+                        var requestedLanguageResults = catalogItemResults.Where(i => i.ItemId == itemId && i.Language == requestedLanguage);
+                        if (requestedLanguageResults.Any())
                         {
-                            catalogs.Add(catalogs2.First());
+                            catalogs.Add(requestedLanguageResults.First());
                         }
                         else
                         {
@@ -1907,12 +1907,12 @@ namespace Sitecore.Commerce.UX.Merchandising
                                 var mappedDefaultLanguage = Sitecore.Commerce.Connect.CommerceServer.CommerceUtility.ConvertCultureToLanguage(defaultLanguage);
 
                                 // Search for the default language version of the item
-                                var catalogs3 = catalogItemResults.Where(i => i.ItemId == itemId && i.Language == mappedDefaultLanguage);
+                                var defaultLanguageResults = catalogItemResults.Where(i => i.ItemId == itemId && i.Language == mappedDefaultLanguage);
 
                                 // If the default language version isn't in the index, then there isn't a default version of the item in the index, so just use the first one found
-                                if (catalogs3.Any())
+                                if (defaultLanguageResults.Any())
                                 {
-                                    catalogs.Add(catalogs3.First());
+                                    catalogs.Add(defaultLanguageResults.First());
                                 }
                                 else
                                 {

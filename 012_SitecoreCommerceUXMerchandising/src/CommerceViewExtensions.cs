@@ -40,9 +40,9 @@ namespace Sitecore.Commerce.UX.Merchandising
 		{
 			// Builds an empty rendering that points at the view by path or ID and runs it through
 			// the mvc.renderRendering pipeline, capturing its output as HTML.
-			var renderering = new Sitecore.Mvc.Presentation.Rendering();
-			renderering.RenderingType = string.Empty;
-			renderering["RenderingItemPath"] = pathOrId;
+			var rendering = new Sitecore.Mvc.Presentation.Rendering();
+			rendering.RenderingType = string.Empty;
+			rendering["RenderingItemPath"] = pathOrId;
 
 			// default values are pairs and are not optional, there must be a matching value for each key
 			// each key is the property name and each value is the value to use as the default setting for the corresponding property.
@@ -50,13 +50,13 @@ namespace Sitecore.Commerce.UX.Merchandising
 			// in callign RenderView can specift the string "RenderingPage" and the string to be the default value of the property
 			for (int i = 0; i < defaultValues.Length - 1; i += 2)
 			{
-				renderering.Parameters[defaultValues[i]] = defaultValues[i + 1];
+				rendering.Parameters[defaultValues[i]] = defaultValues[i + 1];
 			}
 
 			// The invariant culture keeps the writer's formatting independent of the current
 			// request culture.
 			var renderingOutput = new StringWriter(CultureInfo.InvariantCulture);
-			PipelineService.Get().RunPipeline("mvc.renderRendering", new RenderRenderingArgs(renderering, renderingOutput));
+			PipelineService.Get().RunPipeline("mvc.renderRendering", new RenderRenderingArgs(rendering, renderingOutput));
 			return new HtmlString(renderingOutput.ToString());
 		}
 

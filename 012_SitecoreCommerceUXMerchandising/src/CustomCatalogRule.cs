@@ -279,12 +279,12 @@ namespace Sitecore.Commerce.UX.Merchandising
 		/// <summary>
 		/// Gets the string that corresponds to a pricing rule's pricing rule value
 		/// </summary>
-		private static string GetPricingRuleString(CatalogPricingRuleType ruleType, decimal ammount, Language language)
+		private static string GetPricingRuleString(CatalogPricingRuleType ruleType, decimal amount, Language language)
 		{
 			switch (ruleType)
 			{
 				case CatalogPricingRuleType.AddFixedAmount:
-					if (ammount < 0)
+					if (amount < 0)
 					{
 						return Translate.TextByLanguage("Discount", language);
 					}
@@ -295,7 +295,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 				case CatalogPricingRuleType.ForceAmount:
 					return Translate.TextByLanguage("Replace Price", language);
 				case CatalogPricingRuleType.PercentageMultiplier:
-					if (ammount < 0)
+					if (amount < 0)
 					{
 						return Translate.TextByLanguage("Discount Percentage", language);
 					}

@@ -200,25 +200,25 @@ namespace Sitecore.Commerce.UX.Merchandising
             // A field counts as required only when the stored value is exactly "1".
             collectionItem.IsRequired = isRequiredValue.Equals("1", StringComparison.OrdinalIgnoreCase);
 
-            Field item1 = null;
+            Field itemField = null;
             // The language version is preferred; the item loaded without a language is used only
             // when the language version is missing.
             if (this.LanguageSpecificTargetItem != null)
             {
-              item1 = this.LanguageSpecificTargetItem.Fields[item.Name];
+              itemField = this.LanguageSpecificTargetItem.Fields[item.Name];
             }
             else if (this.TargetItem != null)
             {
-              item1 = this.TargetItem.Fields[item.Name];
+              itemField = this.TargetItem.Fields[item.Name];
             }
             
-            if (item1 != null)
+            if (itemField != null)
             {
-              collectionItem.Value = item1.Value;
-              collectionItem.CanRead = item1.CanRead;
+              collectionItem.Value = itemField.Value;
+              collectionItem.CanRead = itemField.CanRead;
               // Values and rights from the item's field replace the ones taken from the template
               // field definition.
-              collectionItem.CanWrite = this.IsWriteable(item1);
+              collectionItem.CanWrite = this.IsWriteable(itemField);
             }
 
             this.Fields.Add(collectionItem);

@@ -155,8 +155,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             var controlMappings = new Dictionary<string, ControlRepresentation>();
 
             // The same constant is passed to the renderer unchanged in both inventory actions.
-            const string Language = "9";
-            var formRenderer = new InventoryFormRendering(dataSource, itemId, write, Language);
+            const string TotalColumnWidth = "9";
+            var formRenderer = new InventoryFormRendering(dataSource, itemId, write, TotalColumnWidth);
             var helper = new DynamicFormHelper();
             // controlMappings is filled in place by this call after the renderer has been created.
             DynamicControlHelper.LoadControlMappings(dataSource, controlMappings);
@@ -194,8 +194,8 @@ namespace Sitecore.Commerce.UX.Merchandising
             // mappings are required for Inventory forms to get the appropriate control rep
             var controlMappings = new Dictionary<string, ControlRepresentation>();
 
-            const string Language = "9";
-            var formRenderer = new InventorySkuFormRendering(dataSource, itemId, write, Language);
+            const string TotalColumnWidth = "9";
+            var formRenderer = new InventorySkuFormRendering(dataSource, itemId, write, TotalColumnWidth);
             var helper = new DynamicFormHelper();
             DynamicControlHelper.LoadControlMappings(dataSource, controlMappings);
 

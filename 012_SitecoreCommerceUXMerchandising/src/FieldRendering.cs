@@ -152,17 +152,17 @@ namespace Sitecore.Commerce.UX.Merchandising
       if (this.Helper.LanguageSpecificTargetItem != null)
       {
         // The field is assumed to exist on the item; a missing one causes a null reference.
-        Field field2 = this.Helper.LanguageSpecificTargetItem.Fields[fieldName];
-        field.CanRead = field2.CanRead;
-        field.CanWrite = this.helper.IsWriteable(field2);
-        field.Value = field2.Value;
+        Field targetField = this.Helper.LanguageSpecificTargetItem.Fields[fieldName];
+        field.CanRead = targetField.CanRead;
+        field.CanWrite = this.helper.IsWriteable(targetField);
+        field.Value = targetField.Value;
       }
       else if (this.Helper.TargetItem != null)
       {
-        Field field2 = this.Helper.TargetItem.Fields[fieldName];
-        field.CanRead = field2.CanRead;
-        field.CanWrite = this.helper.IsWriteable(field2);
-        field.Value = field2.Value;
+        Field targetField = this.Helper.TargetItem.Fields[fieldName];
+        field.CanRead = targetField.CanRead;
+        field.CanWrite = this.helper.IsWriteable(targetField);
+        field.Value = targetField.Value;
       }
       
       return field;

@@ -56,7 +56,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             // catalog for the lookup.
             string catalogName = item.Fields["CatalogName"].Value;
 
-            var request = new CommerceInventoryServiceProvider();
+            var provider = new CommerceInventoryServiceProvider();
             var inventoryProduct = new List<CommerceInventoryProduct>();
             
             inventoryProduct.Add(new CommerceInventoryProduct 
@@ -68,7 +68,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             var stockInformation = new GetStockInformationRequest(string.Empty, inventoryProduct, Entities.Inventory.StockDetailsLevel.All);
             // First() assumes the provider always returns one entry per requested product; an
             // empty ProductId on that entry is taken to mean "no record".
-            var stockInformationResult = request.GetStockInformation(stockInformation).StockInformation.First() as CommerceStockInformation;
+            var stockInformationResult = provider.GetStockInformation(stockInformation).StockInformation.First() as CommerceStockInformation;
 
             // Create a sku, if it doesn't exist
             if (string.IsNullOrWhiteSpace(stockInformationResult.ProductId))
@@ -85,7 +85,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                                                     };
 
                     var createStockInformationRequest = new CreateStockInformationRequest(string.Empty, stockInformationModel);
-                    request.CreateStockInformation(createStockInformationRequest);
+                    provider.CreateStockInformation(createStockInformationRequest);
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             string catalogName = productItem.Fields["CatalogName"].Value;
             string productId = productItem.Name;
 
-            var request = new CommerceInventoryServiceProvider();
+            var provider = new CommerceInventoryServiceProvider();
             var inventoryProduct = new List<CommerceInventoryProduct>();
             
             inventoryProduct.Add(new CommerceInventoryProduct 
@@ -128,7 +128,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                                 });
 
             var stockInformation = new GetStockInformationRequest(string.Empty, inventoryProduct, Entities.Inventory.StockDetailsLevel.All);
-            return request.GetStockInformation(stockInformation).StockInformation.FirstOrDefault() as CommerceStockInformation;
+            return provider.GetStockInformation(stockInformation).StockInformation.FirstOrDefault() as CommerceStockInformation;
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                 status = StockStatus.Enabled;
             }
 
-            var request = new CommerceInventoryServiceProvider();
+            var provider = new CommerceInventoryServiceProvider();
             var commerceStockInfo = new CommerceStockInformation()
                                     {
                                         ProductId = productId,
@@ -197,10 +197,10 @@ namespace Sitecore.Commerce.UX.Merchandising
             if (InventoryHelper.DoesSkuExist(collection["itemId"]))
             {
                 var updateStockRequest = new UpdateStockInformationRequest(string.Empty, commerceStockInfo);
-                var updateStockInformationResult = request.UpdateStockInformation(updateStockRequest);
+                var updateStockInformationResult = provider.UpdateStockInformation(updateStockRequest);
 
-                string status1 = updateStockInformationResult.Success ? "success" : "failed";
-                UpdateActionResult actionResult = new UpdateActionResult() { Status = status1 };
+                string statusText = updateStockInformationResult.Success ? "success" : "failed";
+                UpdateActionResult actionResult = new UpdateActionResult() { Status = statusText };
                 // Errors are tied to the form section that matches the item kind so the client can
                 // show them beside the right panel.
                 string controlId = string.IsNullOrWhiteSpace(variantId) ? "productInventory" : "variantInventory";
@@ -217,10 +217,10 @@ namespace Sitecore.Commerce.UX.Merchandising
             else
             {
                 var createStockRequest = new CreateStockInformationRequest(string.Empty, commerceStockInfo);
-                var createStockInformationResult = request.CreateStockInformation(createStockRequest);
+                var createStockInformationResult = provider.CreateStockInformation(createStockRequest);
 
-                string status1 = createStockInformationResult.Success ? "success" : "failed";
-                UpdateActionResult actionResult = new UpdateActionResult() { Status = status1 };
+                string statusText = createStockInformationResult.Success ? "success" : "failed";
+                UpdateActionResult actionResult = new UpdateActionResult() { Status = statusText };
                 string controlId = string.IsNullOrWhiteSpace(variantId) ? "productInventory" : "variantInventory";
                 if (!createStockInformationResult.Success)
                 {
@@ -373,7 +373,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                 catalogName = item.Fields["CatalogName"].Value;
             }
 
-            var request = new CommerceInventoryServiceProvider();
+            var provider = new CommerceInventoryServiceProvider();
             var inventoryProduct = new List<CommerceInventoryProduct>();
             var inventoryProductModel = new CommerceInventoryProduct() { ProductId = productId, CatalogName = catalogName };
 
@@ -385,7 +385,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             inventoryProduct.Add(inventoryProductModel);
 
             var stockInformation = new GetStockInformationRequest(string.Empty, inventoryProduct, Entities.Inventory.StockDetailsLevel.All);
-            var stockInformationResult = request.GetStockInformation(stockInformation).StockInformation.First() as CommerceStockInformation;
+            var stockInformationResult = provider.GetStockInformation(stockInformation).StockInformation.First() as CommerceStockInformation;
 
             return !string.IsNullOrWhiteSpace(stockInformationResult.ProductId);
         }

@@ -75,7 +75,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                     catalogName = item.Fields["catalogName"].Value;
                 }
 
-                var request = new CommerceInventoryServiceProvider();
+                var provider = new CommerceInventoryServiceProvider();
                 var inventoryProduct = new List<CommerceInventoryProduct>();
                 var inventoryProductModel = new CommerceInventoryProduct() { ProductId = productId, CatalogName = catalogName };
 
@@ -87,7 +87,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                 inventoryProduct.Add(inventoryProductModel);
 
                 var stockInformation = new GetStockInformationRequest(string.Empty, inventoryProduct, Entities.Inventory.StockDetailsLevel.All);
-                var result = request.GetStockInformation(stockInformation);
+                var result = provider.GetStockInformation(stockInformation);
 
                 if (result != null && result.StockInformation != null)
                 {

@@ -63,11 +63,11 @@ namespace Sitecore.Commerce.UX.Merchandising
       Item parentItem = db.GetItem(TemporaryItemsParentId);
       TemplateItem temporaryItemTemplate = db.GetTemplate(new ID(CatalogTemplateId));
 
-      var catalogName = "Inventory Catalog Validation Item";
+      var temporaryItemName = "Inventory Catalog Validation Item";
 
       // The temporary item is deleted below only if validation completes; an exception in between
       // leaves it under the parent.
-      Item itemToValidate = parentItem.Add(catalogName, temporaryItemTemplate);
+      Item itemToValidate = parentItem.Add(temporaryItemName, temporaryItemTemplate);
 
       // Copy values from form into item for validation
       var fieldValues = new List<KeyValuePair<string, string>>();
@@ -113,9 +113,9 @@ namespace Sitecore.Commerce.UX.Merchandising
       Item parentItem = db.GetItem(TemporaryItemsParentId);
       TemplateItem temporaryItemTemplate = db.GetTemplate(new ID(InventoryTemplateId));
 
-      var catalogName = "Inventory Sku Validation Item";
+      var temporaryItemName = "Inventory Sku Validation Item";
 
-      Item itemToValidate = parentItem.Add(catalogName, temporaryItemTemplate);
+      Item itemToValidate = parentItem.Add(temporaryItemName, temporaryItemTemplate);
 
       // Copy values from form into item for validation
       List<KeyValuePair<string, string>> fieldValues = InventoryHelper.ExtractInventoryProperties(collection);

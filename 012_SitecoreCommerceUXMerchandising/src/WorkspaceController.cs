@@ -140,7 +140,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
                 sourceItem = result.First().GetItem();
                 ICatalogRepository catalogRepository = CommerceTypeLoader.CreateInstance<ICatalogRepository>();
-                CatalogItem productoryCommerceServerEntity = null;
+                CatalogItem categoryOrProduct = null;
                 string catalogName = sourceItem.Fields["CatalogName"].Value;
                 string externalProductId = sourceItem.Name;
                 string cultureName = CommerceUtility.ConvertLanguageToCulture(requestedLanguage);
@@ -149,19 +149,19 @@ namespace Sitecore.Commerce.UX.Merchandising
                 // Sitecore item name is used as the external category name or product ID.
                 if (CatalogUtility.IsItemDerivedFromCommerceTemplate(sourceItem, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
                 {
-                    productoryCommerceServerEntity = catalogRepository.GetCategory(catalogName, externalProductId, cultureName, true);
+                    categoryOrProduct = catalogRepository.GetCategory(catalogName, externalProductId, cultureName, true);
                 }
                 else
                 {
-                    productoryCommerceServerEntity = catalogRepository.GetProduct(catalogName, externalProductId, cultureName, true);
+                    categoryOrProduct = catalogRepository.GetProduct(catalogName, externalProductId, cultureName, true);
                 }
 
                 List<string> relationshipFieldNames = this.GetWorkspaceColumnFieldNames(workspaceName, entityType, controlFolder);
 
                 // Both category and product relationships of the source entity are shown together,
                 // in one list.
-                List<Dictionary<string, object>> responseItems = productoryCommerceServerEntity.RelatedCategoriesQueryReciprocal.CatalogRelationships.Select(r => this.BuildRelationshipResponseItem(r, relationshipFieldNames, requestedLanguage, sourceItem))
-               .Concat(productoryCommerceServerEntity.RelatedProductsQueryReciprocal.CatalogRelationships.Select(r => this.BuildRelationshipResponseItem(r, relationshipFieldNames, requestedLanguage, sourceItem)))
+                List<Dictionary<string, object>> responseItems = categoryOrProduct.RelatedCategoriesQueryReciprocal.CatalogRelationships.Select(r => this.BuildRelationshipResponseItem(r, relationshipFieldNames, requestedLanguage, sourceItem))
+               .Concat(categoryOrProduct.RelatedProductsQueryReciprocal.CatalogRelationships.Select(r => this.BuildRelationshipResponseItem(r, relationshipFieldNames, requestedLanguage, sourceItem)))
                .ToList();
 
                 // check for items with 0 rank. if the first one has rank 0, renumber all from 1 to x; otherwise sort by rank
@@ -297,7 +297,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         public JsonResult GetWorkspaceLanguages()
         {
             string itemType = WebUtil.GetFormValue("itemType");
-            string clipboadName = WebUtil.GetFormValue("clipboadName");
+            string clipboardName = WebUtil.GetFormValue("clipboadName");
 
             if (string.IsNullOrEmpty(itemType))
             {
@@ -372,7 +372,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         public JsonResult GetItems()
         {
             string itemType = WebUtil.GetFormValue("itemType");
-            string clipboadName = WebUtil.GetFormValue("clipboadName");
+            string clipboardName = WebUtil.GetFormValue("clipboadName");
             string controlFolder = WebUtil.GetFormValue("controlFolder");
             string requestedLanguage = this.GetRequestedLanguageName();
             Language language = null;
@@ -394,9 +394,9 @@ namespace Sitecore.Commerce.UX.Merchandising
                 throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Translate.Text("The form field {0} is required but was not found in the request."), "controlFolder"));
             }
 
-            if (string.IsNullOrEmpty(clipboadName))
+            if (string.IsNullOrEmpty(clipboardName))
             {
-                clipboadName = "Default";
+                clipboardName = "Default";
             }
 
             string workspaceContentUserProfileKey = this.GetWorkspaceContentsUserProfileKey();
@@ -420,7 +420,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             bool foundDirtyData = false;
 
             // retrieve the ordered list of column field names. this list is reused for every item retrieved for performance
-            List<string> fieldNames = this.GetWorkspaceColumnFieldNames(clipboadName, itemType, controlFolder);
+            List<string> fieldNames = this.GetWorkspaceColumnFieldNames(clipboardName, itemType, controlFolder);
 
             // Blank segments, including the one after the trailing ';', are skipped.
             foreach (string idString in workspaceContentsArray)
@@ -740,7 +740,7 @@ namespace Sitecore.Commerce.UX.Merchandising
             MultilistField fieldTypeBlacklist = (MultilistField)field.Fields["Field Type Blacklist"];
             var templateNameBlacklist = field.Fields["Template Name Blacklist"];
 
-            List<Item> templatesToUse = ExtactTemplates(foldersToInspect, templateWhitelist, templateBlacklist, templateNameBlacklist.Value);
+            List<Item> templatesToUse = ExtractTemplates(foldersToInspect, templateWhitelist, templateBlacklist, templateNameBlacklist.Value);
 
             // walk each template and add fields that should be visible
             HashSet<TemplateFieldItem> fieldsToUse = ExtractFields(fieldWhitelist, fieldBlackList, fieldTypeBlacklist, templatesToUse);
@@ -1074,7 +1074,7 @@ namespace Sitecore.Commerce.UX.Merchandising
         /// <param name="templateBlacklist">The template blacklist.</param>
         /// <param name="templateNameBlacklist">The templates names to black list.</param>
         /// <returns>A list of items.</returns>
-        private static List<Item> ExtactTemplates(MultilistField foldersToInspect, MultilistField templateWhitelist, MultilistField templateBlacklist, string templateNameBlacklist)
+        private static List<Item> ExtractTemplates(MultilistField foldersToInspect, MultilistField templateWhitelist, MultilistField templateBlacklist, string templateNameBlacklist)
         {
             List<string> blacklistedTemplates = new List<string>();
 
@@ -1167,17 +1167,17 @@ namespace Sitecore.Commerce.UX.Merchandising
 
                         if (sitecoreField != null)
                         {
-                            string parsedFieldVaue;
+                            string parsedFieldValue;
                             // Decimal-control values arrive in the client culture and are stored
                             // in the invariant "0.00" form. Other field types are stored as sent.
-                            if (!ParseCultureInvariantFieldValue(sitecoreField, field.FieldValue, out parsedFieldVaue))
+                            if (!ParseCultureInvariantFieldValue(sitecoreField, field.FieldValue, out parsedFieldValue))
                             {
                                 response.Status = "errors";
                                 response.AddErrorMessageForItem(errorLanguage, itemId.ToString(), Translate.Text("The value was specified in an invalid format."));
                             }
                             else
                             {
-                                sitecoreField.Value = parsedFieldVaue;
+                                sitecoreField.Value = parsedFieldValue;
                                 success = true;
                             }
                         }
@@ -1636,11 +1636,11 @@ namespace Sitecore.Commerce.UX.Merchandising
                         string reciprocatedRelationshipDescription = string.Empty;
                         if (!string.IsNullOrWhiteSpace(newRelationship.Description))
                         {
-                            string[] reationshipDescriptionItems = newRelationship.Description.Split(new char[] { '|' });
-                            descriptionText = reationshipDescriptionItems[0];
-                            if (reationshipDescriptionItems.Length > 1)
+                            string[] relationshipDescriptionItems = newRelationship.Description.Split(new char[] { '|' });
+                            descriptionText = relationshipDescriptionItems[0];
+                            if (relationshipDescriptionItems.Length > 1)
                             {
-                                reciprocatedRelationshipDescription = reationshipDescriptionItems[1];
+                                reciprocatedRelationshipDescription = relationshipDescriptionItems[1];
                             }
                         }
 
