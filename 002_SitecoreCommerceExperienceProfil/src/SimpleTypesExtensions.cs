@@ -41,13 +41,13 @@ namespace Sitecore.Commerce.ExperienceProfile
         {
             // Cloned because the culture's NumberFormat may be read-only and is shared by other
             // callers.
-            var culture =
+            var numberFormat =
                 (NumberFormatInfo)Sitecore.Context.Language.CultureInfo.NumberFormat.Clone();
             // The ISO code replaces the symbol, so "USD" prints where the culture would print "$".
-            culture.CurrencySymbol = currencyCode;
+            numberFormat.CurrencySymbol = currencyCode;
             // Pattern 2 puts the symbol before the number with a space, e.g. "USD 125.49".
-            culture.CurrencyPositivePattern = 2;
-            return currency.ToString("C", culture);
+            numberFormat.CurrencyPositivePattern = 2;
+            return currency.ToString("C", numberFormat);
         }
     }
 }

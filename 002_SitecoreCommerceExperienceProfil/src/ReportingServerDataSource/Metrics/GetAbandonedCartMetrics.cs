@@ -145,7 +145,7 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             row[ReportConstants.ReportServerColumns.DateOfLastCart] = (object)DateOfLastCart ?? DBNull.Value;
             row[ReportConstants.ReportServerColumns.TotalNumberOfUniqueProducts] = UniqueProductIds.Count;
 
-            var totalNumberOfAbandonment = new TimeSpan(0);
+            var totalTimeBetweenEvents = new TimeSpan(0);
             ContactOutcome previousOutcome = null;
             // After sorting by date, the sum of adjacent gaps equals last minus first. Events at 0
             // s, 100 s and 400 s give 400 s.
@@ -153,14 +153,14 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             {
                 if (previousOutcome != null)
                 {
-                    totalNumberOfAbandonment = totalNumberOfAbandonment + (outcome.DateTime - previousOutcome.DateTime);
+                    totalTimeBetweenEvents = totalTimeBetweenEvents + (outcome.DateTime - previousOutcome.DateTime);
                 }
 
                 previousOutcome = outcome;
             }
             // The total span is divided by the event count, not the gap count. The three events
             // above give 400 / 3 ≈ 133.3 seconds.
-            row[ReportConstants.ReportServerColumns.FrequencyOfTransactions] = totalNumberOfAbandonment.TotalSeconds / OutcomeList.Count;
+            row[ReportConstants.ReportServerColumns.FrequencyOfTransactions] = totalTimeBetweenEvents.TotalSeconds / OutcomeList.Count;
         }
     }
 }

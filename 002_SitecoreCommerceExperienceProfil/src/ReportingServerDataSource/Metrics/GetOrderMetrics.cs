@@ -146,7 +146,7 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             row[ReportConstants.ReportServerColumns.DateOfLastOrder] = (object)DateOfLastOrder ?? DBNull.Value;
             row[ReportConstants.ReportServerColumns.TotalNumberOfUniqueProducts] = UniqueProductIds.Count;
 
-            var totalNumberOfAbandonment = new TimeSpan(0);
+            var totalTimeBetweenEvents = new TimeSpan(0);
             CommercePageEventData previousPageEvent = null;
             // After sorting, the sum of adjacent gaps equals the last event time minus the first.
             // Events at 0 s, 60 s and 300 s give 300 s.
@@ -154,7 +154,7 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
             {
                 if (previousPageEvent != null)
                 {
-                    totalNumberOfAbandonment = totalNumberOfAbandonment + (pageEventData.PageEventData.DateTime - previousPageEvent.PageEventData.DateTime);
+                    totalTimeBetweenEvents = totalTimeBetweenEvents + (pageEventData.PageEventData.DateTime - previousPageEvent.PageEventData.DateTime);
                 }
 
                 previousPageEvent = pageEventData;
@@ -162,7 +162,7 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Metrics
 
             // The span is divided by the event count, not the gap count. The three events above
             // give 300 / 3 = 100 seconds.
-            row[ReportConstants.ReportServerColumns.FrequencyOfTransactions] = totalNumberOfAbandonment.TotalSeconds / PageEventDataList.Count;
+            row[ReportConstants.ReportServerColumns.FrequencyOfTransactions] = totalTimeBetweenEvents.TotalSeconds / PageEventDataList.Count;
         }
     }
 }

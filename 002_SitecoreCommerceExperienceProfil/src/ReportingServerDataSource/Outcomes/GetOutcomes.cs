@@ -54,9 +54,9 @@ namespace Sitecore.Commerce.ExperienceProfile.ReportingServerDataSource.Outcomes
             BuildTableSchema(outcomeRows);
 
             // An empty OutcomeIdList means no filter, so every loaded outcome is kept.
-            var results1 = outcomes.Where(o => OutcomeIdList.Count == 0 || OutcomeIdList.Contains(o.DefinitionId.ToGuid()));
+            var selectedOutcomes = outcomes.Where(o => OutcomeIdList.Count == 0 || OutcomeIdList.Contains(o.DefinitionId.ToGuid()));
 
-            foreach (var outcome in results1)
+            foreach (var outcome in selectedOutcomes)
             {
                 ProcessOutcome(outcomeRows, outcome);
             }
