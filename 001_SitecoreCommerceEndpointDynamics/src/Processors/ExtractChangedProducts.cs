@@ -442,15 +442,15 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
 
       foreach (var kitLine in kit.KitLineDefinitions)
       {
-        var componentsSubstitutesAndQunatity = kitLine.ComponentProductId.ToString(CultureInfo.InvariantCulture);
-        foreach (var substitutute in kitLine.SubstituteProductIds)
+        var componentsSubstitutesAndQuantity = kitLine.ComponentProductId.ToString(CultureInfo.InvariantCulture);
+        foreach (var substitute in kitLine.SubstituteProductIds)
         {
-          componentsSubstitutesAndQunatity = componentsSubstitutesAndQunatity + ":" + substitutute.ToString(CultureInfo.InvariantCulture);
+          componentsSubstitutesAndQuantity = componentsSubstitutesAndQuantity + ":" + substitute.ToString(CultureInfo.InvariantCulture);
         }
 
         // Each kit line becomes the component id followed by its substitutes joined by ":". Lines
         // are joined by "|", e.g. 101:102:103|201. The trailing "|" is removed afterwards.
-        sitecoreProduct.KitComposition = sitecoreProduct.KitComposition + componentsSubstitutesAndQunatity + "|";
+        sitecoreProduct.KitComposition = sitecoreProduct.KitComposition + componentsSubstitutesAndQuantity + "|";
       }
 
       // An empty kit leaves the composition without a trailing "|". The old value is kept as is,
@@ -646,11 +646,11 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
 
       foreach (var language in languages)
       {
-        var laguageList = sitecoreProduct.TranslatedProperties.List.FirstOrDefault(p => p.Name == MapLanguageString(language)) ?? sitecoreProduct.TranslatedProperties.Add(MapLanguageString(language));
+        var languageList = sitecoreProduct.TranslatedProperties.List.FirstOrDefault(p => p.Name == MapLanguageString(language)) ?? sitecoreProduct.TranslatedProperties.Add(MapLanguageString(language));
 
         foreach (var item in defaultTranslation.List)
         {
-          var translatedProperty = laguageList.List.FirstOrDefault(l => l.Key == item.Key);
+          var translatedProperty = languageList.List.FirstOrDefault(l => l.Key == item.Key);
           // KeyValuePair is a struct, so a miss returns a pair with a null Key. That is the test
           // for "not yet present".
           if (translatedProperty.Key != null)
@@ -671,18 +671,18 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
 
               if (productProperty.Value != null && productProperty.Value.PropertyType == ProductPropertyType.TranslatableLongString)
               {
-                var translatedMinimal = laguageList.List.FirstOrDefault(l => l.Key == property.Key);
+                var translatedMinimal = languageList.List.FirstOrDefault(l => l.Key == property.Key);
                 value = translatedMinimal.Key != null ? translatedMinimal.Value : "[" + property.Value + "]";
               }
 
               dynamicsProductProperties += string.Format(CultureInfo.InvariantCulture, "{0}={1}|", property.Key, value);
             }
 
-            laguageList.List.Add(new KeyValuePair<string, string>(item.Key, dynamicsProductProperties.TrimEnd(new[] { '|' })));
+            languageList.List.Add(new KeyValuePair<string, string>(item.Key, dynamicsProductProperties.TrimEnd(new[] { '|' })));
           }
           else if (item.Key != "ItemNumber")
           {
-            laguageList.List.Add(new KeyValuePair<string, string>(item.Key, "[" + item.Value + "]"));
+            languageList.List.Add(new KeyValuePair<string, string>(item.Key, "[" + item.Value + "]"));
           }
         }
       }
@@ -700,10 +700,10 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
 
       foreach (var language in languages)
       {
-        var laguageList = sitecoreProductVariant.TranslatedProperties.List.FirstOrDefault(p => p.Name == MapLanguageString(language)) ?? sitecoreProductVariant.TranslatedProperties.Add(MapLanguageString(language));
+        var languageList = sitecoreProductVariant.TranslatedProperties.List.FirstOrDefault(p => p.Name == MapLanguageString(language)) ?? sitecoreProductVariant.TranslatedProperties.Add(MapLanguageString(language));
         foreach (var item in defaultTranslation.List)
         {
-          var translatedProperty = laguageList.List.FirstOrDefault(l => l.Key == item.Key);
+          var translatedProperty = languageList.List.FirstOrDefault(l => l.Key == item.Key);
           if (translatedProperty.Key != null)
           {
             continue;
@@ -721,18 +721,18 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
 
               if (productProperty.Value != null && productProperty.Value.PropertyType == ProductPropertyType.TranslatableLongString)
               {
-                var translatedMinimal = laguageList.List.FirstOrDefault(l => l.Key == property.Key);
+                var translatedMinimal = languageList.List.FirstOrDefault(l => l.Key == property.Key);
                 value = translatedMinimal.Key != null ? translatedMinimal.Value : "[" + property.Value + "]";
               }
 
               dynamicsVariantProperties += string.Format(CultureInfo.InvariantCulture, "{0}={1}|", property.Key, value);
             }
 
-            laguageList.List.Add(new KeyValuePair<string, string>(item.Key, dynamicsVariantProperties.TrimEnd(new[] { '|' })));
+            languageList.List.Add(new KeyValuePair<string, string>(item.Key, dynamicsVariantProperties.TrimEnd(new[] { '|' })));
           }
           else
           {
-            laguageList.List.Add(new KeyValuePair<string, string>(item.Key, "[" + item.Value + "]"));
+            languageList.List.Add(new KeyValuePair<string, string>(item.Key, "[" + item.Value + "]"));
           }
         }
       }

@@ -24,18 +24,18 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
         {
             // The default-language display name is the AXName; translations are added on top of
             // it.
-            Localized<string> localized1 = new Localized<string>(
+            Localized<string> displayName = new Localized<string>(
                 routeContext.SitecoreContext().SitecoreChannel.DefaultLanguageId,
                 property.AXName);
             if (attribute.NameTranslations != null && attribute.NameTranslations.Count > 0)
             {
                 foreach (TextValueTranslation translation in attribute.NameTranslations)
-                    localized1.Add(translation.Language, translation.Text);
+                    displayName.Add(translation.Language, translation.Text);
             }
             CommerceAttribute commerceAttribute = new CommerceAttribute()
             {
                 Name = property.AXName,
-                DisplayName = localized1,
+                DisplayName = displayName,
                 DataType = attribute.DataType.ToString(),
                 MapToName = ((CommerceContext)property).Name
             };
