@@ -36,20 +36,20 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
                 yield break;
             }
 
-            var giftCardPurhcaseList = this.GetGiftCardPurchases(context.Visit.Pages);
+            var giftCardPurchaseList = this.GetGiftCardPurchases(context.Visit.Pages);
 
             // With no purchases the visit produces no row, rather than a row with zero count and
             // value.
-            if (!giftCardPurhcaseList.Any())
+            if (!giftCardPurchaseList.Any())
             {
                 yield break;
             }
 
             decimal dAmount = 0.0M;
             var nCount = 0;
-            if (giftCardPurhcaseList.Any())
+            if (giftCardPurchaseList.Any())
             {
-                foreach (var orderPaymentPageData in giftCardPurhcaseList)
+                foreach (var orderPaymentPageData in giftCardPurchaseList)
                 {
                     // A missing order is treated the same as an order with no currency code.
                     string currencyCode = orderPaymentPageData.Order != null ? orderPaymentPageData.Order.CurrencyCode : string.Empty;

@@ -58,7 +58,7 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
 
     protected virtual List<CartLineModel> GetProductIdList(List<PageData> pageDataList, Guid pageEventId)
     {
-      var productIds = new List<CartLineModel>();
+      var cartLines = new List<CartLineModel>();
       foreach (var pageData in pageDataList)
       {
         // Pages without events are skipped.
@@ -68,13 +68,13 @@ namespace Sitecore.Commerce.ExperienceAnalytics.Dimensions
           {
             if (pageEventData.PageEventDefinitionId == pageEventId)
             {
-              AddProductLinesToList(pageEventData, productIds);
+              AddProductLinesToList(pageEventData, cartLines);
             }
           }
         }
       }
 
-      return productIds;
+      return cartLines;
     }
 
     protected virtual void AddProductLinesToList(PageEventData pageEventData, List<CartLineModel> cartLineList)
