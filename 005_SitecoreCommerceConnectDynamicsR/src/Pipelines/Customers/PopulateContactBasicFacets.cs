@@ -33,7 +33,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Customers
         public PopulateContactBasicFacets(IUserRepository userRepository, Sitecore.Commerce.Entities.IEntityFactory entityFactory)
             : base(userRepository)
         {
-            Assert.ArgumentNotNull((object)entityFactory, "entityFactory");
+            Assert.ArgumentNotNull(entityFactory, "entityFactory");
             this.EntityFactory = entityFactory;
         }
 

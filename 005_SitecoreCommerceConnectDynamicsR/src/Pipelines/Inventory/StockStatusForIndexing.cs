@@ -64,7 +64,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Inventory
                         {
                             result.IndexStockInformation = indexStockInformationList;
 
-                            indexStockInformationList.AddRange(productGroup.Select(p => (IndexStockInformation)this.PopulateStockInformation((CommerceInventoryProduct)p, request, result, response.ListingAvailableQuantities)));
+                            indexStockInformationList.AddRange(productGroup.Select(p => (IndexStockInformation)this.PopulateStockInformation(p, request, result, response.ListingAvailableQuantities)));
                         }
                     }
                 }

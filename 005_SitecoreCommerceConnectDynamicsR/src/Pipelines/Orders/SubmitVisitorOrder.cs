@@ -205,10 +205,10 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
       // We also need to add back the payment method if it's a gift card or loyalty card, otherwise,
       // we'll end up with a "null payment method"
       // For gift card and loyalty card, we should order them in the front
-      Cart cart = (Cart)request.Cart;
+      Cart cart = request.Cart;
       // Gift card and loyalty card payments go ahead of the payments returned on the order, so the
       // final order is gift card, loyalty card, then the rest.
-      Order order = (Order)result.Order;
+      Order order = result.Order;
       var paymentInfos = new List<PaymentInfo>();
 
       // find a gift card

@@ -85,7 +85,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.Orders
                     }
                 }
 
-                ((CommerceCartLine)destination).SetPropertyValue("Images", searchProductEntities.Fields["Images"].Value);
+                destination.SetPropertyValue("Images", searchProductEntities.Fields["Images"].Value);
             }
             else
             {

@@ -28,8 +28,8 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
             // catalog's adjusted price may replace it below.
             var linePrice = (decimal)(string.IsNullOrEmpty(dynamicsLine.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(dynamicsLine.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
 
-            destination.ExternalId = (string)dynamicsLine.LineId;
-            destination.Quantity = (uint)Convert.ToUInt32(dynamicsLine.Quantity, System.Globalization.CultureInfo.InvariantCulture);
+            destination.ExternalId = dynamicsLine.LineId;
+            destination.Quantity = Convert.ToUInt32(dynamicsLine.Quantity, System.Globalization.CultureInfo.InvariantCulture);
 
             Item item;
             List<Item> productVariants;
@@ -41,19 +41,19 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
                 {
                     // Parsed invariantly, like the back-end price, so the catalog's dot separator
                     // reads the same in any server culture.
-                    linePrice = (decimal)Convert.ToDecimal(result["AdjustedPrice"], System.Globalization.CultureInfo.InvariantCulture);
+                    linePrice = Convert.ToDecimal(result["AdjustedPrice"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                cartProduct.ProductId = (string)result.Name;
-                cartProduct.ProductCatalog = (string)result["CatalogName"];
-                cartProduct.DisplayName = (string)result.DisplayName;
-                cartProduct.Description = (string)result["Description"];
+                cartProduct.ProductId = result.Name;
+                cartProduct.ProductCatalog = result["CatalogName"];
+                cartProduct.DisplayName = result.DisplayName;
+                cartProduct.Description = result["Description"];
                 cartProduct.SetPropertyValue("_product_Images", result["Images"]);
 
                 // Assume only a parent product was found
                 if (Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture) != result.Name)
                 {
-                    cartProduct.ProductVariantId = (string)Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture);
+                    cartProduct.ProductVariantId = Convert.ToString(dynamicsLine.ProductId, System.Globalization.CultureInfo.InvariantCulture);
                     // Colour, size and style are set only when the variant is among the returned
                     // variants; otherwise they stay unset.
                     item = productVariants.Find(v => v.Name == cartProduct.ProductVariantId);
@@ -70,7 +70,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Pipelines.WishLists
             var price = this.EntityFactory.Create<CommercePrice>("Price");
             // ListPrice always keeps the back-end price, while Amount takes the adjusted price
             // when the catalog has one, so the two can differ.
-            price.ListPrice = (decimal)(string.IsNullOrEmpty(dynamicsLine.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(dynamicsLine.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture));
+            price.ListPrice = string.IsNullOrEmpty(dynamicsLine.PriceWithCurrency) ? 0M : Convert.ToDecimal(this.RemoveCurrencySymbol(dynamicsLine.PriceWithCurrency), System.Globalization.CultureInfo.InvariantCulture);
             price.Amount = linePrice;
 
             cartProduct.Price = price;

@@ -39,7 +39,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions
             set
             {
                 // Null is rejected, which keeps Execute from having to check the repository.
-                Assert.ArgumentNotNull((object)value, "value");
+                Assert.ArgumentNotNull(value, "value");
                 this._userRepository = value;
             }
         }
@@ -47,7 +47,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions
         protected override bool Execute(T ruleContext)
         {
             var site = Context.Site;
-            Assert.IsNotNull((object)site, Translate.Text("Context site cannot be null."));
+            Assert.IsNotNull(site, Translate.Text("Context site cannot be null."));
 
             // Anonymous visitors keep the contact's user id. Authenticated users are switched to
             // their back-office ExternalId, because carts are stored under that id.

@@ -40,7 +40,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions
             {
                 // Null is rejected, which keeps the repository lookup in Execute from having to
                 // check it.
-                Assert.ArgumentNotNull((object)value, "value");
+                Assert.ArgumentNotNull(value, "value");
                 this._userRepository = value;
             }
         }
@@ -48,7 +48,7 @@ namespace Sitecore.Commerce.Connect.DynamicsRetail.Rules.Conditions
         protected override bool Execute(T ruleContext)
         {
             var site = Context.Site;
-            Assert.IsNotNull((object)site, Translate.Text("Context site cannot be null."));
+            Assert.IsNotNull(site, Translate.Text("Context site cannot be null."));
 
             // Carts are stored under the back-office ExternalId for signed-in users. Anonymous
             // users, and users with no commerce record, fall back to the contact's user id.
