@@ -51,14 +51,14 @@ namespace DataExchange.DynamicsRetail.Common.Processors.PipelineSteps
                     return;
                 }
                 ItemModel itemModel = new ItemModel();
-                itemModel["ItemID"] = (object)settings.ChannelToUpdate;
-                itemModel["LastSynchronized"] = (object)this._dateTimeConverter.Convert(System.DateTime.UtcNow);
-                itemModel["SyncToken"] = (object)pipelineContext.DynamicsPipelineContext().SyncToken;
-                itemModel["LastSynchronizedFile"] = (object)pipelineContext.CommercePipelineContext().RenderedFileName;
-                itemModel["LastSynchronizationType"] = (object)pipelineContext.CommercePipelineContext().ExportType.ToString();
+                itemModel["ItemID"] = settings.ChannelToUpdate;
+                itemModel["LastSynchronized"] = this._dateTimeConverter.Convert(System.DateTime.UtcNow);
+                itemModel["SyncToken"] = pipelineContext.DynamicsPipelineContext().SyncToken;
+                itemModel["LastSynchronizedFile"] = pipelineContext.CommercePipelineContext().RenderedFileName;
+                itemModel["LastSynchronizationType"] = pipelineContext.CommercePipelineContext().ExportType.ToString();
                 // The status reflects HasErrors as set by earlier steps, so any earlier failure
                 // records "Failed".
-                itemModel["LastSynchronizationStatus"] = (object)(pipelineContext.CommercePipelineContext().HasErrors ? "Failed" : "Processed");
+                itemModel["LastSynchronizationStatus"] = pipelineContext.CommercePipelineContext().HasErrors ? "Failed" : "Processed";
                 // A failed update is only logged and does not set HasErrors.
                 if (!itemModelRepository.Update(settings.ChannelToUpdate, itemModel))
                 {
