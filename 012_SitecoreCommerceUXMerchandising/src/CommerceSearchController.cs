@@ -858,10 +858,10 @@ namespace Sitecore.Commerce.UX.Merchandising
 
                 // Collect the category and product relationships for the specified catalog item
                 var relationshipResults =
-                    catalogItemInstance.RelatedCategoriesQueryReciprocal.CatalogRelationships.Select(r => (object)this.CreateRelationshipResult(requestedFieldsArray, r, requestedLanguage))
+                    catalogItemInstance.RelatedCategoriesQueryReciprocal.CatalogRelationships.Select(r => this.CreateRelationshipResult(requestedFieldsArray, r, requestedLanguage))
                         .Concat(
                             catalogItemInstance.RelatedProductsQueryReciprocal.CatalogRelationships.Select(
-                                r => (object)this.CreateRelationshipResult(requestedFieldsArray, r, requestedLanguage)));
+                                r => this.CreateRelationshipResult(requestedFieldsArray, r, requestedLanguage)));
                 // Relationships are not paged; the total is simply the number of items in the
                 // list.
                 var totalCount = relationshipResults.Count();

@@ -38,14 +38,14 @@ namespace Sitecore.Commerce.UX.Merchandising
 			{
 				// The catalog's root category is cast to StaticCategory, and its child categories
 				// are read from that root.
-				CatalogItemsDataSet.CatalogItemsDataTable itemsDataTable = ((StaticCategory)repository.GetCatalog((string)item["CatalogName"]).GetRootCategory()).ChildCategories.DataSet.CatalogItems;
+				CatalogItemsDataSet.CatalogItemsDataTable itemsDataTable = ((StaticCategory)repository.GetCatalog(item["CatalogName"]).GetRootCategory()).ChildCategories.DataSet.CatalogItems;
 				return this.GetRanksFromCatalogItem(itemsDataTable);
 			}
 			else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 			{
 				// The final true argument is passed the same way in every lookup in this
 				// controller.
-				Category category = repository.GetCategory((string)item["CatalogName"], item.Name, null, true);
+				Category category = repository.GetCategory(item["CatalogName"], item.Name, null, true);
 				return this.GetRanksFromCatalogItem(category.ChildCategories.DataSet.CatalogItems);
 			}
 
@@ -67,12 +67,12 @@ namespace Sitecore.Commerce.UX.Merchandising
 				if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCatalogTemplate))
 				{
 					// At catalog level, products are read from the root category's child products.
-					CatalogItemsDataSet.CatalogItemsDataTable itemsDataTable = ((StaticCategory)repository.GetCatalog((string)item["CatalogName"]).GetRootCategory()).ChildProducts.DataSet.CatalogItems;
+					CatalogItemsDataSet.CatalogItemsDataTable itemsDataTable = ((StaticCategory)repository.GetCatalog(item["CatalogName"]).GetRootCategory()).ChildProducts.DataSet.CatalogItems;
 					return this.GetRanksFromCatalogItem(itemsDataTable);
 				}
 				else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 				{
-					Category category = repository.GetCategory((string)item["CatalogName"], item.Name, null, true);
+					Category category = repository.GetCategory(item["CatalogName"], item.Name, null, true);
 					return this.GetRanksFromCatalogItem(category.ChildProducts.DataSet.CatalogItems);
 				}
 			}
@@ -92,7 +92,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 			{
 				// The cast requires the item to be a product family. Any other product type throws
 				// InvalidCastException.
-				ProductFamily product = (ProductFamily)CommerceTypeLoader.CreateInstance<ICatalogRepository>().GetProduct((string)item["CatalogName"], item.Name, null, true);
+				ProductFamily product = (ProductFamily)CommerceTypeLoader.CreateInstance<ICatalogRepository>().GetProduct(item["CatalogName"], item.Name, null, true);
 				return this.GetRanksFromCatalogItem(product.Variants.DataSet.CatalogItems);
 			}
 
@@ -117,12 +117,12 @@ namespace Sitecore.Commerce.UX.Merchandising
 				// to the empty response.
 				if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 				{
-					Category category = repository.GetCategory((string)item["CatalogName"], item.Name, userLanguage, true);
+					Category category = repository.GetCategory(item["CatalogName"], item.Name, userLanguage, true);
 					return this.GetRanksFromRelationshipCollections(category.RelatedCategories, category.RelatedProducts);
 				}
 				else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceProductTemplate))
 				{
-					Product product = repository.GetProduct((string)item["CatalogName"], item.Name, userLanguage, true);
+					Product product = repository.GetProduct(item["CatalogName"], item.Name, userLanguage, true);
 					return this.GetRanksFromRelationshipCollections(product.RelatedCategories, product.RelatedProducts);
 				}
 			}
@@ -144,7 +144,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
 			if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCatalogTemplate))
 			{
-				StaticCategory catalog = (StaticCategory)repository.GetCatalog((string)item["CatalogName"]).GetRootCategory();
+				StaticCategory catalog = (StaticCategory)repository.GetCatalog(item["CatalogName"]).GetRootCategory();
 				UpdateCategoryRank(items, catalog);
 				// The save runs once, after every submitted rank has been applied to the root
 				// category.
@@ -152,7 +152,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 			}
 			else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 			{
-				Category category = repository.GetCategory((string)item["CatalogName"], item.Name, null, true);
+				Category category = repository.GetCategory(item["CatalogName"], item.Name, null, true);
 				UpdateCategoryRank(items, category);
 				// The save runs once, after every submitted rank has been applied to the category.
 				category.Save();
@@ -175,13 +175,13 @@ namespace Sitecore.Commerce.UX.Merchandising
 
 			if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCatalogTemplate))
 			{
-				StaticCategory catalog = (StaticCategory)repository.GetCatalog((string)item["CatalogName"]).GetRootCategory();
+				StaticCategory catalog = (StaticCategory)repository.GetCatalog(item["CatalogName"]).GetRootCategory();
 				UpdateProductRank(items, catalog);
 				catalog.Save();
 			}
 			else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 			{
-				Category category = repository.GetCategory((string)item["CatalogName"], item.Name, null, true);
+				Category category = repository.GetCategory(item["CatalogName"], item.Name, null, true);
 				UpdateProductRank(items, category);
 				category.Save();
 			}
@@ -202,7 +202,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 			ICatalogRepository repository = CommerceTypeLoader.CreateInstance<ICatalogRepository>();
 			if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceCategoryTemplate))
 			{
-				Category category = repository.GetCategory((string)item["CatalogName"], item.Name, null, true);
+				Category category = repository.GetCategory(item["CatalogName"], item.Name, null, true);
 				UpdateRelationshipRanks(category.RelatedCategories, category.RelatedProducts, items);
 				// Related categories and related products are ranked together from one submitted
 				// list, then saved in a single call.
@@ -210,7 +210,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 			}
 			else if (CatalogUtility.IsItemDerivedFromCommerceTemplate(item, CommerceConstants.KnownTemplateIds.CommerceProductTemplate))
 			{
-				Product product = repository.GetProduct((string)item["CatalogName"], item.Name, null, true);
+				Product product = repository.GetProduct(item["CatalogName"], item.Name, null, true);
 				UpdateRelationshipRanks(product.RelatedCategories, product.RelatedProducts, items);
 				product.Save();
 			}
@@ -228,7 +228,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 			Item item = GetSitecoreItemFromParentID(collection);
 			List<CommerceRankItem> items = GetItemFromCollection(collection);
 
-			Product product = CommerceTypeLoader.CreateInstance<ICatalogRepository>().GetProduct((string)item["CatalogName"], item.Name, null, true);
+			Product product = CommerceTypeLoader.CreateInstance<ICatalogRepository>().GetProduct(item["CatalogName"], item.Name, null, true);
 			// The same product object is saved below, so variant ranks set through this cast are
 			// persisted by product.Save.
 			ProductFamily productFamily = (ProductFamily)product;

@@ -138,7 +138,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
 				// The variant's parent item is assumed to be the product, carrying the
 				// "catalogName" field.
-				string catalog = ((Item)variant.Parent).Fields["catalogName"].Value;
+				string catalog = variant.Parent.Fields["catalogName"].Value;
 				var inventoryCatalog = InventoryHelper.GetInventoryCatalogForCatalog(catalog);
 				if (inventoryCatalog == null)
 				{
