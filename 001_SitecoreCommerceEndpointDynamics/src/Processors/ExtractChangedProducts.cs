@@ -308,14 +308,12 @@ namespace Sitecore.Commerce.Endpoint.DynamicsCrt.Processors
         commerceVariant.Id = v.DistinctProductVariantId.ToString(CultureInfo.InvariantCulture);
         commerceVariant.ExternalId = routeContext.GetDeterministicGuid(sitecoreCatalog.Id + "/Products/" + v.DistinctProductVariantId);
 
-        var sitecoreVariant = commerceVariant;
-
-        GetVariantTranslatedProperties(sitecoreProduct, v, sitecoreVariant, routeContext);
-        MapMissingVariantTranslatedProperties(v, sitecoreVariant, routeContext.SitecoreContext().SitecoreChannel);
+        GetVariantTranslatedProperties(sitecoreProduct, v, commerceVariant, routeContext);
+        MapMissingVariantTranslatedProperties(v, commerceVariant, routeContext.SitecoreContext().SitecoreChannel);
 
         if (sitecoreProductMaster != null)
         {
-          sitecoreProductMaster.Variants.Add(sitecoreVariant);
+          sitecoreProductMaster.Variants.Add(commerceVariant);
         }
       }
     }
