@@ -636,19 +636,17 @@ namespace DataExchange.DynamicsRetail.Common.Processors.PipelineSteps
           ExternalId = pipelineContext.GetDeterministicGuid(commerceCatalog.Id + "/Products/" + variant.DistinctProductVariantId)
         };
 
-        CommerceProductVariant commerceProductVariant = commerceVariant;
-
         // Translated variant properties must be mapped before the fallback step, which reads the
         // default language list they create.
-        this.GetVariantTranslatedProperties(commerceProduct, variant, commerceProductVariant, pipelineContext);
-        this.MapMissingVariantTranslatedProperties(variant, commerceProductVariant, pipelineContext.CommercePipelineContext().Channel);
+        this.GetVariantTranslatedProperties(commerceProduct, variant, commerceVariant, pipelineContext);
+        this.MapMissingVariantTranslatedProperties(variant, commerceVariant, pipelineContext.CommercePipelineContext().Channel);
 
         if (commerceProductMaster == null)
         {
           return;
         }
 
-        commerceProductMaster.Variants.Add(commerceProductVariant);
+        commerceProductMaster.Variants.Add(commerceVariant);
       }
     }
 
