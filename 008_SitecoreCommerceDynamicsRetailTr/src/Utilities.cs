@@ -258,28 +258,23 @@ namespace Sitecore.Commerce.DynamicsRetail.TransactionService
 
             if (exceptionType == typeof(NotificationException))
             {
-                var exception = ex;
-                responseErrors.AddRange(ProcessNotificationException((NotificationException)exception));
+                responseErrors.AddRange(ProcessNotificationException((NotificationException)ex));
             }
             else if (exceptionType == typeof(DataValidationException))
             {
-                var exception = ex;
-                responseErrors.AddRange(ProcessDataValidationException((DataValidationException)exception));
+                responseErrors.AddRange(ProcessDataValidationException((DataValidationException)ex));
             }
             else if (exceptionType == typeof(PaymentException))
             {
-                var exception = ex;
-                responseErrors.AddRange(ProcessCommerceRuntimeException((CommerceRuntimeException)exception));
+                responseErrors.AddRange(ProcessCommerceRuntimeException((CommerceRuntimeException)ex));
             }
             else if (exceptionType == typeof(CommerceRuntimeException))
             {
-                var exception = ex;
-                responseErrors.AddRange(ProcessCommerceRuntimeException((CommerceRuntimeException)exception));
+                responseErrors.AddRange(ProcessCommerceRuntimeException((CommerceRuntimeException)ex));
             }
             else if (exceptionType == typeof(AggregateException))
             {
-                var exception = ex;
-                responseErrors.AddRange(ProcessAggregateException((AggregateException)exception));
+                responseErrors.AddRange(ProcessAggregateException((AggregateException)ex));
             }
             else
             {
