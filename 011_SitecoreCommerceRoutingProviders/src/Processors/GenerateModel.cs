@@ -247,17 +247,15 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa.Processors
         {
             var path = _modelsFolderFullPath + "/ExtensionBlocks";
 
-            var name = pathName;
-
             var model = new ItemModel
             {
-                {"ItemName", name},
+                {"ItemName", pathName},
                 {"TemplateID", "{4ACA6E56-C77E-4209-8B56-5B06C600800A}"}
             };
 
             _commerceEndpoint.ExecuteCreate(path, model);
 
-            return path + "/" + name;
+            return path + "/" + pathName;
         }
 
         public void AddProperty(string propertyName, string propertyPath, string propertyType)
