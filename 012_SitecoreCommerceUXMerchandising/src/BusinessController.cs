@@ -312,7 +312,8 @@ namespace Sitecore.Commerce.UX.Merchandising
 
             foreach (string key in collection.AllKeys)
             {
-                if (key.Equals("itemId"))
+                // Standard fields ("__" names) are the system's own, except the display name that the forms edit.
+                if (key.Equals("itemId") || (key.StartsWith("__", StringComparison.Ordinal) && !key.Equals("__Display name")))
                 {
                     continue;
                 }

@@ -122,7 +122,7 @@ namespace Tests.Merchandising
             var saved = (string)this.client.Call("CommerceProduct/Update", "itemId", product, "currentLanguage", "en-US", "lastModified", created, "ListPrice", "120.00").Json["Status"];
             var overtaken = this.client.Call("CommerceProduct/Update", "itemId", product, "currentLanguage", "en-US", "lastModified", created, "ListPrice", "130.00");
             var invalid = this.client.Call("CommerceProduct/Update", "itemId", product, "currentLanguage", "en-US", "lastModified", saved.Substring(8), "ListPrice", "cheap", "__Display name", new string('d', 129));
-            var overridden = this.client.Call("CommerceProduct/Update", "itemId", product, "currentLanguage", "en-US", "lastModified", created, "overrideChanges", "true", "ListPrice", "140.00");
+            var overridden = this.client.Call("CommerceProduct/Update", "itemId", product, "currentLanguage", "en-US", "lastModified", created, "overrideChanges", "true", "ListPrice", "140.00", "__Renderings", "<r />");
 
             Assert.Equal("priorUpdate", stale.Json["Status"]);
             Assert.Matches("^success\\|\\d{8}T\\d{6}Z$", saved);
@@ -131,6 +131,7 @@ namespace Tests.Merchandising
             Assert.Equal(new[] { "List Price must be a number.", "Display Name must be 128 characters or fewer." }, Values(invalid, "Errors", "ErrorMessage"));
             Assert.StartsWith("success|", (string)overridden.Json["Status"]);
             Assert.Equal("140.00", this.client.Call("CommerceSearch/GetItems", "itemIds", product, "itemType", "Product").Json[0]["listPrice"]);
+            Assert.DoesNotContain("<r />", Values(this.client.Call("CommerceSearch/GetCategoryProducts", "id", Skis, "fields", "name|__Renderings"), "__Renderings"));
         }
 
         [Fact]

@@ -61,9 +61,9 @@ namespace Tests.Merchandising
             Assert.DoesNotContain("ChildRanks", ((object[])all).Select(c => ((dynamic)c)["Name"]));
             Assert.DoesNotContain("Discount", ((object[])all).Select(c => ((dynamic)c)["Name"]));
 
-            var invalid = this.SaveWorkspace(client, "{\"ItemId\":\"" + FourPersonTent + "\",\"Fields\":[{\"FieldIdentifier\":\"ListPrice\",\"FieldValue\":\"cheap\"},{\"FieldIdentifier\":\"{00000000-0000-0000-0000-000000000000}\",\"FieldValue\":\" \"}]}");
+            var invalid = this.SaveWorkspace(client, "{\"ItemId\":\"" + FourPersonTent + "\",\"Fields\":[{\"FieldIdentifier\":\"ListPrice\",\"FieldValue\":\"cheap\"},{\"FieldIdentifier\":\"{00000000-0000-0000-0000-000000000000}\",\"FieldValue\":\" \"},{\"FieldIdentifier\":\"__Renderings\",\"FieldValue\":\"<r />\"}]}");
             Assert.Equal("failure", invalid["Status"]);
-            Assert.Equal(new object[] { "Name is a required field.", "List Price must be a number." }, ((object[])invalid["Errors"]["en-US"][FourPersonTent]).Select(e => ((dynamic)e)["ErrorMessage"]).ToArray());
+            Assert.Equal(new object[] { "A field was not updated because it could not be found.", "Name is a required field.", "List Price must be a number." }, ((object[])invalid["Errors"]["en-US"][FourPersonTent]).Select(e => ((dynamic)e)["ErrorMessage"]).ToArray());
             var saved = this.SaveWorkspace(client, "{\"ItemId\":\"" + FourPersonTent + "\",\"Fields\":[{\"FieldIdentifier\":\"ListPrice\",\"FieldValue\":\"299.00\"},{\"FieldIdentifier\":\"{B5E02AD9-D56F-4C41-A065-A133DB87BDEB}\",\"FieldValue\":\"Family Tent\"}]},"
                 + "{\"ItemId\":\"" + TwoPersonTent + "\",\"EditVariants\":[{\"ItemId\":\"{BBBE673B-BA17-444C-A2A0-9D97BB8A4A8C}\",\"Fields\":[{\"FieldIdentifier\":\"ListPrice\",\"FieldValue\":\"215.00\"}]}]},"
                 + "{\"ItemId\":\"" + GiftCard + "\",\"CreateRelationships\":[{\"ItemId\":\"" + GiftCard + "\",\"TargetItemId\":\"{142E322C-C6C2-48EF-868B-0101F730B2BA}\",\"RelationshipName\":\"CrossSell\",\"Description\":\"Pack it\",\"Rank\":2,\"IsReciprocal\":\"One-way\"}]}");
