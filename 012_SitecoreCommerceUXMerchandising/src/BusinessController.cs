@@ -151,19 +151,19 @@ namespace Sitecore.Commerce.UX.Merchandising
                 // Create a List from the parameters
                 var idList = new List<string>(itemsToDelete.Split('|'));
                 Database contentDatabase = global::Sitecore.Context.ContentDatabase;
-                string itemName = string.Empty;
-                try
+                foreach (string itemId in idList)
                 {
-                    foreach (string itemId in idList)
+                    string itemName = itemId;
+                    try
                     {
                         Item item = contentDatabase.GetItem(ID.Parse(itemId));
                         itemName = item.DisplayName;
                         item.DeleteAsCatalogItem();
                     }
-                }
-                catch (Exception exc)
-                {
-                    errors.Add(Translate.Text("Delete of {0} failed.", itemName) + exc.Message);
+                    catch (Exception exc)
+                    {
+                        errors.Add(Translate.Text("Delete of {0} failed.", itemName) + exc.Message);
+                    }
                 }
             }
 

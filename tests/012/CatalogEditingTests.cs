@@ -196,7 +196,7 @@ namespace Tests.Merchandising
         }
 
         [Fact]
-        public void DeleteStopsAtTheFirstFailureAndCatalogsGoWithTheirItems()
+        public void DeleteGoesOnPastAFailureAndCatalogsGoWithTheirItems()
         {
             var catalog = Create(this.client, "CommerceCatalog", CatalogTemplate, CatalogsRoot, "Scrap", "Scrap", "DefaultLanguage", "en-US");
             var category = Create(this.client, "CommerceCategory", CategoryTemplate, catalog, "Old", "Old");
@@ -205,13 +205,13 @@ namespace Tests.Merchandising
 
             var deleted = this.client.Call("CommerceProduct/Delete", "itemsToDelete", first + "|" + CatalogsRoot + "|" + last);
             var left = Values(this.client.Call("CommerceSearch/GetCategoryProducts", "id", category), "name");
-            var catalogs = this.client.Call("CommerceCatalogAction/DeleteCatalogs", "catalogsToDelete", catalog);
+            var catalogs = this.client.Call("CommerceCatalogAction/DeleteCatalogs", "catalogsToDelete", "not-an-id|" + catalog);
             var purged = this.client.Call("CommerceCatalog/PurgeDeletedItems", "catalogName", "Winter");
             var unknown = this.client.Call("CommerceCatalog/PurgeDeletedItems", "catalogName", "Scrap");
 
             Assert.Equal(new[] { "Delete of Catalogs failed.Catalogs is not a catalog item." }, ((object[])deleted.Json["Errors"]).Cast<string>());
-            Assert.Equal(new[] { "OLD-2" }, left);
-            Assert.Empty((object[])catalogs.Json["failedCatalogDeletions"]);
+            Assert.Empty(left);
+            Assert.StartsWith("Delete of not-an-id catalog failed.", (string)((object[])catalogs.Json["failedCatalogDeletions"]).Single());
             Assert.Equal(string.Empty, this.client.Call("CommerceSearch/GetItem", "id", category).Body);
             Assert.DoesNotContain("Scrap", Values(this.client.Call("CommerceSearch/GetCatalogs"), "name"));
             Assert.Equal("The purging of deleted catalog items is complete.", purged.Json["message"]);

@@ -147,8 +147,8 @@ namespace Sitecore.Commerce.UX.Merchandising.Controllers
     }
 
     /// <summary>
-    /// One try wraps the whole loop, so the first failure stops the remaining deletions and
-    /// produces a single entry naming that catalog.
+    /// Each catalog is deleted on its own, so a failure adds an entry naming that catalog and the
+    /// remaining deletions go on.
     /// </summary>
     public JsonResult DeleteCatalogs()
     {
@@ -156,13 +156,13 @@ namespace Sitecore.Commerce.UX.Merchandising.Controllers
       var failedCatalogDeletions = new List<string>();
 
       Database contentDB = Context.ContentDatabase;
-      string catalogName = string.Empty;
-
-      try
+      foreach (string catalogId in catalogIds)
       {
-        foreach (string catalogId in catalogIds)
+        string catalogName = catalogId;
+
+        try
         {
-          // ID.Parse throws on a malformed id, which also ends the loop through the catch below.
+          // ID.Parse throws on a malformed id, which the catch below records under that id.
           Item catalogItem = contentDB.GetItem(ID.Parse(catalogId));
 
           if (catalogItem != null)
@@ -171,10 +171,10 @@ namespace Sitecore.Commerce.UX.Merchandising.Controllers
             Connect.CommerceServer.Extensions.CatalogExtensions.DeleteAsCatalogItem(catalogItem);
           }
         }
-      }
-      catch (Exception ex)
-      {
-        failedCatalogDeletions.Add(Translate.Text("Delete of {0} catalog failed.", catalogName) + ex.Message);
+        catch (Exception ex)
+        {
+          failedCatalogDeletions.Add(Translate.Text("Delete of {0} catalog failed.", catalogName) + ex.Message);
+        }
       }
 
       return this.Json(new { failedCatalogDeletions = failedCatalogDeletions });
