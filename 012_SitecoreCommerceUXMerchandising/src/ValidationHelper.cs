@@ -138,10 +138,14 @@ namespace Sitecore.Commerce.UX.Merchandising
         else if (itemToValidate.Fields[keyValue.Key].Type.Equals("datetime", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrWhiteSpace(keyValue.Value))
         {
           // A date with no time part gets midnight appended, so "20240115" becomes
-          // "20240115T000000"; a value already containing "T" is not written at all.
+          // "20240115T000000"; a value already containing "T" is written as it is.
           if (!keyValue.Value.Contains("T"))
           {
             itemToValidate.Fields[keyValue.Key].Value = keyValue.Value + "T000000";
+          }
+          else
+          {
+            itemToValidate.Fields[keyValue.Key].Value = keyValue.Value;
           }
         }
         else
