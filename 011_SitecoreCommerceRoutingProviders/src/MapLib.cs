@@ -59,7 +59,7 @@ namespace Sitecore.Commerce.Routing.Providers.LanvaRa
         /// <summary>
         /// Text that cannot be parsed gives DateTime.MinValue.
         /// </summary>
-        public static DateTime MapFromSitecoreDate(string dateAsString)
+        public static DateTime MapFromSitecoreDate(this string dateAsString)
         {
             return Sitecore.DateUtil.ParseDateTime(dateAsString, DateTime.MinValue, CultureInfo.InvariantCulture);
         }
