@@ -298,6 +298,16 @@ namespace Sitecore.Commerce.UX.Merchandising
         }
 
         /// <summary>
+        /// Standard fields ("__" names) are the system's own, except the display name that the forms and the grid edit.
+        /// </summary>
+        /// <param name="fieldName">The field name.</param>
+        /// <returns>Whether a client may write the field.</returns>
+        protected static bool IsEditableFieldName(string fieldName)
+        {
+            return !fieldName.StartsWith("__", StringComparison.Ordinal) || fieldName.Equals("__Display name");
+        }
+
+        /// <summary>
         /// Maps the form collection to sitecore item.
         /// </summary>
         /// <param name="sitecoreItem">The sitecore item.</param>
@@ -312,8 +322,7 @@ namespace Sitecore.Commerce.UX.Merchandising
 
             foreach (string key in collection.AllKeys)
             {
-                // Standard fields ("__" names) are the system's own, except the display name that the forms edit.
-                if (key.Equals("itemId") || (key.StartsWith("__", StringComparison.Ordinal) && !key.Equals("__Display name")))
+                if (key.Equals("itemId") || !IsEditableFieldName(key))
                 {
                     continue;
                 }

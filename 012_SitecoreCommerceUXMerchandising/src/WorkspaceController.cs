@@ -1165,8 +1165,7 @@ namespace Sitecore.Commerce.UX.Merchandising
                             sitecoreField = sitecoreItem.Fields[field.FieldIdentifier];
                         }
 
-                        // Standard fields ("__" names) are the system's own, except the display name that the grid edits.
-                        if (sitecoreField != null && (!sitecoreField.Name.StartsWith("__", StringComparison.Ordinal) || sitecoreField.Name.Equals("__Display name")))
+                        if (sitecoreField != null && IsEditableFieldName(sitecoreField.Name))
                         {
                             string parsedFieldValue;
                             // Decimal-control values arrive in the client culture and are stored
